@@ -171,6 +171,11 @@ std::string Setting(Conn* C, const std::string& key, const std::string& def = ""
 bool SetSetting(Conn* C, void** ex, const std::string& key, const std::string& value);
 // Owner id by name (case-insensitive), 0 if missing.
 int64_t OwnerId(Conn* C, void** ex, const std::string& name);
+// The owner's effective policy id (its own, else the default policy's), 0 on error.
+int64_t OwnerPolicyId(Conn* C, void** ex, int64_t ownerId);
+// Policy roots are materialised into backup_entry (policyId = the policy's id) for every owner of
+// the policy by AddPolicyW_ and UpdateClientPolicyW_ (policies.cpp); readers of backup_entry take
+// the rows as stored.
 
 // ---- paths ----------------------------------------------------------------------------------
 bool IsSep(char ch);                                    // '/' or '\\'

@@ -254,6 +254,12 @@ int64_t OwnerId(Conn* C, void** ex, const std::string& name) {
     return r && r.rows() ? r.i64(0, 0) : 0;
 }
 
+int64_t OwnerPolicyId(Conn* C, void** ex, int64_t ownerId) {
+    Res r = Q(C, ex, "select coalesce((select policyId from owner where ownerId = $1), "
+                     "(select min(policyId) from policy where isDefault))", {ownerId});
+    return r && r.rows() && !r.null(0, 0) ? r.i64(0, 0) : 0;
+}
+
 // ---- paths ----------------------------------------------------------------------------------
 bool IsSep(char ch) { return ch == '/' || ch == '\\'; }
 
