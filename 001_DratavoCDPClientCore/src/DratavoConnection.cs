@@ -1514,7 +1514,7 @@ namespace Dratavo.CDPClientCore
 
     public BackupFolderInfo GetFolderEx(string folderPath, string folderName)
     {
-      return BackupFolderInfo.GetFolder(this, folderPath, folderName);
+      return GetFolder1(folderPath, folderName);
     }
 
     //----------------------------------------------------------------------------

@@ -1,5 +1,4 @@
 using System;
-using Dratavo.Log;
 
 namespace Dratavo.CDPClientCore
 {

@@ -253,6 +253,18 @@ namespace Dratavo.CDPClientCore
             return ((ulong)l1 << 32) | l0;
         }
 
+        public unsafe float readFloat()
+        {
+            var i = (int)readUInt32();
+            return *(float*)&i;
+        }
+
+        public unsafe double readDouble()
+        {
+            var l = readInt64();
+            return *(double*)&l;
+        }
+
         /// <summary>
         /// Two-byte byte count followed by that many UTF-8 bytes, with no terminator.
         /// </summary>

@@ -1,6 +1,4 @@
 using System.Net.Sockets;
-using Utility;
-using Dratavo.Log;
 using Dratavo.CDPClientCore.Application;
 
 namespace Dratavo.CDPClientCore

@@ -1,7 +1,5 @@
 using Dratavo.CDPClientCore.Application;
 using Microsoft.Win32.SafeHandles;
-using Utility;
-using Win32;
 
 namespace Dratavo.CDPClientCore.Application
 {

@@ -1,5 +1,4 @@
 using System;
-using Utility;
 using Dratavo.CDPClientCore;
 
 namespace Dratavo.CDPClientCore.Application

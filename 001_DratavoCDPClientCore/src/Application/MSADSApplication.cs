@@ -59,7 +59,7 @@ namespace Dratavo.CDPClientCore.Application {
 		/// rethrown after the native call returns.
 		/// </summary>
 		private static DratavoErrorCode RestoreNtDS(ObjectName _instance, AuthenticationInfo _authentication,
-			string _archiveFile, string _backupDataPath, RestoreBackupObjectProgress _restoreProgress) {
+			string _archiveFile, string _backupDataPath, Dratavo.CDPClientCore.RestoreBackupObjectProgress _restoreProgress) {
 			IntPtr hDratavoError = IntPtr.Zero;
 			LibraryWrap.RestoreBackupObjectProgress nativeCallback = null;
 			object[] customData = null;
@@ -243,7 +243,7 @@ namespace Dratavo.CDPClientCore.Application {
 				_restoreset.OnProgress += _restoreProgress;
 				return RestoreNtDS(null, _authenticationInfo,
 					_backupArchivePath + Path.DirectorySeparatorChar + _restoreset.FullBackupFileName,
-					_backupArchivePath, new RestoreBackupObjectProgress(_restoreset.RestoreBackupObjectProgress));
+					_backupArchivePath, new Dratavo.CDPClientCore.RestoreBackupObjectProgress(_restoreset.RestoreBackupObjectProgress));
 			}
 			finally {
 				_restoreset.OnProgress -= _restoreProgress;

@@ -52,7 +52,7 @@ namespace Dratavo.CDPClientCore.Application
 												string _restoreDataPath,
 												string _restoreLogPath,
 												string _backupLogPath,
-												RestoreBackupObjectProgress _restoreProgress)
+												Dratavo.CDPClientCore.RestoreBackupObjectProgress _restoreProgress)
 		{
 			IntPtr pError = IntPtr.Zero;
 			// The archive paths are packed into a stream because the native call takes the list as
@@ -289,7 +289,7 @@ namespace Dratavo.CDPClientCore.Application
 									_restoreDataPath,/*data - target location, log - temp location, backup log - temp location*/
 									_restoreDataPath,
 									_restoreDataPath,
-									new RestoreBackupObjectProgress(_restoreset.RestoreBackupObjectProgress));
+									new Dratavo.CDPClientCore.RestoreBackupObjectProgress(_restoreset.RestoreBackupObjectProgress));
             }
             finally
             {
@@ -301,7 +301,7 @@ namespace Dratavo.CDPClientCore.Application
             }
 		}
 
-        public unsafe DratavoErrorCode ExtractCDPArchive(string[] _backupArchives,string _restoreDataPath,RestoreBackupObjectProgress _progress)
+        public unsafe DratavoErrorCode ExtractCDPArchive(string[] _backupArchives,string _restoreDataPath,Dratavo.CDPClientCore.RestoreBackupObjectProgress _progress)
         {
 			DratavoErrorCode iPos;
 			byte[] data = new byte[0];
@@ -319,7 +319,7 @@ namespace Dratavo.CDPClientCore.Application
 					Directory.CreateDirectory(szExtractPath);
 				// A failed extraction returns at once; earlier folders remain and no description
 				// file is written.
-				if ((iPos = BackupObjectRestoreSetInfo.ExtractCDPStream(_backupArchives[i],szExtractPath,new RestoreBackupObjectProgress(extractedFiles.RestoreBackupObjectProgress))) != DratavoErrorCode.ERR_NOERROR)
+				if ((iPos = BackupObjectRestoreSetInfo.ExtractCDPStream(_backupArchives[i],szExtractPath,new Dratavo.CDPClientCore.RestoreBackupObjectProgress(extractedFiles.RestoreBackupObjectProgress))) != DratavoErrorCode.ERR_NOERROR)
 					return iPos;
 				// The archive is deleted once extracted; deletion failures are ignored.
 				try{ File.Delete(_backupArchives[i]); }catch{}
@@ -438,7 +438,7 @@ namespace Dratavo.CDPClientCore.Application
 				return 
 					ExtractCDPArchive(backupSet,
 									_restoreDataPath,
-									new RestoreBackupObjectProgress(_restoreset.RestoreBackupObjectProgress));
+									new Dratavo.CDPClientCore.RestoreBackupObjectProgress(_restoreset.RestoreBackupObjectProgress));
             }
             finally
             {
@@ -450,8 +450,8 @@ namespace Dratavo.CDPClientCore.Application
 		internal sealed class ExtractedFiles
 		{
 			public ArrayList m_Files;
-			public RestoreBackupObjectProgress m_Progress;
-			public ExtractedFiles(RestoreBackupObjectProgress _progress)
+			public Dratavo.CDPClientCore.RestoreBackupObjectProgress m_Progress;
+			public ExtractedFiles(Dratavo.CDPClientCore.RestoreBackupObjectProgress _progress)
 			{
 				m_Files = new ArrayList();
 				m_Progress = _progress;

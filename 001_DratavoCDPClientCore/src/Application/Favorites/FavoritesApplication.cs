@@ -53,7 +53,7 @@ namespace Dratavo.CDPClientCore.Application.Favorites {
 				return new BackupItem[0];
 			}
 			BackupItem[] result = new BackupItem[1];
-			result[0] = new BackupItem("", _profile.FavoritesPath, "", 0, BackupType.Directory, false, true, 0, "");
+			result[0] = new BackupItem("", _profile.FavoritesPath, "", 0, BackupType.Folder, false, true, 0, "");
 			return result;
 		}
 

@@ -50,7 +50,7 @@ namespace Dratavo.CDPClientCore.Application.MSSQL
 					
 			// A non-zero error stream means the native call failed. It is turned into a
 			// DratavoException before the list pointer is read.
-			_backupObjectListStream = LibraryWrap.GetMSSQLServers_(out _errorStream);
+			_backupObjectListStream = LibraryWrap.GetMSSQLServers_(ref _errorStream);
 			if (_errorStream != IntPtr.Zero)
 					throw DratavoException.Read(_errorStream);
 

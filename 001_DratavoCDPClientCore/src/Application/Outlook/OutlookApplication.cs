@@ -51,7 +51,7 @@ namespace Dratavo.CDPClientCore.Application.Outlook
 					// file-system application data for MSOutlook.
 					_backupItems.Add(new BackupItem("", Path.GetDirectoryName(_oController.ArchivePersonalFolder), 
 						Path.GetFileName(_oController.ArchivePersonalFolder), 0, 
-						(BackupType) (BackupType.BackupTypeFileSystemAppBackup | BackupType.BackupTypeFile), 
+						BackupType.Folder, 
 						false,/*IncrementalBackup*/ true/*SystemFileList*/, 0,
 						ApplicationBackupItem.MSOutlook));
 				}				
@@ -62,7 +62,7 @@ namespace Dratavo.CDPClientCore.Application.Outlook
 					// are empty or exist.
 					_backupItems.Add(new BackupItem("", Path.GetDirectoryName(_oController.MailStores[i].File), 
 						Path.GetFileName(_oController.MailStores[i].File), 0,
-						(BackupType) (BackupType.BackupTypeFileSystemAppBackup | BackupType.BackupTypeFile), 
+						BackupType.Folder, 
 						false,/*IncrementalBackup*/ true/*SystemFileList*/, 0,
 						ApplicationBackupItem.MSOutlook));
 				}
@@ -71,7 +71,7 @@ namespace Dratavo.CDPClientCore.Application.Outlook
 				{
 					_backupItems.Add(new BackupItem("", Path.GetDirectoryName(_oController.AddressBook[i].File), 
 						Path.GetFileName(_oController.AddressBook[i].File), 0,
-						(BackupType) (BackupType.BackupTypeFileSystemAppBackup | BackupType.BackupTypeFile), 
+						BackupType.Folder, 
 						false,/*IncrementalBackup*/ true/*SystemFileList*/, 0,
 						ApplicationBackupItem.MSOutlook));
 				}
@@ -747,7 +747,7 @@ namespace Dratavo.CDPClientCore.Application.Outlook
 			//
 			IntPtr _backupObjectListStream, _errorStream = IntPtr.Zero;
 					
-			_backupObjectListStream = LibraryWrap.GetCurrentUserMSOutlookUserProfle_(out _errorStream);
+			_backupObjectListStream = LibraryWrap.GetCurrentUserMSOutlookUserProfle_(ref _errorStream);
 			// A non-zero error stream means the native call failed, and the error is raised as a
 			// DratavoException.
 			if (_errorStream != IntPtr.Zero)
@@ -782,7 +782,7 @@ namespace Dratavo.CDPClientCore.Application.Outlook
 			//
 			IntPtr _backupObjectListStream, _errorStream = IntPtr.Zero;
 					
-			_backupObjectListStream = LibraryWrap.GetMSOutlookUserProfles_(out _errorStream);
+			_backupObjectListStream = LibraryWrap.GetMSOutlookUserProfles_(ref _errorStream);
 			// A native failure raises a DratavoException. An empty result comes back as an empty
 			// array.
 			if (_errorStream != IntPtr.Zero)

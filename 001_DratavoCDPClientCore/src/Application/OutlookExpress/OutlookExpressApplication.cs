@@ -15,12 +15,12 @@ namespace Dratavo.CDPClientCore.Application.OutlookExpress
 			// An empty address-book path adds no item, so the store files then start at index 0 of
 			// the result.
 			if (_profile.AddressBook.Length > 0)
-				backupEntries.Add(new BackupItem("", System.IO.Path.GetDirectoryName(_profile.AddressBook), System.IO.Path.GetFileName(_profile.AddressBook), 0, BackupType.OutlookExpressAddressBook, false, true, 0, ApplicationBackupItem.MSOutlookExpress));
+				backupEntries.Add(new BackupItem("", System.IO.Path.GetDirectoryName(_profile.AddressBook), System.IO.Path.GetFileName(_profile.AddressBook), 0, BackupType.Folder, false, true, 0, ApplicationBackupItem.MSOutlookExpress));
 			// Store files of every profile are flattened into one list in profile order, each
 			// tagged with level 1 where the address book uses level 0.
 			for (int i = 0; i < profiles.Length; i++)
 				for (int j = 0; j < profiles[i].StoreFiles.Length; j++)
-					backupEntries.Add(new BackupItem("", System.IO.Path.GetDirectoryName(profiles[i].StoreFiles[j]), System.IO.Path.GetFileName(profiles[i].StoreFiles[j]), 1, BackupType.OutlookExpressStoreFile, false, true, 0, ApplicationBackupItem.MSOutlookExpress));
+					backupEntries.Add(new BackupItem("", System.IO.Path.GetDirectoryName(profiles[i].StoreFiles[j]), System.IO.Path.GetFileName(profiles[i].StoreFiles[j]), 1, BackupType.Folder, false, true, 0, ApplicationBackupItem.MSOutlookExpress));
 			return (BackupItem[])backupEntries.ToArray(typeof(BackupItem));
 		}
 		public static BackupItemGroup[] GetGroupBackupEntries(OutlookExpressUserProfle _profile)
@@ -34,7 +34,7 @@ namespace Dratavo.CDPClientCore.Application.OutlookExpress
 			{
 				backupGroupEntries[0] = new BackupItemGroup();
 				backupGroupEntries[0].Description = "Address book";
-				backupGroupEntries[0].BackupEntries = new BackupItem[] { new BackupItem("", System.IO.Path.GetDirectoryName(_profile.AddressBook), System.IO.Path.GetFileName(_profile.AddressBook), 0, BackupType.OutlookExpressAddressBook, false, true, 0, ApplicationBackupItem.MSOutlookExpress) };
+				backupGroupEntries[0].BackupEntries = new BackupItem[] { new BackupItem("", System.IO.Path.GetDirectoryName(_profile.AddressBook), System.IO.Path.GetFileName(_profile.AddressBook), 0, BackupType.Folder, false, true, 0, ApplicationBackupItem.MSOutlookExpress) };
 			}
 			// A user with profiles that list no store files still gets a "Mail & News" group, with
 			// an empty entry array.
@@ -42,7 +42,7 @@ namespace Dratavo.CDPClientCore.Application.OutlookExpress
 			{
 				for (int i = 0; i < profiles.Length; i++)
 					for (int j = 0; j < profiles[i].StoreFiles.Length; j++)
-						backupEntries.Add(new BackupItem("", System.IO.Path.GetDirectoryName(profiles[i].StoreFiles[j]), System.IO.Path.GetFileName(profiles[i].StoreFiles[j]), 1, BackupType.OutlookExpressStoreFile, false, true, 0, ApplicationBackupItem.MSOutlookExpress));
+						backupEntries.Add(new BackupItem("", System.IO.Path.GetDirectoryName(profiles[i].StoreFiles[j]), System.IO.Path.GetFileName(profiles[i].StoreFiles[j]), 1, BackupType.Folder, false, true, 0, ApplicationBackupItem.MSOutlookExpress));
 				// The mail group sits after the address book when there is one, otherwise at index
 				// 0.
 				int idx = ((_profile.AddressBook.Length > 0)?1:0);

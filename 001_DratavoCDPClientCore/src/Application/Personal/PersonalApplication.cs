@@ -17,7 +17,7 @@ namespace Dratavo.CDPClientCore.Application.Personal
 				return new BackupItem[0];
 			// The whole personal folder is backed up recursively as one item with no file name and
 			// an empty application id.
-			return new BackupItem[1] { new BackupItem("", _profile.PersonalPath, "", 0, BackupType.FolderAndSubFolders, false, true, 0, "") };
+			return new BackupItem[1] { new BackupItem("", _profile.PersonalPath, "", 0, BackupType.FolderTree, false, true, 0, "") };
 		}
 	#region IBackupApplication Members
 		public bool IsFileSystemDataBackup

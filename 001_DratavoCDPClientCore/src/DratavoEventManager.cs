@@ -1,0 +1,116 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Threading;
+
+namespace Dratavo.CDPClientCore
+{
+    #region DratavoEventManager
+    /// <summary>
+    /// Reads the local agent's log pool on a background thread and raises an event for each new
+    /// log. Handlers run on that thread.
+    /// </summary>
+    public sealed class DratavoEventManager
+    {
+        private static readonly object mLock = new object();
+        private static DratavoEventManager mEventManager;
+
+        private ulong mLastLogId;
+
+        public event LogHandler OnNewLog;
+        public event BackupRootEventHandler RootEntryChanged;
+        public event BackupEventHandler FolderChanged;
+        public event BackupEventHandler FileChanged;
+
+        /// <summary>
+        /// The one event manager; the first use starts its reader thread.
+        /// </summary>
+        public static DratavoEventManager EventManager
+        {
+            get
+            {
+                lock (mLock)
+                {
+                    if (mEventManager == null)
+                    {
+                        mEventManager = new DratavoEventManager();
+                        Thread reader = new Thread(new ThreadStart(mEventManager.ReadLogs));
+                        reader.IsBackground = true;
+                        reader.Name = "DratavoEventManager";
+                        reader.Start();
+                    }
+                    return mEventManager;
+                }
+            }
+        }
+
+        private DratavoEventManager()
+        {
+        }
+
+        private void ReadLogs()
+        {
+            while (true)
+            {
+                try
+                {
+                    // The native side has no capacity argument: the buffers hold 64 and 1024
+                    // characters.
+                    ulong ticks = 0;
+                    byte objectType = 0;
+                    byte op = 0;
+                    StringBuilder serverIp = new StringBuilder(64);
+                    StringBuilder path = new StringBuilder(1024);
+                    int result = LibraryWrap.ReadNextLogW_(ref mLastLogId, ref ticks, serverIp, ref objectType, ref op, path);
+                    if (result == 1)
+                    {
+                        Raise(new DratavoEventLog(mLastLogId, new DateTime((long)ticks), serverIp.ToString(), (LogObject)objectType, (LogOp)op, path.ToString()));
+                        continue;
+                    }
+                    if (result == -1)
+                    {
+                        // A new id range: reading goes on from the id given back.
+                        continue;
+                    }
+                }
+                catch (Exception)
+                {
+                    // A failing handler or a missing library must not end the reader.
+                }
+                Thread.Sleep(500);
+            }
+        }
+
+        private void Raise(DratavoEventLog _log)
+        {
+            if (OnNewLog != null)
+            {
+                OnNewLog(_log);
+            }
+
+            bool isDeleted = _log.Op == LogOp.Delete || _log.Op == LogOp.LocalDelete;
+            switch (_log.LogObject)
+            {
+                case LogObject.BackupRoot:
+                    if (RootEntryChanged != null)
+                    {
+                        RootEntryChanged(_log.Path, !File.Exists(_log.Path), isDeleted);
+                    }
+                    break;
+                case LogObject.Folder:
+                    if (FolderChanged != null)
+                    {
+                        FolderChanged(_log.Path, isDeleted);
+                    }
+                    break;
+                case LogObject.File:
+                    if (FileChanged != null)
+                    {
+                        FileChanged(_log.Path, isDeleted);
+                    }
+                    break;
+            }
+        }
+    }
+    #endregion
+}

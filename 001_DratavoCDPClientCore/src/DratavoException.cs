@@ -1,0 +1,66 @@
+using System;
+
+namespace Dratavo.CDPClientCore
+{
+    #region DratavoException
+    /// <summary>
+    /// An error of the CDPClientCore library. Read turns the native error block
+    /// { Message, Class, ErrorCode, FunctionTrace } into an exception and frees the block.
+    /// </summary>
+    [Serializable]
+    public class DratavoException : Exception
+    {
+        private readonly string mClass;
+        private readonly DratavoErrorCode mErrorCode;
+        private readonly string mFunctionTrace;
+
+        public DratavoException() : this("", null, "", DratavoErrorCode.ERR_EXC_DRATAVO, "")
+        {
+        }
+
+        public DratavoException(string _message) : this(_message, null, "", DratavoErrorCode.ERR_EXC_DRATAVO, "")
+        {
+        }
+
+        public DratavoException(string _message, Exception _inner, string _class, DratavoErrorCode _errorCode, string _functionTrace)
+            : base(_message, _inner)
+        {
+            mClass = _class;
+            mErrorCode = _errorCode;
+            mFunctionTrace = _functionTrace;
+        }
+
+        /// <summary>
+        /// The error code of the native library.
+        /// </summary>
+        public DratavoErrorCode ErrorCode { get { return mErrorCode; } }
+
+        /// <summary>
+        /// The class path of the native exception, such as "std::logic_error.dratavo_error".
+        /// </summary>
+        public string Class { get { return mClass; } }
+
+        public string FunctionTrace { get { return mFunctionTrace; } }
+
+        internal static DratavoException Read(IntPtr ptr)
+        {
+            if (ptr == IntPtr.Zero)
+            {
+                return new DratavoException();
+            }
+            try
+            {
+                IDratavoReader reader = DratavoStreamUtility.GetReader(ptr);
+                string message = reader.readString();
+                string exceptionClass = reader.readString();
+                DratavoErrorCode code = (DratavoErrorCode)reader.readUInt32();
+                return new DratavoException(message, null, exceptionClass, code, reader.readString());
+            }
+            finally
+            {
+                LibraryWrap.FreeMemory(ptr);
+            }
+        }
+    }
+    #endregion
+}
