@@ -138,7 +138,7 @@ namespace PritaVio
                     // Any exception from the restore is caught below and shown to the user as its
                     // message text.
                     DratavoErrorCode result = exchangeApplication.RestoreMSExchange(ins, "", "", "", null);
-                    if (result == DratavoErrorCode.Success)
+                    if (result == DratavoErrorCode.ERR_NOERROR)
 
                     {
                         MessageBox.Show("Backup restored successfuly.");
@@ -168,7 +168,7 @@ namespace PritaVio
             try
             {
                 DratavoErrorCode result = exchangeApplication.ExtractCDPArchive(_backupArchives, _restoreDataPath, null);
-                if (result == DratavoErrorCode.Success)
+                if (result == DratavoErrorCode.ERR_NOERROR)
 
                 {
                     MessageBox.Show("CDP archive extraction completed successfuly.");
