@@ -212,7 +212,7 @@ namespace dratavo.app.ui
 			{
 				// The folder label text is the directory, and resetPath blanks it, so it names a
 				// folder only after a selection.
-				FolderShareCommand.removeShare(mCurrentContact, mCurrentFolderLabel.Text);
+				ContactShareCommands.removeShare(mCurrentContact, mCurrentFolderLabel.Text);
 			}
 		}
 

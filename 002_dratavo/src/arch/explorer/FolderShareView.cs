@@ -78,7 +78,7 @@ namespace dratavo.arch.explorer
 
 		void removeFolderShareClick(object sender, System.EventArgs e)
 		{
-			FolderShareCommand.removeShare(getCurrentContact(), getFolder());
+			ContactShareCommands.removeShare(getCurrentContact(), getFolder());
 		}
 	}
 }
