@@ -189,6 +189,7 @@ std::string ClientName();                               // $DRATAVO_CLIENT_NAME 
 // key=value settings file <data>/settings (registered servers, overlay, counters)
 std::string LocalGet(const std::string& key, const std::string& def = "");
 void LocalSet(const std::string& key, const std::string& value);   // empty value removes
+std::vector<std::pair<std::string, std::string>> LocalAll();        // every key, sorted
 uint64_t BumpRootChangeCount();                         // root-change counter + 1
 // Appends one entry to the agent log pool (WriteLogW_ layout): objectType = LogObject
 // (1 BackupRoot, 2 Folder, 3 File, ...), op = LogOp (1 Create, 2 Change, 3 Delete, ...).

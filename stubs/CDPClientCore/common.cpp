@@ -363,6 +363,12 @@ void LocalSet(const std::string& key, const std::string& value) {
     rename(tmp.c_str(), (DataDir() + "/settings").c_str());
 }
 
+std::vector<std::pair<std::string, std::string>> LocalAll() {
+    LocalLock l;
+    auto m = ReadLocal();
+    return std::vector<std::pair<std::string, std::string>>(m.begin(), m.end());
+}
+
 uint64_t BumpRootChangeCount() {
     LocalLock l;
     uint64_t n = strtoull(LocalGet("rootChangeCount", "0").c_str(), nullptr, 10) + 1;
