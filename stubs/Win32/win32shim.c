@@ -133,7 +133,8 @@ API uint32_t WNetGetConnectionW(const uint16_t* localName, uint16_t* remoteName,
 
 /* ---- Kernel32: semaphores ------------------------------------------------------------------- */
 
-typedef struct { sem_t* sem; sem_t own; int maximum; } Semaphore;
+/* A named semaphore lives until its creator closes it (POSIX names outlive every handle). */
+typedef struct { sem_t* sem; sem_t own; int maximum; char* name; } Semaphore;
 
 /* Windows names may hold '\' (e.g. "Global\x"); POSIX names are "/" + one component. */
 static char* sem_name(const uint16_t* name)
@@ -153,10 +154,14 @@ API void* CreateSemaphoreW(void* attributes, int32_t initialCount, int32_t maxim
     Semaphore* h = calloc(1, sizeof *h);
     h->maximum = maximumCount;
     if (name && *name) {
-        char* n = sem_name(name);
-        h->sem = sem_open(n, O_CREAT, 0666, (unsigned)initialCount); /* an existing one is opened as is */
-        free(n);
-        if (h->sem == SEM_FAILED) { free(h); return NULL; }
+        h->name = sem_name(name);
+        h->sem = sem_open(h->name, O_CREAT | O_EXCL, 0666, (unsigned)initialCount);
+        if (h->sem == SEM_FAILED && errno == EEXIST) { /* an existing one is opened as is */
+            h->sem = sem_open(h->name, 0);
+            free(h->name);
+            h->name = NULL;
+        }
+        if (h->sem == SEM_FAILED) { free(h->name); free(h); return NULL; }
     } else if (sem_init(&h->own, 0, (unsigned)initialCount) == 0) h->sem = &h->own;
     else { free(h); return NULL; }
     return h;
@@ -213,6 +218,8 @@ API int32_t CloseHandle(void* handle)
     if (!h) return 0;
     if (h->sem == &h->own) sem_destroy(&h->own);
     else sem_close(h->sem);
+    if (h->name) sem_unlink(h->name);
+    free(h->name);
     free(h);
     return 1;
 }
