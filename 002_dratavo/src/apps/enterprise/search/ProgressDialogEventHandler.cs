@@ -3,7 +3,7 @@ using System;
 namespace dratavo.apps.enterprise.search
 {
 	/// <summary>
-	/// Returning false stops the dialog; nextMessage is the text to show next.
+	/// Returning true stops the dialog; nextMessage is the text to show next.
 	/// </summary>
 	public delegate bool ProgressDialogEventHandler(Object target, out string nextMessage);
 }
