@@ -161,6 +161,7 @@ namespace Dratavo.CDPClientCore
 		FolderTree = 1,
 		Folder = 2,
 		None = 3,
+		AutoAddition = 4,
 	}
 	#endregion //-- CdpAgent enumerations
 }

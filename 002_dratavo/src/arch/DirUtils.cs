@@ -43,7 +43,7 @@ namespace dratavo.arch
 
 			DriveType lType = BackupFolderInfo.GetDriveType( _path );
 
-			return lType == DriveType.FixedDisk;
+			return lType == DriveType.FIXED;
 		}
 
 		public static bool IsReadonlyDrive( string _path )
@@ -57,7 +57,7 @@ namespace dratavo.arch
 
             // A missing root directory counts as read-only along with CD drives, so an absent
             // drive is never offered as writable.
-            return (lType == DriveType.CDRom ) || (lType == DriveType.NoRootDirectory ) ;
+            return (lType == DriveType.CDROM ) || (lType == DriveType.NO_ROOT_DIR ) ;
 		}
 
 

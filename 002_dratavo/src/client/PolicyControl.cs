@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using dratavo.arch.explorer;
 using dratavo.arch.lang;
 using dratavo.app.ui;
-using dratavo.agentlib.xml;
 using Dratavo.CDPClientCore;
 
 namespace dratavo.client

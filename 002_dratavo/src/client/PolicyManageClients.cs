@@ -2,13 +2,10 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using dratavo.mslasso.cdp.ui.client;
-using dratavo.arch.util;
 using dratavo.arch.explorer;
 using dratavo.arch.lang;
 using dratavo.app.ui;
 using Dratavo.CDPClientCore;
-using Dratavo.CDPClientCore.Util;
 using dratavo.client;
 
 namespace dratavo.client

@@ -9,12 +9,10 @@ using System.Windows.Forms;
 using System.Threading;
 
 using dratavo.arch;
-using dratavo.arch.data;
 using dratavo.arch.explorer;
 using dratavo.app.connection;
 using dratavo.app.connection.manager;
 using dratavo.app.ui;
-using dratavo.app.events.connection;
 
 using Dratavo.CDPClientCore;
 using dratavo.arch.lang;
@@ -1271,12 +1269,12 @@ namespace dratavo.client
             // These results produce no row. Version errors, backup errors and unfinished uploads
             // are dropped only when nothing was sent; with a non-zero size they are still listed.
             if (
-                aFileUpload.Result == DratavoErrorCode.Skipped ||
-                aFileUpload.Result == DratavoErrorCode.Canceled ||
-                aFileUpload.Result == DratavoErrorCode.Already_Queued ||
-                aFileUpload.Result == DratavoErrorCode.ExceedsLicenseMax ||
-                ((aFileUpload.Result == DratavoErrorCode.IncorrectAgentVersion ||
-                aFileUpload.Result == DratavoErrorCode.BackupError ||
+                aFileUpload.Result == DratavoErrorCode.ERR_BACKUP_NOT_REQUIRED ||
+                aFileUpload.Result == DratavoErrorCode.ERR_FILE_BACKUP_ABORTED ||
+                aFileUpload.Result == DratavoErrorCode.ERR_BACKUP_LATER ||
+                aFileUpload.Result == DratavoErrorCode.ERR_OVERQUOTA ||
+                ((aFileUpload.Result == DratavoErrorCode.ERR_CLIENTOUTOFDATE ||
+                aFileUpload.Result == DratavoErrorCode.ERR_FILE_BACKUP_COULDFAIL ||
                 !aFileUpload.IsUploadComplete) && aFileUpload.UploadDataSize == 0))
             {
                 return lLvItem;
@@ -1457,7 +1455,7 @@ namespace dratavo.client
 
         private string getErrorCode(DratavoErrorCode aErrorCode)
         {
-            if (aErrorCode == DratavoErrorCode.OK)
+            if (aErrorCode == DratavoErrorCode.ERR_NOERROR)
             {
                 return GetComplete();
             }

@@ -5,8 +5,6 @@ using Dratavo.CDPClientCore;
 
 using dratavo.app.connection;
 using dratavo.app.connection.manager;
-using dratavo.util;
-using dratavo.io;
 
 
 namespace dratavo.test

@@ -179,7 +179,7 @@ namespace dratavo.test
 				{
 					// Any status other than InSynch counts as dirty, so the folder stays on the
 					// list.
-					if(f.SynchStatus != SynchronizationStatus.InSynch)
+					if(f.SynchStatus != SynchStatus.TRUE)
 					{
 						complete = false;
 						currDirty ++;

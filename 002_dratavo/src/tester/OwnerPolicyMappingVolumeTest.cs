@@ -76,7 +76,7 @@ namespace dratavo.tester
 			string ownerIdPrefix = this.OwnerIdPrefix.ToLower();
 
 			// create policy
-			Policy policy = new Policy(0, this.OwnerIdPrefix, "Policy created by test script", true, false, true, false, true, 1024*1024*1024, 0, 10, 1, "tmp", new BackupItem[]{new BackupItem(cdpConnection.GetLocalClientName(), @"C:\Test", "", 0, BackupType.File, false, true, 0, null)}, new ApplicationBackupItem[]{ApplicationBackupItem.getApplicationBackupItem(ApplicationBackupItem.MSOutlook), ApplicationBackupItem.getApplicationBackupItem(ApplicationBackupItem.MSOutlookExpress), ApplicationBackupItem.getApplicationBackupItem(ApplicationBackupItem.WindowsPersonal)});
+			Policy policy = new Policy(0, this.OwnerIdPrefix, "Policy created by test script", true, false, true, false, true, 1024*1024*1024, 0, 10, 1, "tmp", new BackupItem[]{new BackupItem(cdpConnection.GetLocalClientName(), @"C:\Test", "", 0, BackupType.Folder, false, true, 0, null)}, new ApplicationBackupItem[]{ApplicationBackupItem.getApplicationBackupItem(ApplicationBackupItem.MSOutlook), ApplicationBackupItem.getApplicationBackupItem(ApplicationBackupItem.MSOutlookExpress), ApplicationBackupItem.getApplicationBackupItem(ApplicationBackupItem.WindowsPersonal)});
 
 			try
 			{

@@ -64,7 +64,7 @@ namespace dratavo.tester
 			OnTaskEvent onTaskEvent = new OnTaskEvent(RaiseOnTaskEvent);
 
 			// create policy
-			Policy policy = new Policy(0, PolicyName, "Policy created by test script", true, false, true, false, true, 1024*1024*1024, 0, 10, 1, "", new BackupItem[]{new BackupItem(cdpConnection.GetLocalClientName(), @"C:\Test", "", 0, BackupType.File, false, true, 0, null)}, new ApplicationBackupItem[]{ApplicationBackupItem.getApplicationBackupItem(ApplicationBackupItem.MSOutlook), ApplicationBackupItem.getApplicationBackupItem(ApplicationBackupItem.MSOutlookExpress)});
+			Policy policy = new Policy(0, PolicyName, "Policy created by test script", true, false, true, false, true, 1024*1024*1024, 0, 10, 1, "", new BackupItem[]{new BackupItem(cdpConnection.GetLocalClientName(), @"C:\Test", "", 0, BackupType.Folder, false, true, 0, null)}, new ApplicationBackupItem[]{ApplicationBackupItem.getApplicationBackupItem(ApplicationBackupItem.MSOutlook), ApplicationBackupItem.getApplicationBackupItem(ApplicationBackupItem.MSOutlookExpress)});
 
 			// An empty UserName is taken to mean the connection has no admin rights, and the test
 			// ends with an error event.

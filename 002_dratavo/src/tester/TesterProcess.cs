@@ -29,7 +29,8 @@ namespace dratavo.tester
         None,
         Info,
         Error,
-        Exception
+        Exception,
+        Warning
     }
 
     public enum TaskId
@@ -49,6 +50,7 @@ namespace dratavo.tester
         StatusQuery,
         ServerInfo,
         Test,
+        Exception,
     }
 
     public enum TaskOp

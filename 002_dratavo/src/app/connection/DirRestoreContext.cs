@@ -329,7 +329,7 @@ namespace dratavo.app.connection
             {
                 // The restriction check uses the server source folder, and only non-administrators
                 // are blocked.
-                UIManager.DisplayErrorMessage(null,DratavoErrorCode.PermissionDenied, mDirProgInfo.Directory );
+                UIManager.DisplayErrorMessage(null,DratavoErrorCode.ERR_EXC_PRIVILEGE, mDirProgInfo.Directory );
             }
             else
             {

@@ -108,48 +108,48 @@ namespace dratavo.app.connection
 
 				switch (_log.Op)
 				{
-					case LogOp.LOG_OP_ADD:
+					case LogOp.Create:
 						opStr = "added";
 						break;
-					case LogOp.LOG_OP_MODIFY:
+					case LogOp.Change:
 						opStr = "updated";
 						break;
-					case LogOp.LOG_OP_DELETE_LOCAL:
+					case LogOp.LocalDelete:
 						opStr = "deleted locally";
 						break;
-					case LogOp.LOG_OP_DELETE:
+					case LogOp.Delete:
 						opStr = "deleted";
 						break;
-					case LogOp.LOG_OP_RENAME:
+					case LogOp.Rename:
 						opStr = "renamed";
 						break;
 				}
 
 				switch (_log.LogObject)
 				{
-					case LogObject.LOG_OBJECT_BACKUP_FOLDER:
+					case LogObject.BackupRoot:
 						message = string.Format ("Backup folder '{0}' is {1}.", _log.Path, opStr);
 						break;
-					case LogObject.LOG_OBJECT_FOLDER:
+					case LogObject.Folder:
 						message = string.Format ("Folder '{0}' is {1}.", _log.Path, opStr);
 						break;
-					case LogObject.LOG_OBJECT_FILE:
+					case LogObject.File:
 						message = string.Format ("File '{0}' is {1}.", _log.Path, opStr);
 						break;
-					case LogObject.LOG_OBJECT_SHARE_PRIVATE:
+					case LogObject.LocalShare:
 						message = string.Format ("Local share for folder '{0}' is {1}.", _log.Path, opStr);
 						break;
-					case LogObject.LOG_OBJECT_SHARE_PUBLIC:
+					case LogObject.PublicShare:
 						message = string.Format ("Public share for folder '{0}' is {1}.", _log.Path, opStr);
 						break;
-					case LogObject.LOG_OBJECT_FOLDER_OFFSITE:
+					case LogObject.OffsiteFolder:
 						// Only add and delete have an offsite message. Other operations leave the
 						// message empty, and nothing is raised.
-						if (LogOp.LOG_OP_ADD == _log.Op)
+						if (LogOp.Create == _log.Op)
 						{
 							message = string.Format ("Folder '{0}' is marked for offsite.", _log.Path);
 						}
-						else if (LogOp.LOG_OP_DELETE == _log.Op)
+						else if (LogOp.Delete == _log.Op)
 						{
 							message = string.Format ("Folder '{0}' is unmarked for offsite.", _log.Path);
 						}
@@ -225,7 +225,7 @@ namespace dratavo.app.connection
 
 			string errClass = "";
 			string functionTrace = "";
-			DratavoErrorCode errCode = DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+			DratavoErrorCode errCode = DratavoErrorCode.ERR_UNKNOWN;
 
 			DratavoException le = _e as DratavoException;
 			if (le != null)
@@ -325,8 +325,8 @@ namespace dratavo.app.connection
 			RefreshConnection (m_sz, true);
 
 			DratavoConnectionState lst = this.m_Connection.GetConnectionState();
-			if (DratavoConnectionState.DRATAVO_CONNECTION_STATE_CLOSED == lst
-				|| DratavoConnectionState.DRATAVO_CONNECTION_STATE_BROKEN == lst)
+			if (DratavoConnectionState.Closed == lst
+				|| DratavoConnectionState.Broken == lst)
 			{
 				if (OnError_Event != null)
 				{
@@ -678,7 +678,7 @@ namespace dratavo.app.connection
 			{
 				LogError (_e);
 			}
-			return TCPConnectivityStatus.TCP_CONNECTIVITY_STATUS_NETWORK_NOT_AVAILABLE;
+			return TCPConnectivityStatus.UnknownError;
 		}
 		#endregion
 
@@ -1015,8 +1015,8 @@ namespace dratavo.app.connection
 			try
 			{
 				DratavoConnectionState state = m_Connection.GetConnectionState();
-				return state == DratavoConnectionState.DRATAVO_CONNECTION_STATE_CONNECTED
-					|| state == DratavoConnectionState.DRATAVO_CONNECTION_STATE_PARTIALLY_CONNECTED;
+				return state == DratavoConnectionState.Open
+					|| state == DratavoConnectionState.Executing;
 			}
 			catch (Exception _e)
 			{
@@ -1041,13 +1041,13 @@ namespace dratavo.app.connection
 					DratavoConnectionState state = GetConnectionState();
 					DratavoClientConnection con = this;
 
-					if (state == DratavoConnectionState.DRATAVO_CONNECTION_STATE_CONNECTED
-						|| state == DratavoConnectionState.DRATAVO_CONNECTION_STATE_PARTIALLY_CONNECTED)
+					if (state == DratavoConnectionState.Open
+						|| state == DratavoConnectionState.Executing)
 					{
 						return true;
 					}
 
-					if (false == _reopenClosedConnection && state == DratavoConnectionState.DRATAVO_CONNECTION_STATE_CLOSED)
+					if (false == _reopenClosedConnection && state == DratavoConnectionState.Closed)
 					{
 						return false;
 					}
@@ -1089,7 +1089,7 @@ namespace dratavo.app.connection
 			{
 				OnException(_e);
 			}
-			return DratavoConnectionState.DRATAVO_CONNECTION_STATE_BROKEN;
+			return DratavoConnectionState.Broken;
 		
 		}
 
@@ -1124,7 +1124,7 @@ namespace dratavo.app.connection
 				// The pending count comes from the local log for this server. Folder and file
 				// counts come from the server.
 				pendingFileCount = DratavoLog.GetPendingFilesCount (m_Connection.Id);
-				return this.m_Connection.GetFolderCount (out folderCount, out fileCount);
+				return this.m_Connection.GetFolderCount (ref folderCount, ref fileCount);
 			}
 			catch (Exception _e)
 			{
@@ -1184,7 +1184,7 @@ namespace dratavo.app.connection
 
 		/// <summary>
 		/// Argument-validation codes are returned without going through OnException, so the caller
-		/// can mark the bad field. Any other failure is reported and becomes DRATAVO_ERROR_GENERAL.
+		/// can mark the bad field. Any other failure is reported and becomes ERR_UNKNOWN.
 		/// </summary>
 		public DratavoErrorCode UpdateServerInfo (ServerInfo _serverInfo)
 		{
@@ -1193,22 +1193,12 @@ namespace dratavo.app.connection
 				try
 				{
 					m_Connection.UpdateServerInfo (_serverInfo);
-					return DratavoErrorCode.DRATAVO_ERROR_NONE;
+					return DratavoErrorCode.ERR_NOERROR;
 				}
 				catch (DratavoException _e)
 				{
-					if (_e.ErrorCode == DratavoErrorCode.DRATAVO_ERROR_ARGUMENT_TOO_BIG
-						|| _e.ErrorCode == DratavoErrorCode.DRATAVO_ERROR_ARGUMENT_TOO_SMALL
-						|| _e.ErrorCode == DratavoErrorCode.DRATAVO_ERROR_ARGUMENT_NULL_VALUE
-						|| _e.ErrorCode == DratavoErrorCode.DRATAVO_ERROR_ARGUMENT_OUT_OF_RANGE
-						|| _e.ErrorCode == DratavoErrorCode.DRATAVO_ERROR_ARGUMENT_NOT_IN_RANGE
-						|| _e.ErrorCode == DratavoErrorCode.DRATAVO_ERROR_ARGUMENT_ZERO_VALUE
-						|| _e.ErrorCode == DratavoErrorCode.DRATAVO_ERROR_ARGUMENT_NEGATIVE_VALUE
-						|| _e.ErrorCode == DratavoErrorCode.DRATAVO_ERROR_ARGUMENT_INCOMPATIBLE_VALUE
-						|| _e.ErrorCode == DratavoErrorCode.DRATAVO_ERROR_ARGUMENT_SINGLE_SPACE
-						|| _e.ErrorCode == DratavoErrorCode.DRATAVO_ERROR_ARGUMENT_SPACE_ALLOWED
-						|| _e.ErrorCode == DratavoErrorCode.DRATAVO_ERROR_ARGUMENT_NO_SPECIAL_CHARACTER
-						|| _e.ErrorCode == DratavoErrorCode.DRATAVO_ERROR_ARGUMENT_NO_PATHROOT_CHARACTER)
+					if (_e.ErrorCode == DratavoErrorCode.ERR_EXC_ARGUMENT
+						|| _e.ErrorCode == DratavoErrorCode.ERR_EXC_OUTOFRANGE)
 					{
 						return _e.ErrorCode;
 					}
@@ -1220,7 +1210,7 @@ namespace dratavo.app.connection
 			{
 				OnException (_e);
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+			return DratavoErrorCode.ERR_UNKNOWN;
 		}
 
 		public bool ResetServerAdminPassword ()
@@ -1368,10 +1358,10 @@ namespace dratavo.app.connection
 				if (_eventHandler != null)
 				{
 					_eventHandler (manager.CDPResource.Error, "", 1, _e is DratavoException ? 
-						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.DRATAVO_ERROR_GENERAL);
+						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.ERR_UNKNOWN);
 				}
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
 			finally
 			{
@@ -1383,7 +1373,7 @@ namespace dratavo.app.connection
 				}
 			}
 
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 
 		public bool RenameClient (string _clientName, string _newClientName)
@@ -1674,7 +1664,7 @@ namespace dratavo.app.connection
 							{
 								updatedList.Add (new PathName (item.FolderPathName, item.FileNamePattern));
 							}
-							else if (item.FileNamePattern.Length > 0 && item.BackupType != BackupType.BACKUP_TYPE_AUTO_ADDITION)
+							else if (item.FileNamePattern.Length > 0 && item.BackupType != BackupType.AutoAddition)
 							{
 								m_Connection.UpdateBackupEntry (item.FolderPathName, "",
 									item.DataType, item.BackupType, item.IsExclusion, item.IsActive,
@@ -1787,17 +1777,17 @@ namespace dratavo.app.connection
 				if (_eventHandler != null)
 				{
 					_eventHandler (manager.CDPResource.Error, "", 1, _e is DratavoException ? 
-						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.DRATAVO_ERROR_GENERAL);
+						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.ERR_UNKNOWN);
 				}
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
 
 			if (_eventHandler != null)
 			{
 				_eventHandler (manager.CDPResource.None, "", 1, 1);
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 
 		public DratavoErrorCode DeletePolicy (string _name, bool _delete, manager.BackupRootDeleteEventHandler _eventHandler)
@@ -1819,17 +1809,17 @@ namespace dratavo.app.connection
 				if (_eventHandler != null)
 				{
 					_eventHandler (manager.CDPResource.Error, "", 1, _e is DratavoException ? 
-						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.DRATAVO_ERROR_GENERAL);
+						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.ERR_UNKNOWN);
 				}
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
 
 			if (_eventHandler != null)
 			{
 				_eventHandler (manager.CDPResource.None, "", 1, 1);
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 
 		/// <summary>
@@ -1854,10 +1844,10 @@ namespace dratavo.app.connection
 				if (_eventHandler != null)
 				{
 					_eventHandler (manager.CDPResource.Error, "", 1, _e is DratavoException ? 
-						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.DRATAVO_ERROR_GENERAL);
+						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.ERR_UNKNOWN);
 				}
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
 			finally
 			{
@@ -1871,7 +1861,7 @@ namespace dratavo.app.connection
 			{
 				_eventHandler (manager.CDPResource.None, "", 1, 1);
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 		#endregion
 		#region Folders and Files
@@ -2217,7 +2207,7 @@ namespace dratavo.app.connection
 								continue;
 							}
 							list.Add (new BackupItem (m_Connection.GetClientName(), 
-								info.Folders[i].Name, "", 0, BackupType.BACKUP_TYPE_LIVE, true, true, 0, ""));		
+								info.Folders[i].Name, "", 0, BackupType.FolderTree, true, true, 0, ""));		
 						}
 					}
 				}
@@ -2333,7 +2323,7 @@ namespace dratavo.app.connection
 			}
 			catch (Exception _e)
 			{
-				if (false == (_e is DratavoException) || (_e as DratavoException).ErrorCode != DratavoErrorCode.DRATAVO_ERROR_IO_ACCESS_DENIED)
+				if (false == (_e is DratavoException) || (_e as DratavoException).ErrorCode != DratavoErrorCode.ERR_ACCESS_FAILED)
 				{
 					OnException (_e);
 				}
@@ -2368,7 +2358,7 @@ namespace dratavo.app.connection
 
 		/// <summary>
 		/// Combines the server's view of a folder with the local disk. Two sorted lists are merged
-		/// by name, ignoring case. Names found only locally become LINKED. Server files get TRUE
+		/// by name, ignoring case. Names found only locally become FALSE_NEW_BACKUP. Server files get TRUE
 		/// when size and time match the local file, FALSE_WITH_REVISIONS when the file differs, and
 		/// FALSE_DELETED_FILE when it is gone.
 		/// </summary>
@@ -2421,7 +2411,7 @@ namespace dratavo.app.connection
 					{
 						while ( x < list1.Length && 0 > string.Compare (list1[x], subFolders[i].Path, true))
 						{
-							list.Add (new manager.BackupDir (list1[x], manager.SynchStatus.LINKED));
+							list.Add (new manager.BackupDir (list1[x], manager.SynchStatus.FALSE_NEW_BACKUP));
 							x++;
 						}
 						if (x == list1.Length )
@@ -2532,7 +2522,7 @@ namespace dratavo.app.connection
 									OnException (_e);
 									OnException (new ArgumentException(path));
 								}
-								list.Add (new manager.BackupFile (list1[x], 0, (ulong)fileSize, manager.SynchStatus.LINKED, fileModifiedDatetime ));
+								list.Add (new manager.BackupFile (list1[x], 0, (ulong)fileSize, manager.SynchStatus.FALSE_NEW_BACKUP, fileModifiedDatetime ));
 							}
 							x++;
 						}
@@ -2570,7 +2560,7 @@ namespace dratavo.app.connection
 								OnException (_e);
 								OnException (new ArgumentException(path));
 							}
-							list.Add (new manager.BackupFile (list1[x], 0, (ulong)fileSize, manager.SynchStatus.LINKED, fileModifiedDatetime ));
+							list.Add (new manager.BackupFile (list1[x], 0, (ulong)fileSize, manager.SynchStatus.FALSE_NEW_BACKUP, fileModifiedDatetime ));
 						}
 					}
 					for (; i < files.Length; i++)
@@ -2599,7 +2589,7 @@ namespace dratavo.app.connection
 
 		/// <summary>
 		/// The newest revision is the last element. The file is TRUE when the disk copy matches its
-		/// size and its time to the millisecond. With no revisions, the file is LINKED and takes
+		/// size and its time to the millisecond. With no revisions, the file is FALSE_NEW_BACKUP and takes
 		/// its size and time from disk, or 0 and now when it is missing.
 		/// </summary>
 		public static manager.BackupFile GetBackupFile (string _path, manager.BackupRevision[] _revision,
@@ -2636,10 +2626,10 @@ namespace dratavo.app.connection
 			else if (File.Exists (_path))
 			{
 				fi = new FileInfo (_path);
-				return new manager.BackupFile (_path, 0, (ulong)fi.Length, manager.SynchStatus.LINKED, fi.LastWriteTime,
+				return new manager.BackupFile (_path, 0, (ulong)fi.Length, manager.SynchStatus.FALSE_NEW_BACKUP, fi.LastWriteTime,
 					_isEditable, _isPolicyBased, _isApplicationBased, _appId, _revision);
 			}
-			return new manager.BackupFile (_path, 0, 0, manager.SynchStatus.LINKED, DateTime.Now,
+			return new manager.BackupFile (_path, 0, 0, manager.SynchStatus.FALSE_NEW_BACKUP, DateTime.Now,
 				_isEditable, _isPolicyBased, _isApplicationBased, _appId, _revision);
 		}
 
@@ -2724,7 +2714,7 @@ namespace dratavo.app.connection
 		{
 			try
 			{
-				m_Connection.UpdateBackupEntry (_path, "", 0, BackupType.BACKUP_TYPE_LIVE, false, true, 0, "");
+				m_Connection.UpdateBackupEntry (_path, "", 0, BackupType.FolderTree, false, true, 0, "");
 			}
 			catch (Exception _e)
 			{
@@ -2742,10 +2732,10 @@ namespace dratavo.app.connection
 			{
 				if (_eventHandler != null)
 				{
-					_eventHandler (manager.CDPResource.Error, "", 1, (int)DratavoErrorCode.DRATAVO_ERROR_ACCESS_DENIED);
+					_eventHandler (manager.CDPResource.Error, "", 1, (int)DratavoErrorCode.ERR_EXC_PRIVILEGE);
 				}
 
-				return DratavoErrorCode.DRATAVO_ERROR_ACCESS_DENIED;
+				return DratavoErrorCode.ERR_EXC_PRIVILEGE;
 			}
 
 			try
@@ -2776,10 +2766,10 @@ namespace dratavo.app.connection
 				if (_eventHandler != null)
 				{
 					_eventHandler (manager.CDPResource.Error, "", 1, _e is DratavoException ? 
-						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.DRATAVO_ERROR_GENERAL);
+						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.ERR_UNKNOWN);
 				}
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
 			finally
 			{
@@ -2788,7 +2778,7 @@ namespace dratavo.app.connection
 					_eventHandler (manager.CDPResource.None, "", 1, 1);
 				}
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 
 		public PathNames GetDanglingPaths (string _path)
@@ -2873,7 +2863,7 @@ namespace dratavo.app.connection
 				OnException (_e);
 				// A missing master agent is passed on to the caller after reporting. Other
 				// failures return an empty array.
-				if (_e is DratavoException && (_e as DratavoException).ErrorCode == DratavoErrorCode.DRATAVO_ERROR_UPDAGENT_MASTER_AGENT_ID_NOT_FOUND)
+				if (_e is DratavoException && (_e as DratavoException).ErrorCode == DratavoErrorCode.ERR_RECORDNOTFOUND)
 				{
 					throw;
 				}
@@ -2902,10 +2892,10 @@ namespace dratavo.app.connection
 				if (_eventHandler != null)
 				{
 					_eventHandler (manager.CDPResource.Error, "", 1, _e is DratavoException ? 
-						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.DRATAVO_ERROR_GENERAL);
+						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.ERR_UNKNOWN);
 				}
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
 			finally
 			{
@@ -2914,14 +2904,14 @@ namespace dratavo.app.connection
 					_eventHandler (manager.CDPResource.None, "", 1, 1);
 				}
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 
 		public DratavoErrorCode RemoveDeletedFiles (string _path, manager.BackupRootDeleteEventHandler _eventHandler)
 		{
 			if (IsAdmin == false && ClientUtility.isFolderRestricted (_path))
 			{
-				return DratavoErrorCode.DRATAVO_ERROR_ACCESS_DENIED;
+				return DratavoErrorCode.ERR_EXC_PRIVILEGE;
 			}
 
 			// A blank path means purge everything.
@@ -2942,10 +2932,10 @@ namespace dratavo.app.connection
 				if (_eventHandler != null)
 				{
 					_eventHandler (manager.CDPResource.Error, "", 1, _e is DratavoException ? 
-						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.DRATAVO_ERROR_GENERAL);
+						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.ERR_UNKNOWN);
 				}
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
 			finally
 			{
@@ -2954,14 +2944,14 @@ namespace dratavo.app.connection
 					_eventHandler (manager.CDPResource.None, "", 1, 1);
 				}
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 
 		public DratavoErrorCode RemoveDeletedFile (string _path)
 		{
 			if (IsAdmin == false && ClientUtility.isFolderRestricted (_path))
 			{
-				return DratavoErrorCode.DRATAVO_ERROR_ACCESS_DENIED;
+				return DratavoErrorCode.ERR_EXC_PRIVILEGE;
 			}
 
 			try
@@ -2973,9 +2963,9 @@ namespace dratavo.app.connection
 			{
 				OnException (_e);
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 
 		/// <summary>
@@ -3162,15 +3152,15 @@ namespace dratavo.app.connection
 			{
 				OnException(_e);
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 		public DratavoErrorCode TrimDirectoryRevisions (string _path)
 		{
 			if (IsAdmin == false && ClientUtility.isFolderRestricted (_path))
 			{
-				return DratavoErrorCode.DRATAVO_ERROR_ACCESS_DENIED;
+				return DratavoErrorCode.ERR_EXC_PRIVILEGE;
 			}
 			try
 			{
@@ -3180,15 +3170,15 @@ namespace dratavo.app.connection
 			{
 				OnException(_e);
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 		public DratavoErrorCode TrimFileRevisions (string _path)
 		{
 			if (IsAdmin == false && ClientUtility.isFolderRestricted (_path))
 			{
-				return DratavoErrorCode.DRATAVO_ERROR_ACCESS_DENIED;
+				return DratavoErrorCode.ERR_EXC_PRIVILEGE;
 			}
 
 			try
@@ -3199,16 +3189,16 @@ namespace dratavo.app.connection
 			{
 				OnException(_e);
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 
 		public DratavoErrorCode DeletedFolder (string _path, bool _recursiveDelete, DeleteFilesProgress _deleteFilesProgress)
 		{
 			if (IsAdmin == false && ClientUtility.isFolderRestricted (_path))
 			{
-				return DratavoErrorCode.DRATAVO_ERROR_ACCESS_DENIED;
+				return DratavoErrorCode.ERR_EXC_PRIVILEGE;
 			}
 
 			try
@@ -3219,9 +3209,9 @@ namespace dratavo.app.connection
 			{
 				OnException(_e);
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 
 		#endregion
@@ -3348,7 +3338,7 @@ namespace dratavo.app.connection
 		public DratavoErrorCode RemoveClientApplication (ApplicationBackupItem _application, manager.BackupRootDeleteEventHandler _eventHandler)
 		{
 			if (_application == null)
-			{return DratavoErrorCode.DRATAVO_ERROR_NONE;}
+			{return DratavoErrorCode.ERR_NOERROR;}
 
 			try
 			{
@@ -3366,7 +3356,7 @@ namespace dratavo.app.connection
 				}
 				if (0 > index)
 				{
-					return DratavoErrorCode.DRATAVO_ERROR_NONE;
+					return DratavoErrorCode.ERR_NOERROR;
 				}
 
 				ApplicationBackupItem[] list = new ApplicationBackupItem[applications.Length - 1];
@@ -3423,10 +3413,10 @@ namespace dratavo.app.connection
 				if (_eventHandler != null)
 				{
 					_eventHandler (manager.CDPResource.Error, "", 1, _e is DratavoException ? 
-						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.DRATAVO_ERROR_GENERAL);
+						(int)(_e as DratavoException).ErrorCode : (int)DratavoErrorCode.ERR_UNKNOWN);
 				}
 				return _e is DratavoException ? 
-					(_e as DratavoException).ErrorCode : DratavoErrorCode.DRATAVO_ERROR_GENERAL;
+					(_e as DratavoException).ErrorCode : DratavoErrorCode.ERR_UNKNOWN;
 			}
 			finally
 			{
@@ -3435,7 +3425,7 @@ namespace dratavo.app.connection
 					_eventHandler (manager.CDPResource.None, "", 1, 1);
 				}
 			}
-			return DratavoErrorCode.DRATAVO_ERROR_NONE;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 		public BackupItem[] GetAllApplicationDataFolders (string _clientName)
 		{

@@ -125,7 +125,7 @@ namespace dratavo.app.connection
 
             if (!Connection.IsAdmin && Dratavo.CDPClientCore.ClientUtility.isFolderRestricted(ProgressInfo.FilePath))
             {
-                dratavo.app.ui.UIManager.DisplayErrorMessage(null, DratavoErrorCode.NoPermissionException, ProgressInfo.FilePath);
+                dratavo.app.ui.UIManager.DisplayErrorMessage(null, DratavoErrorCode.ERR_EXC_PRIVILEGE, ProgressInfo.FilePath);
                 // MaxValue for both sizes, with no completion, tells the handler this is a failure
                 // rather than progress.
                 ProgressInfo.FileSize = ulong.MaxValue;
@@ -186,23 +186,23 @@ namespace dratavo.app.connection
                     if (e is DratavoException)
                     {
                         DratavoException le = (DratavoException)e;
-                        if (le.ErrorCode == DratavoErrorCode.CreateFailed)
+                        if (le.ErrorCode == DratavoErrorCode.ERR_FILE_CREATE_FAILED)
                             ProgressInfo.ErrorCode = FileDownloadError.CreateFailed;
-                        else if (le.ErrorCode == DratavoErrorCode.TransmissionError)
+                        else if (le.ErrorCode == DratavoErrorCode.ERR_FILE_DOWNLOAD_TRANSMISSIONERROR)
                             ProgressInfo.ErrorCode = FileDownloadError.TransmissionError;
-                        else if (le.ErrorCode == DratavoErrorCode.DiskSpaceFull)
+                        else if (le.ErrorCode == DratavoErrorCode.ERR_DISKFULL)
                             ProgressInfo.ErrorCode = FileDownloadError.DiskSpaceFull;
-                        else if (le.ErrorCode == DratavoErrorCode.InUseFailure)
+                        else if (le.ErrorCode == DratavoErrorCode.ERR_FILEINUSE)
                             ProgressInfo.ErrorCode = FileDownloadError.InUse;
-                        else if (le.ErrorCode == DratavoErrorCode.Cancelled)
+                        else if (le.ErrorCode == DratavoErrorCode.ERR_FILE_DOWNLOAD_CANCELLED)
                             ProgressInfo.ErrorCode = FileDownloadError.Cancelled;
-                        else if (le.ErrorCode == DratavoErrorCode.ReadOnly)
+                        else if (le.ErrorCode == DratavoErrorCode.ERR_FILE_DOWNLOAD_READONLYMEDIA)
                             ProgressInfo.ErrorCode = FileDownloadError.ReadOnlyMedia;
-                        else if (le.ErrorCode == DratavoErrorCode.InvalidFolder)
+                        else if (le.ErrorCode == DratavoErrorCode.ERR_FILE_DOWNLOAD_INVALIDFOLDER)
                             ProgressInfo.ErrorCode = FileDownloadError.InvalidFolder;
-                        else if (le.ErrorCode == DratavoErrorCode.InvalidRestorePath)
+                        else if (le.ErrorCode == DratavoErrorCode.ERR_FILE_DOWNLOAD_INVALID_PATH)
                             ProgressInfo.ErrorCode = FileDownloadError.InvalidPath;
-                        else if (le.ErrorCode == DratavoErrorCode.MediaError)
+                        else if (le.ErrorCode == DratavoErrorCode.ERR_FILE_DOWNLOAD_MEDIAERROR)
                             ProgressInfo.ErrorCode = FileDownloadError.MediaError;
                         else if (le.Message.StartsWith("FileDownload_ServerFileInUse:"))
                             ProgressInfo.ErrorCode = FileDownloadError.ServerFileInUse;
@@ -214,12 +214,12 @@ namespace dratavo.app.connection
                         // for 4 attempts in all, and only while the connection still reports
                         // itself established. A retry runs only if CancelRestore is false again,
                         // but it was set true above.
-                        if (le.ErrorCode == DratavoErrorCode.BadServerResponse ||
-                            le.ErrorCode == DratavoErrorCode.Broken_Connection_Error)
+                        if (le.ErrorCode == DratavoErrorCode.ERR_STREAMCORRUPT ||
+                            le.ErrorCode == DratavoErrorCode.ERR_EXC_CONNECTION)
                         {
                             if (count++ < 3)
                             {
-                                if (Connection.GetConnectionState() == DratavoConnection.CONNECTION_ESTABLISHED)
+                                if (Connection.GetConnectionState() == DratavoConnectionState.Open)
                                     retry = true;
                             }
                         }

@@ -264,7 +264,7 @@ namespace dratavo.app.connection
             {
                 // Here the restriction check applies to the local destination, not to a server
                 // folder.
-                UIManager.DisplayErrorMessage(null,DratavoErrorCode.PermissionDenied, mDirProgInfo.DestDirectory );
+                UIManager.DisplayErrorMessage(null,DratavoErrorCode.ERR_EXC_PRIVILEGE, mDirProgInfo.DestDirectory );
             }
             else
             {

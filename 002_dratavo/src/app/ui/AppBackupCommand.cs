@@ -8,7 +8,6 @@ using dratavo.app.connection.manager;
 using dratavo.arch;
 using dratavo.arch.lang;
 using Dratavo.CDPClientCore;
-using dratavo.replay.prepare;
 using Dratavo.CDPClientCore.Application;
 using dratavo.app;
 
@@ -43,7 +42,7 @@ namespace dratavo.app.ui
             //
             // Gets current available backup items (byte[] ServerState)
             //
-            ObjectName[] eObjNames = e.GetBackupObjectNames(eInstance.ObName, new AuthenticationInfo(AuthenticationType.None, "", "", null), null, false);
+            ObjectName[] eObjNames = e.GetBackupObjectNames(eInstance.ObName, new AuthenticationInfo(AuthenticationType.AuthenticationNotRequired, "", "", null), null, false);
 
             restoreBackupObject(_agentName, aAppItem, eInstance.ObName, eObjNames[0]);
         }
@@ -103,7 +102,7 @@ namespace dratavo.app.ui
 								// both target and root, and the last argument marks this as a disk
 								// restore. Plain file backups use the directory restore dialog.
 								if (iBackup.UsesCDPArchive) {
-									AppRestoreFactory.restoreItem(aAppBackupItem, new AuthenticationInfo(AuthenticationType.None, "", "", null), aBackupRestoreInfo, aDestPath, aDestPath, true);
+									AppRestoreFactory.restoreItem(aAppBackupItem, new AuthenticationInfo(AuthenticationType.AuthenticationNotRequired, "", "", null), aBackupRestoreInfo, aDestPath, aDestPath, true);
 								} else {
                                     restoreFileBackup(aBackupRestoreInfo, aDestPath);
 								}
@@ -123,7 +122,7 @@ namespace dratavo.app.ui
                             // Need knowledge of where the backup data is because the file paths have been relativized.
                             //
 							String destPath = pickLocationDialog.SelectedPath;
-							AuthenticationInfo aAuthInfo = new AuthenticationInfo(AuthenticationType.None, "", "", null);
+							AuthenticationInfo aAuthInfo = new AuthenticationInfo(AuthenticationType.AuthenticationNotRequired, "", "", null);
 							// Restored file paths are relative to the backup root. The root is
 							// resolved here with empty credentials, and the disk-space check and
 							// the restore both need it.

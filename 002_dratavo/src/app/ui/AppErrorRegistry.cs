@@ -48,7 +48,7 @@ namespace dratavo.app.ui
 			}
 
 			// A code missing from the application table gives null, so the generic table is tried
-			// next; the same code can mean different things in each, for example InUseError.
+			// next; the same code can mean different things in each, for example ERR_RESTORE_OBJECT_INUSE.
 			if (error == "" || error == null) 
 			{
 				error = (string) mGenericReg[anErrorCode];
@@ -83,18 +83,18 @@ namespace dratavo.app.ui
 								+ "must be a db owner.";
 			// Hashtable.Add throws on a duplicate key, so each code may appear at most once per
 			// table.
-			mSQLReg.Add(DratavoErrorCode.DoesNotExistError, accessDenied);
+			mSQLReg.Add(DratavoErrorCode.ERR_RESTORE_OBJECT_NOTFOUND, accessDenied);
 
 			//Database in use
 			string inuse = "Either the administrator has restarted in single user mode or users are still " +
 							"accessing the target DB.  All users most be logged out for restore.";
-			mSQLReg.Add(DratavoErrorCode.InUseError, inuse);
-			mSQLReg.Add(DratavoErrorCode.SQL_FileFailure, inuse);
-			mSQLReg.Add(DratavoErrorCode.SQL_ScriptError, inuse);
+			mSQLReg.Add(DratavoErrorCode.ERR_RESTORE_OBJECT_INUSE, inuse);
+			mSQLReg.Add(DratavoErrorCode.ERR_BACKUP_RESTORE_FILE_OPEN_FAILED, inuse);
+			mSQLReg.Add(DratavoErrorCode.ERR_SQL_CMD_EXECUTE_FAILED, inuse);
 
 			//Incompatible version
 			string incompatibleVersion = "You are trying restore a database to an incompatible version. Restore failed.";
-			mSQLReg.Add(DratavoErrorCode.SQL_OSError, incompatibleVersion);
+			mSQLReg.Add(DratavoErrorCode.ERR_RESTORE_OBJECT_INCOMPATIBLE, incompatibleVersion);
 		}
 
 		private static void setupAD()
@@ -102,15 +102,15 @@ namespace dratavo.app.ui
 			mADReg = new Hashtable();
 			//Access is denied
 			string accessDenied = "Local Windows user account must be part of the administrator or backup operator group of the system.";
-			mADReg.Add(DratavoErrorCode.DoesNotExistError, accessDenied);
+			mADReg.Add(DratavoErrorCode.ERR_RESTORE_OBJECT_NOTFOUND, accessDenied);
 
 			//Database in use
 			string inuse = "System must be booted in Active Directory restore mode in order to restore.";
-			mADReg.Add(DratavoErrorCode.InUseError, inuse);
+			mADReg.Add(DratavoErrorCode.ERR_RESTORE_OBJECT_INUSE, inuse);
 
 			//Expired backup
 			string expired = "Backup is no longer valid.  Windows has expired this backup.";
-			mADReg.Add(DratavoErrorCode.AD_ExpiredBackup, expired);
+			mADReg.Add(DratavoErrorCode.ERR_RESTORE_OBJECT_EXPIRED, expired);
 		}
 
 		private static void setupExchange()
@@ -118,25 +118,25 @@ namespace dratavo.app.ui
 			mExchangeReg = new Hashtable();
 			//Access is denied
 			string accessDenied = "Windows user account must be part of the admin, backup or exchange domain group.";
-			mExchangeReg.Add(DratavoErrorCode.DoesNotExistError, accessDenied);
+			mExchangeReg.Add(DratavoErrorCode.ERR_RESTORE_OBJECT_NOTFOUND, accessDenied);
 
 			//Database in use
 			string inuse = "Exchange store must be dismounted for restore to work properly.";
-			mExchangeReg.Add(DratavoErrorCode.InUseError, inuse);
-			mExchangeReg.Add(DratavoErrorCode.SQL_FileFailure, inuse);
-			mExchangeReg.Add(DratavoErrorCode.Exchange_StreamingErrors, inuse);
+			mExchangeReg.Add(DratavoErrorCode.ERR_RESTORE_OBJECT_INUSE, inuse);
+			mExchangeReg.Add(DratavoErrorCode.ERR_BACKUP_RESTORE_FILE_OPEN_FAILED, inuse);
+			mExchangeReg.Add(DratavoErrorCode.ERR_TRANSFERABORTED, inuse);
 
 			//Storage group creation
 			string sgroup = "Please create a storage group to properly restore exchange data.";
-			mExchangeReg.Add(DratavoErrorCode.Exchange_SGNotCreated, sgroup);
+			mExchangeReg.Add(DratavoErrorCode.ERR_RESTORE_EXCHANGE_INSTANCE_NOT_EXIST, sgroup);
 
 			//MDB creation
 			string mdb = "Please create mail stores to properly restore";
-			mExchangeReg.Add(DratavoErrorCode.Exchange_MDBNotCreated, mdb);
+			mExchangeReg.Add(DratavoErrorCode.ERR_RESTORE_EXCHANGE_SELECT_DATABASE, mdb);
 
 			//MDB dismount
 			string mdbUMount = "Please umount the mailbox and public for restore.";
-			mExchangeReg.Add(DratavoErrorCode.Exchange_DSMountStoreServerMailboxPublic, mdbUMount);
+			mExchangeReg.Add(DratavoErrorCode.ERR_RESTORE_EXCHANGE_UNMOUNT_DATABASE, mdbUMount);
 
 		}
 
@@ -147,29 +147,29 @@ namespace dratavo.app.ui
 
 			//Corrupted file
 			string corrupt = "The temporary files have been modified during the restore.  Please restart the restore process";
-			mGenericReg.Add(DratavoErrorCode.InvalidFileContentError, corrupt);
-			mGenericReg.Add(DratavoErrorCode.InvalidHeaderError, corrupt);
-			mGenericReg.Add(DratavoErrorCode.InvalidIndexError, corrupt);
-			mGenericReg.Add(DratavoErrorCode.InvalidStreamError, corrupt);
+			mGenericReg.Add(DratavoErrorCode.ERR_RESTORE_CORRUPT_BACKUP_ARCHIVE, corrupt);
+			mGenericReg.Add(DratavoErrorCode.ERR_RESTORE_INVALID_BACKUP_ARCHIVE, corrupt);
+			mGenericReg.Add(DratavoErrorCode.ERR_RESTORE_INVALID_BACKUP_ARCHIVE_SEQUENCE, corrupt);
+			mGenericReg.Add(DratavoErrorCode.ERR_STREAMCORRUPT, corrupt);
 		
-			mGenericReg.Add(DratavoErrorCode.Exchange_StreamingErrors, "Disk space is full. Please allocate the appropriate restore disk space.");
+			mGenericReg.Add(DratavoErrorCode.ERR_TRANSFERABORTED, "Disk space is full. Please allocate the appropriate restore disk space.");
 
 			//Process stopped
 			string stopped = "The target application has been shutdown during the restore process. Restore failed to complete.";
-			mGenericReg.Add(DratavoErrorCode.AD_ExpiredBackup, stopped);
+			mGenericReg.Add(DratavoErrorCode.ERR_RESTORE_OBJECT_EXPIRED, stopped);
 
 			//File does not exist
 			string noFile = "The required temp files have been deleted during the restore process. Restore failed to complete.";
-			mGenericReg.Add(DratavoErrorCode.CouldNotFindFileError, noFile);
-			mGenericReg.Add(DratavoErrorCode.Exchange_MDBNotCreatedYet, noFile);
+			mGenericReg.Add(DratavoErrorCode.ERR_RESTORE_FILE_NOTFOUND, noFile);
+			mGenericReg.Add(DratavoErrorCode.ERR_RESTORE_RECOVERY_TARGET_MISSING, noFile);
 
 			//Service not running
 			string noService = "The application service you are trying to restore to is not currently running.";
-			mGenericReg.Add(DratavoErrorCode.InUseError, noService);
-			mGenericReg.Add(DratavoErrorCode.SQL_DTSError, noService);
+			mGenericReg.Add(DratavoErrorCode.ERR_RESTORE_OBJECT_INUSE, noService);
+			mGenericReg.Add(DratavoErrorCode.ERR_BACKUP_APP_NOT_ONLINE, noService);
 			
 			string inBackup = "Currently another restore is in progress. Try again later.";
-			mGenericReg.Add(DratavoErrorCode.SQL_ScriptError, inBackup);
+			mGenericReg.Add(DratavoErrorCode.ERR_SQL_CMD_EXECUTE_FAILED, inBackup);
 			
 		}
 

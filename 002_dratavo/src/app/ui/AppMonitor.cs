@@ -50,6 +50,8 @@ namespace dratavo.app.ui
 			POLICY_REMOVED 			= 21,
 			
 			NETWORKMESSAGE 			= 23,
+			LOGIN_REFRESH 			= 24,
+			DETAIL_PANE_REFRESH 	= 25,
 			
 			EXLPORER_ITEM_SELECTED	= 99, 
 			EXLPORER_ITEM_BROWSED	= 100,
@@ -327,7 +329,7 @@ namespace dratavo.app.ui
 
 		public void sendNotify(byte aMessage, object aHint)
 		{
-			dratavo.apps.enterprise.Controller.Root.notifyChildren(aMessage, aHint);
+			dratavo.app.ui.Controller.Root.notifyChildren(aMessage, aHint);
 		}
 
 		#region Connection event handlers
@@ -340,23 +342,23 @@ namespace dratavo.app.ui
 		{
 			switch (aMessage)
 			{
-				case (int)DratavoClientConnection.ConnectionEvent.Connected:
+				case DratavoConnectionManager.CONNECTED:
 					connected((DratavoClientConnection)aHint);
 					break;
 
-				case (int)DratavoClientConnection.ConnectionEvent.NotRegistered:
+				case DratavoConnectionManager.CONNECTED_NOT_REGISTERED:
 					notRegistered((DratavoClientConnection)aHint);
 					break;
 
-				case (int)DratavoClientConnection.ConnectionEvent.NotConnected:
+				case DratavoConnectionManager.CONNECTIONCLOSED:
 					disconnected();
 					break;
 				
-				case (int)DratavoClientConnection.ConnectionEvent.Disconnected:
+				case DratavoConnectionManager.DISCONNECTED:
 					disconnected();
 					break;
 
-				case (int)DratavoClientConnection.ConnectionEvent.NetworkMessage:
+				case DratavoConnectionManager.CONNECTION_ERROR:
 					networkMessage((NetworkServerStatus)aHint);
 					break;
 			}
@@ -377,15 +379,15 @@ namespace dratavo.app.ui
 
 			switch (aHint )
 			{
-				case NetworkServerStatus.DNSServerNotFound:
+				case NetworkServerStatus.NoServerAvailable:
 					errorMsg = serverTurnedOff;
 					break;
 
-				case NetworkServerStatus.ServerNotFound:
+				case NetworkServerStatus.HostDown:
 					errorMsg = serverTurnedOff;
 					break;
 
-				case NetworkServerStatus.Login:
+				case NetworkServerStatus.ServiceAuthenticationError:
 					// An empty user name means the key was rejected, otherwise the password was.
 					if (dratavo.app.connection.manager.DratavoConnectionManager.UserName.Length == 0)
 					{
@@ -396,41 +398,41 @@ namespace dratavo.app.ui
 						errorMsg = lang.GetString("T1604", "Incorrect password.");
 					}
 					break;
-				case NetworkServerStatus.RouterNotFound:
+				case NetworkServerStatus.NetworkDown:
 					errorMsg = networkDown;
 					break;
 
-				case NetworkServerStatus.IpAddressNotFound:
+				case NetworkServerStatus.HostUnreachable:
 					errorMsg = networkDown;
 					break;
 
-				case NetworkServerStatus.NotRegistered:
+				case NetworkServerStatus.ServerNotRegistered:
 					errorMsg = lang.GetString("T1605", "The CDP Appliance must be registered to operate. Please launch the Enterprise Manager to initiate the registration process.");
 					break;
 
-				case NetworkServerStatus.ServerBusy:
+				case NetworkServerStatus.ServiceBusy:
 					errorMsg = networkDown;
 					break;
                                                                       
-				case NetworkServerStatus.Unknown:
+				case NetworkServerStatus.ProgramError:
 					errorMsg = lang.GetString("T1606", "Failed to Connect. Check network connection and server status.");
 					break;
 
-				case NetworkServerStatus.PortNotReachable:
+				case NetworkServerStatus.ServiceDown:
 					errorMsg = serverTurnedOff;
 					break;
 
-                case NetworkServerStatus.NotCompatible:
+                case NetworkServerStatus.ClientOutOfDate:
                     errorMsg = lang.GetString("DoLocalize020", "Failed to Connect. Client tools appears to be old. Please update client tools.");
                     break;
 
                 // These three share one text key, so they show the same localized text whenever
                 // that key has a translation.
-                case NetworkServerStatus.OperationInProgress:
+                case NetworkServerStatus.ServerOutOfDate:
                     errorMsg = lang.GetString("DoLocalize020", "Failed to Connect. Please let the appliance patch before you connect again.");
                     break;
 
-                case NetworkServerStatus.InvalidLicenseKey:
+                case NetworkServerStatus.InvalidLicense:
                     errorMsg = lang.GetString("DoLocalize020", "Failed to Connect. CDP appliance license key is invalid.");
                     break;
 			}

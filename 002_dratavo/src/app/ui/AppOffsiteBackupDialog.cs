@@ -4,7 +4,6 @@ namespace dratavo.app.ui
 	using System.Drawing;
 	using System.ComponentModel;
 	using System.Windows.Forms;
-	using dratavo.app.command;
 	using dratavo.arch.explorer;
 
 	using Dratavo.CDPClientCore;

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Dratavo.CDPClientCore;
 using Dratavo.CDPClientCore.Application;
 using dratavo.app.connection;
-using dratavo.arch.utility;
 using dratavo.app.connection.manager;
 using dratavo.arch.ui;
 using dratavo.arch.explorer;
@@ -29,7 +28,7 @@ namespace dratavo.app.ui
 										   bool _extractOnly)
 		{
 	
-			DratavoErrorCode result = DratavoErrorCode.Success;
+			DratavoErrorCode result = DratavoErrorCode.ERR_NOERROR;
 			string applicationName = "";
 			try
 			{
@@ -52,7 +51,7 @@ namespace dratavo.app.ui
 				}
 
 
-				if (result != DratavoErrorCode.Success)
+				if (result != DratavoErrorCode.ERR_NOERROR)
 				{
 					// The application name picks which error table is searched before the generic
 					// one.
@@ -102,7 +101,7 @@ namespace dratavo.app.ui
 
 			}
 
-			return DratavoErrorCode.Success;
+			return DratavoErrorCode.ERR_NOERROR;
 		}
 
 		public static DratavoErrorCode restoreAD(ApplicationBackupItem aAppBackupItem,
@@ -120,7 +119,7 @@ namespace dratavo.app.ui
 			DratavoErrorCode errorCode = progressRestore(
 				backupApp,
 				"",
-				new AuthenticationInfo(AuthenticationType.Windows,"","",null),
+				new AuthenticationInfo(AuthenticationType.Trusted,"","",null),
 				"", 
 				true, 
 				aBackupRestoreInfo, 
@@ -149,7 +148,7 @@ namespace dratavo.app.ui
 			DratavoErrorCode errorCode = progressRestore(
 				backupApp,
 				"",
-				new AuthenticationInfo(AuthenticationType.Windows,"","",null),
+				new AuthenticationInfo(AuthenticationType.Trusted,"","",null),
 				"", 
 				true, 
 				aBackupRestoreInfo, 

@@ -293,7 +293,7 @@ namespace dratavo.app.ui
 			mUserNameTextBox.Text = mAuthInfo.UserName;
 			mPasswordTextBox.Text = mAuthInfo.Password;
 
-			if (mAuthInfo.Type == Dratavo.CDPClientCore.Application.AuthenticationType.TrustedConnection)
+			if (mAuthInfo.Type == Dratavo.CDPClientCore.Application.AuthenticationType.Trusted)
 			{
 				mTrustedConnectionCheckBox.Checked = true;
 			}
@@ -340,7 +340,7 @@ namespace dratavo.app.ui
 				if (aBackupInstance.Authentication == null)
 				{
 					aBackupInstance.Authentication = new Dratavo.CDPClientCore.Application.AuthenticationInfo();
-					aBackupInstance.Authentication.Type = Dratavo.CDPClientCore.Application.AuthenticationType.TrustedConnection;
+					aBackupInstance.Authentication.Type = Dratavo.CDPClientCore.Application.AuthenticationType.Trusted;
 					aBackupInstance.Authentication.UserName = "";
 					aBackupInstance.Authentication.Password = "";
 				}
@@ -352,7 +352,7 @@ namespace dratavo.app.ui
 				if (appData.Instances[0].Authentication == null)
 				{
 					appData.Instances[0].Authentication = new Dratavo.CDPClientCore.Application.AuthenticationInfo();
-					appData.Instances[0].Authentication.Type = Dratavo.CDPClientCore.Application.AuthenticationType.TrustedConnection;
+					appData.Instances[0].Authentication.Type = Dratavo.CDPClientCore.Application.AuthenticationType.Trusted;
 					appData.Instances[0].Authentication.UserName = "";
 					appData.Instances[0].Authentication.Password = "";
 				}
@@ -393,14 +393,14 @@ namespace dratavo.app.ui
 			// when the box is unchecked.
 			Dratavo.CDPClientCore.Application.AuthenticationInfo authInfo
 				= new Dratavo.CDPClientCore.Application.AuthenticationInfo(
-				Dratavo.CDPClientCore.Application.AuthenticationType.TrustedConnection, "", "",
+				Dratavo.CDPClientCore.Application.AuthenticationType.Trusted, "", "",
 				(byte[])null);
 			Dratavo.CDPClientCore.Application.BackupInstance backupInstance = this.mConfiguredInstance;
 
 			if (!mTrustedConnectionCheckBox.Checked)
 			{
 				authInfo = new Dratavo.CDPClientCore.Application.AuthenticationInfo(
-					Dratavo.CDPClientCore.Application.AuthenticationType.SqlUserAccount,
+					Dratavo.CDPClientCore.Application.AuthenticationType.UserNamePassword,
 					mUserNameTextBox.Text, mPasswordTextBox.Text,
 					(byte[])null);
 			}
@@ -435,16 +435,16 @@ namespace dratavo.app.ui
 
 			if (mTrustedConnectionCheckBox.Checked)
 			{
-				mAuthInfo.Type = Dratavo.CDPClientCore.Application.AuthenticationType.TrustedConnection;
+				mAuthInfo.Type = Dratavo.CDPClientCore.Application.AuthenticationType.Trusted;
 			}
 			else
 			{
-				mAuthInfo.Type = Dratavo.CDPClientCore.Application.AuthenticationType.SqlUserAccount;
+				mAuthInfo.Type = Dratavo.CDPClientCore.Application.AuthenticationType.UserNamePassword;
 			}
 
 			// A name that is empty or only spaces is rejected only for a named account. A blank
 			// password is accepted.
-			if (mAuthInfo.Type == Dratavo.CDPClientCore.Application.AuthenticationType.SqlUserAccount && mAuthInfo.UserName == string.Empty)
+			if (mAuthInfo.Type == Dratavo.CDPClientCore.Application.AuthenticationType.UserNamePassword && mAuthInfo.UserName == string.Empty)
 			{
 				dratavo.arch.lang.CDPLang cdpLang = dratavo.arch.lang.CDPLang.GetCDPLang();
 				string msg = cdpLang.GetString( "T1570", "If 'Use Trusted Connection' is not selected, User Name is required." );

@@ -4,10 +4,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using dratavo.app.connection.manager;
 using dratavo.arch.lang;
-using Dratavo.CDPClientCore.Logging;
 using Dratavo.CDPClientCore.Application;
-using Dratavo.CDPClientCore.Backup;
-using Dratavo.CDPClientCore.Restore;
 
 namespace dratavo.app.ui {
   /// <summary>

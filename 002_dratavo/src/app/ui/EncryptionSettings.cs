@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using dratavo.arch.lang;
 using dratavo.apps.enterprise.reporting;
-using dratavo.app.policy;
 
 namespace dratavo.app.ui
 {
@@ -196,11 +195,11 @@ namespace dratavo.app.ui
         {
             try
             {
-                Dratavo.app.connection.DratavoClientConnection conn = Dratavo.app.connection.manager.DratavoConnectionManager.GetConnection();
+                dratavo.app.connection.DratavoClientConnection conn = dratavo.app.connection.manager.DratavoConnectionManager.GetConnection();
                 string encyptionKey = conn.GetEncryptionKey();
                 // The connection is closed before the key is tested, but if GetEncryptionKey
                 // throws, the catch below logs the error and CloseConnection is not reached.
-                Dratavo.app.connection.manager.DratavoConnectionManager.CloseConnection(conn);
+                dratavo.app.connection.manager.DratavoConnectionManager.CloseConnection(conn);
 
                 if ( encyptionKey.Length > 0 )
                 {
@@ -232,12 +231,12 @@ namespace dratavo.app.ui
             {
                 try
                 {
-                    Dratavo.app.connection.DratavoClientConnection conn = Dratavo.app.connection.manager.DratavoConnectionManager.GetConnection();
+                    dratavo.app.connection.DratavoClientConnection conn = dratavo.app.connection.manager.DratavoConnectionManager.GetConnection();
                     string encyptionKey = conn.GenerateEncryptionKey();
                     // The key is saved on the connection before the UI changes, so a failure here
                     // leaves the dialog still showing the enable state.
-                    conn.SetEncryptionKey(Dratavo.app.connection.CryptoAction.Custom,encyptionKey);
-                    Dratavo.app.connection.manager.DratavoConnectionManager.CloseConnection(conn);
+                    conn.SetEncryptionKey(dratavo.app.connection.CryptoAction.Custom,encyptionKey);
+                    dratavo.app.connection.manager.DratavoConnectionManager.CloseConnection(conn);
                     
                     mKeyEdit.Text = encyptionKey;
                     mEncryptionButton.Text = this.ENCRYPTION_LABEL;

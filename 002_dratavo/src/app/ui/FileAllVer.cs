@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 
-using dratavo.app.connection.lmrengine;
 using dratavo.app.connection;
 using Dratavo.CDPClientCore;
 

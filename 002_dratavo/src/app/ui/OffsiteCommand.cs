@@ -2,11 +2,9 @@ namespace dratavo.app.ui
 {
 	using System.Collections;
 	using System.Windows.Forms;
-	using dratavo.app.command;
 	using dratavo.app.connection;
 	using dratavo.app.connection.manager;
 	using dratavo.arch.explorer;
-	using dratavo.arch.explorer.utility;
 	using Dratavo.CDPClientCore;
 
 	public class OffsiteCommand

@@ -4,7 +4,6 @@ using dratavo.arch;
 using dratavo.app;
 using dratavo.app.connection.manager;
 using dratavo.app.connection;
-using dratavo.ui.resource;
 using Dratavo.CDPClientCore;
 
 namespace dratavo.app.ui

@@ -4,9 +4,6 @@ using System.Drawing;
 using dratavo.app.connection;
 using dratavo.app.connection.manager;
 using dratavo.arch.lang;
-using dratavo.arch.util;
-using dratavo.app.client;
-using dratavo.arch.prop;
 using dratavo.app.ui;
 using dratavo.arch;
 

@@ -1,15 +1,10 @@
 using System;
 using System.Windows.Forms;
-using dratavo.app.client;
-using dratavo.app.connection.command;
 using dratavo.app.connection.manager;
-using dratavo.app.ui.lang;
 using dratavo.arch;
 using dratavo.arch.explorer;
-using dratavo.arch.util;
 using dratavo.arch.lang;
 using System.IO;
-using dratavo.app.secconn;
 using Dratavo.CDPClientCore;
 
 namespace dratavo.app.ui

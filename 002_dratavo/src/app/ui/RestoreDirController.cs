@@ -9,7 +9,6 @@ using dratavo.app.connection.manager;
 
 using Dratavo.CDPClientCore;
 using Dratavo.CDPClientCore.Application;
-using Dratavo.CDPClientCore.Drive;
 
 namespace dratavo.app.ui
 {

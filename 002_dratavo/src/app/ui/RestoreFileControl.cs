@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using dratavo.arch.lang;
-using dratavo.arch.dao;
 
 using Dratavo.CDPClientCore;
 

@@ -8,7 +8,6 @@ using dratavo.arch;
 using dratavo.arch.lang;
 
 using Dratavo.CDPClientCore;
-using Dratavo.CDPClientCore.Drive;
 
 namespace dratavo.app.ui
 {

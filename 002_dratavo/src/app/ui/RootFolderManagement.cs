@@ -419,7 +419,7 @@ namespace dratavo.app.ui
 				if (newBackupItem == null)
 				{
 					newBackupItem = new BackupItem();
-					newBackupItem.BackupType = BackupType.BACKUP_FOLDER;
+					newBackupItem.BackupType = BackupType.FolderTree;
 					newBackupItem.FolderPathName = newFolderPathName;
 					mRootFolderLookup.Add(newBackupItem);
 				}

@@ -858,9 +858,9 @@ namespace dratavo.app.ui
 					retVal |= Dratavo.CDPClientCore.Application.DataBackupType.Full;
 					mFullBackupPanel.Visible  = true;
 				} 
-				else if (backupList[i].BackupType == Dratavo.CDPClientCore.Application.DataBackupType.Incremental)
+				else if (backupList[i].BackupType == Dratavo.CDPClientCore.Application.DataBackupType.Differential)
 				{
-					retVal |= Dratavo.CDPClientCore.Application.DataBackupType.Incremental;
+					retVal |= Dratavo.CDPClientCore.Application.DataBackupType.Differential;
 					mIncrementalPanel.Visible = true;
 				} 
 				else if (backupList[i].BackupType == Dratavo.CDPClientCore.Application.DataBackupType.Log)

@@ -268,8 +268,8 @@ namespace dratavo.app.ui
 				BackupInstance backupInstance = new BackupInstance();
 
 				backupInstance.ObName = theSelectedInstances[theIdx].ObName;
-				backupInstance.Authentication = new AuthenticationInfo(AuthenticationType.ACNONE,"","",null);
-				backupInstance.BackupType = DataBackupType.CUSTOM;
+				backupInstance.Authentication = new AuthenticationInfo(AuthenticationType.AuthenticationNotRequired,"","",null);
+				backupInstance.BackupType = DataBackupType.None;
 				backupInstance.Schedule = getDefaultScheduleInterval();
 				backupInstance.IsAllObjects = false;
 				allInstanceList.Add(backupInstance);

@@ -91,11 +91,11 @@ namespace dratavo.app.ui
        // credentials and overwrite settings.
        if (ExtractOnly == true)
        {
-           mErrorCode = App.ExtractCDPArchive(RestoreSet, BackupArchivePath, RestoreDataPath, new RestoreBackupObjectProgress(onRestoreProgress), DeleteArchiveFiles);
+           mErrorCode = App.ExtractCDPArchive(RestoreSet, BackupArchivePath, RestoreDataPath, new Dratavo.CDPClientCore.Application.RestoreBackupObjectProgress(onRestoreProgress), DeleteArchiveFiles);
        }
        else
        {
-           mErrorCode = App.Restore(InstanceID, AuthInfo, ObjectID, OverrideIfExist, RestoreSet, BackupArchivePath, RestoreDataPath, new RestoreBackupObjectProgress(onRestoreProgress), DeleteArchiveFiles);
+           mErrorCode = App.Restore(InstanceID, AuthInfo, ObjectID, OverrideIfExist, RestoreSet, BackupArchivePath, RestoreDataPath, new Dratavo.CDPClientCore.Application.RestoreBackupObjectProgress(onRestoreProgress), DeleteArchiveFiles);
        }
 
        mCompleteState = true;
@@ -106,11 +106,11 @@ namespace dratavo.app.ui
     // error becomes the general restore error.
     if (ex.Errors.Count >= 1 && ex.Errors[0].Number == 3101)
     {
-     mErrorCode = DratavoErrorCode.SERVER_RESTORE_DB_DIR_ACCESS_ERROR;
+     mErrorCode = DratavoErrorCode.ERR_ACCESS_FAILED;
     }
     else
     {
-     mErrorCode = DratavoErrorCode.SERVER_RESTORE_GENERAL_ERROR;
+     mErrorCode = DratavoErrorCode.ERR_RESTORE_RECOVERY_FAILED;
     }
     AppMonitor.getInstance().logException(ex);
    }
@@ -121,7 +121,7 @@ namespace dratavo.app.ui
    }
    catch (Exception ex)
    {
-    mErrorCode = DratavoErrorCode.SERVER_RESTORE_GENERAL_ERROR;
+    mErrorCode = DratavoErrorCode.ERR_RESTORE_RECOVERY_FAILED;
     AppMonitor.getInstance().logException(ex);
    }
 

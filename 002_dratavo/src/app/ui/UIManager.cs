@@ -84,34 +84,34 @@ namespace dratavo.app.ui
 		}
 
         /// <summary>
-        /// Returns an empty string for noError; codes not listed below fall to the generic
+        /// Returns an empty string for ERR_NOERROR; codes not listed below fall to the generic
         /// unknown-error text. _sz fills the folder name only in the privilege message.
         /// </summary>
         public static string GetErrorMessage(DratavoErrorCode _errorCode, string _sz)
         {
             switch (_errorCode)
             {
-                case DratavoErrorCode.noError:
+                case DratavoErrorCode.ERR_NOERROR:
                     break;
 
-                case DratavoErrorCode.listeningSocketLinkDown:
+                case DratavoErrorCode.ERR_EXC_NETWORK:
                     return CDPLang.GetCDPLang().GetString("T1601", "Your network appears to be down. Please verify network connectivity.");
 
-                case DratavoErrorCode.networkUnreachable:
-                case DratavoErrorCode.networkDisconnected:
+                case DratavoErrorCode.ERR_CONNECTION_OUTBOUND_FAILED:
+                case DratavoErrorCode.ERR_EXC_CONNECTION:
                     return CDPLang.GetCDPLang().GetString("T1569", "Connection failed.");
 
-                case DratavoErrorCode.dratavoInvalidFolderPrivilege:
+                case DratavoErrorCode.ERR_EXC_PRIVILEGE:
                     return String.Format(CDPLang.GetCDPLang().GetString("T1688", @"You do not have permission to access folder '{0}'."), _sz);
 
                 //
                 // The following error codes generate a general error messages.
                 //
-                case DratavoErrorCode.unknownPacket:
-                case DratavoErrorCode.invalidData:
-                case DratavoErrorCode.tooManyOpenSockets:
-                case DratavoErrorCode.sendSynProbeFailed:
-                case DratavoErrorCode.socketReadError:
+                case DratavoErrorCode.ERR_STREAMCORRUPT:
+                case DratavoErrorCode.ERR_EXC_DATA:
+                case DratavoErrorCode.ERR_SYSTEM_BUSY:
+                case DratavoErrorCode.ERR_EXC_TIMEOUT:
+                case DratavoErrorCode.ERR_EXC_IO:
                 default:
                     return CDPLang.GetCDPLang().GetString("T1685", "An unknown error occurred.");
 
@@ -121,12 +121,12 @@ namespace dratavo.app.ui
         }
 
         /// <summary>
-        /// Shows nothing for noError, so callers may pass any result code without checking it
+        /// Shows nothing for ERR_NOERROR, so callers may pass any result code without checking it
         /// first.
         /// </summary>
         public static void DisplayErrorMessage(Form _form, DratavoErrorCode _errorCode, string _sz)
         {
-            if (_errorCode != DratavoErrorCode.noError)
+            if (_errorCode != DratavoErrorCode.ERR_NOERROR)
             {
                 MessageBox.Show(_form, GetErrorMessage(_errorCode, _sz), Application.CompanyName, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }

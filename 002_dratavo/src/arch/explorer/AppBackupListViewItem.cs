@@ -1,28 +1,11 @@
 using System.Windows.Forms;
-using dratavo.arch.io;
 using dratavo.arch.ui;
-using dratavo.arch.msg;
 using dratavo.arch.lang;
 using dratavo.arch.explorer;
 using dratavo.client.common;
 using dratavo.app.connection.manager;
 using Dratavo.CDPClientCore;
-using dratavo.client.ui;
 
-using Dratavo.Logging;
-using Dratavo.ClientUI.Properties;
-using Dratavo.CDPClientCore.Msg.Auth;
-using Dratavo.CDPClientCore.Msg.Global;
-using Dratavo.CDPClientCore.Msg.Server;
-using Dratavo.CDPClientCore.Msg.Core;
-using Dratavo.CDPClientCore.Msg.Client;
-using Dratavo.CDPClientCore.Msg.Admin;
-using Dratavo.CDPClientCore.Msg.Api;
-using Dratavo.CDPClientCore.Msg.Api.Dsm;
-using Dratavo.CDPClientCore.Crypt;
-using Dratavo.CDPClientCore.Members;
-using Dratavo.CDPClientCore.Device;
-using Dratavo.CDPClientCore.LanAdmin;
 using Dratavo.CDPClientCore.Application;
 namespace dratavo.arch.explorer
 {

@@ -3,22 +3,15 @@ using System.Text;
 using System.Drawing;
 using System.IO;
 
-using Dratavo.Logging;
-using Dratavo.ClientUI.Properties;
 
 using Dratavo.CDPClientCore;
-using Dratavo.CDPClientCore.Msg.Auth;
-using Dratavo.CDPClientCore.Msg.Server;
 
-using dratavo.arch.io;
 using dratavo.arch.ui;
-using dratavo.arch.msg;
 using dratavo.arch.lang;
 using dratavo.arch.explorer;
 using dratavo.client.common;
 using dratavo.app.connection.manager;
 using dratavo.app.ui;
-using dratavo.client.ui;
 
 namespace dratavo.arch.explorer
 {

@@ -4,18 +4,13 @@ using System.Text;
 using System.Drawing;
 using System.IO;
 
-using dratavo.arch.io;
 using dratavo.arch.ui;
-using dratavo.arch.msg;
 using dratavo.arch.lang;
 using dratavo.arch.explorer;
 using dratavo.client.common;
 using dratavo.app.connection.manager;
 using dratavo.app.ui;
-using dratavo.client.ui;
 
-using Dratavo.Logging;
-using Dratavo.ClientUI.Properties;
 using Dratavo.CDPClientCore;
 
 namespace dratavo.arch.explorer

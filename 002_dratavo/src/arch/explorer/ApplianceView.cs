@@ -1,11 +1,7 @@
 using dratavo.arch.ui;
-using dratavo.arch.HyperText;
 using dratavo.arch.lang;
-using dratavo.arch.column;
 using dratavo.app.connection.manager;
-using dratavo.app.connection.exceptions;
 using System.Windows.Forms;
-using dratavo.arch.module;
 using dratavo.app.ui;
 using System.Drawing;
 namespace dratavo.arch.explorer

@@ -60,13 +60,13 @@ namespace dratavo.arch.explorer
 		{
 			switch(aMessage)
 			{					
-				case AppMonitor.FOLDER_SHARE_ADDED:
+				case AppMonitor.SHARES_CHANGED:
 					return true;
 
-				case AppMonitor.CONTACT_REMOVED:
+				case AppMonitor.ADDRESS_REMOVED:
 					return true;
 
-				case AppMonitor.CONTACT_EDITED:
+				case AppMonitor.ADDRESS_EDITED:
 					return true;
 			}
 
@@ -79,10 +79,10 @@ namespace dratavo.arch.explorer
 		/// </summary>
 		public override bool exists(byte aMessage, object aHint)
 		{
-			if(AppMonitor.CONTACT_REMOVED == aMessage)
+			if(AppMonitor.ADDRESS_REMOVED == aMessage)
 				return false;
 
-			if(AppMonitor.CONTACT_EDITED == aMessage)
+			if(AppMonitor.ADDRESS_EDITED == aMessage)
 				return false;
 
 			return true;

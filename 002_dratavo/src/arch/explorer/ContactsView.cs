@@ -53,13 +53,13 @@ namespace dratavo.arch.explorer
 		{
 			switch(aMessage)
 			{
-				case AppMonitor.CONTACT_ADDED:
+				case AppMonitor.ADDRESS_ADDED:
 					return true;
 
-				case AppMonitor.CONTACT_EDITED:
+				case AppMonitor.ADDRESS_EDITED:
 					return true;
 
-				case AppMonitor.CONTACT_REMOVED:
+				case AppMonitor.ADDRESS_REMOVED:
 					return true;
 			}
 

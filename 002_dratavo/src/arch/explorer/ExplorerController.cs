@@ -19,7 +19,7 @@ namespace dratavo.arch.explorer
 		public static readonly string PATH_LABEL	    = "mPathLabel";
 		public static readonly string PATH_PICTURE		= "mPathPicture";
 
-		public ExplorerController() : base(new ExplorerSelectControl())
+		public ExplorerController() : base(new dratavo.client.GeneralExplorerControl())
 		{
 			init();
 		}

@@ -3,14 +3,13 @@ using System.Windows.Forms;
 using System.Text;
 using System.Drawing;
 using System.IO;
+using Dratavo.CDPClientCore;
 
 
 
 using dratavo.app.connection.manager;
 using dratavo.app.ui;
 
-using dratavo.arch.msg;
-using dratavo.arch.io;
 using dratavo.arch.lang;
 using dratavo.arch.ui;
 using dratavo.client.common;

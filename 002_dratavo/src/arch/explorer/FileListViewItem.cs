@@ -79,7 +79,7 @@ namespace dratavo.arch.explorer
 			ForeColor = Color.Black;
 
 			// On non-admin clients any file with a sync status other than none is greyed.
-			if(!AppMonitor.getInstance().isAdminClient() && aFileInfo.SynchStatus != BackupFile.FILE_STATUS_NONE)
+			if(!AppMonitor.getInstance().isAdminClient() && aFileInfo.SynchStatus != SynchStatus.TRUE)
 				ForeColor = Color.Gray;
 		}
 

@@ -128,7 +128,7 @@ namespace dratavo.arch.explorer
 			FolderBackupCommand.removeDeletedFile( getPath() );
 			
 			// After removal the views refresh the backup roots for the file's directory.
-			AppMonitor.getInstance().notifyViews(AppMonitor.REFRESH_BACKUP_ROOTS, Dratavo.CDPClientCore.DratavoConnection.GetDirectoryName( getPath() ));
+			AppMonitor.getInstance().notifyViews(AppMonitor.ROOT_DIR_CHANGE, Dratavo.CDPClientCore.DratavoConnection.GetDirectoryName( getPath() ));
 		}
 		
 		void removeVersionClick(object sender, System.EventArgs e)

@@ -7,7 +7,6 @@ using Dratavo.CDPClientCore;
 
 using dratavo.arch.ui;
 using dratavo.app;
-using dratavo.io;
 using dratavo.app.ui;
 using dratavo.arch;
 

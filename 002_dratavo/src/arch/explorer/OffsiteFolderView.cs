@@ -6,7 +6,6 @@ using Dratavo.CDPClientCore;
 
 using dratavo.arch.ui;
 using dratavo.app.ui;
-using dratavo.io;
 using dratavo.arch.lang;
 
 namespace dratavo.arch.explorer

@@ -3,7 +3,6 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 
-using dratavo.io;
 using dratavo.app;
 using dratavo.app.connection;
 using dratavo.app.connection.manager;

@@ -1,13 +1,9 @@
 using System;
 using System.Windows.Forms;
-using dratavo.agentlib.file;
-using dratavo.agentlib.os;
 using dratavo.app.ui;
 using dratavo.arch.explorer;
 using dratavo.arch.lang;
-using dratavo.mslasso.cdp.ui.client;
 using Dratavo.CDPClientCore;
-using dratavo.agentlib.util;
 
 namespace dratavo.arch.explorer
 {

@@ -2,30 +2,14 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 using Dratavo.CDPClientCore;
-using Dratavo.CDPClientCore.Msg.Auth;
-using Dratavo.CDPClientCore.Msg.Global;
-using Dratavo.CDPClientCore.Msg.Server;
-using Dratavo.CDPClientCore.Msg.Core;
-using Dratavo.CDPClientCore.Msg.Client;
-using Dratavo.CDPClientCore.Msg.Admin;
-using Dratavo.CDPClientCore.Msg.Api;
-using Dratavo.CDPClientCore.Msg.Api.Dsm;
-using Dratavo.CDPClientCore.Crypt;
-using Dratavo.CDPClientCore.Members;
-using Dratavo.CDPClientCore.Device;
-using Dratavo.CDPClientCore.LanAdmin;
 using Dratavo.CDPClientCore.Application;
-using dratavo.arch.io;
 using dratavo.arch.ui;
-using dratavo.arch.msg;
 using dratavo.arch.lang;
 using dratavo.arch.explorer;
 using dratavo.client.common;
 using System.Collections;
 using dratavo.app.connection.manager;
-using dratavo.client.ui;
 using dratavo.app.ui;
-using Dratavo.ClientUI.Properties;
 
 namespace dratavo.arch.explorer
 {
@@ -210,8 +194,8 @@ namespace dratavo.arch.explorer
 			else
 			{
 				// Reached also when iBackupApp is null, and then this dereference throws.
-				if(!(iBackupApp.SupportedAuthenticationType == AuthenticationType.UAC || 
-					iBackupApp.SupportedAuthenticationType == AuthenticationType.AUTODETECT)) //needs authentication
+				if(!(iBackupApp.SupportedAuthenticationType == AuthenticationType.Trusted || 
+					iBackupApp.SupportedAuthenticationType == AuthenticationType.AuthenticationNotRequired)) //needs authentication
 				{
 					mViewer.addCommand(DratavoIcons.Items.BackupOffsite, "Config Authentication", new EventHandler(configAuthClick), true);
 				}
@@ -399,7 +383,7 @@ namespace dratavo.arch.explorer
 				IBackupServerApplication iBackupApp = (IBackupServerApplication)mAppBackupItem.BackupApplication;
 				// Reads iBackupApp before the null check on the next test, so a null application
 				// throws here.
-				if(iBackupApp.SupportedAuthenticationType != AuthenticationType.UAC && iBackupApp.SupportedAuthenticationType != AuthenticationType.AUTODETECT)
+				if(iBackupApp.SupportedAuthenticationType != AuthenticationType.Trusted && iBackupApp.SupportedAuthenticationType != AuthenticationType.AuthenticationNotRequired)
 				{
 					mViewer.addCommand(DratavoIcons.Items.BackupOffsite, "Configure Authentication", new EventHandler(configAuthClick), true);
 				}

@@ -5,7 +5,6 @@ using Dratavo.CDPClientCore;
 
 using dratavo.arch.ui;
 
-using dratavo.io;
 using dratavo.app.ui;
 using dratavo.arch.lang;
 

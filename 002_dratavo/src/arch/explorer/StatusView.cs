@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using Dratavo.CDPClientCore;
 
-using dratavo.io;
 using dratavo.app;
 using dratavo.app.connection;
 using dratavo.app.connection.manager;

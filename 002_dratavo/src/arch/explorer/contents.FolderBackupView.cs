@@ -83,7 +83,7 @@ namespace dratavo.arch.explorer
 		{					
 			switch(aMessage){
 				case AppMonitor.LOGIN_REFRESH				:return true;
-				case AppMonitor.APP_BACKUP_REFRESH:return true;
+				case AppMonitor.APPLICATIONS_CHANGED:return true;
 			}
 			
 			return false;

@@ -6,7 +6,6 @@ using dratavo.arch.lang;
 using dratavo.arch.ui;
 using dratavo.app.ui;
 using System.Data;
-using dratavo.app.ui.datatools;
 using dratavo.app.connection;
 using dratavo.app.connection.manager;
 using Dratavo.CDPClientCore;
@@ -84,7 +83,7 @@ namespace dratavo.arch.explorer
 		public override bool exists(byte aMessage, object aHint )
 		{
 			// Only a view-removed message reports this folder as gone.
-			if ( AppMonitor.VIEW_REMOVED_REFRESH == aMessage )
+			if ( AppMonitor.ROOT_DIR_REMOVED == aMessage )
 				return false;
 			return true;
 		}
@@ -153,9 +152,9 @@ namespace dratavo.arch.explorer
 			switch(aMessage){
 				// A directory change refreshes this view only if checkDirectoryRefresh ties the
 				// changed path to this folder.
-				case AppMonitor.DIR_CHANGED_REFRESH            :return checkDirectoryRefresh(getPath(), (string)aHint );
-				case AppMonitor.VIEW_REMOVED_REFRESH           :return true;
-				case AppMonitor.APP_BACKUP_REFRESH             :return true;
+				case AppMonitor.DIR_CHANGE            :return checkDirectoryRefresh(getPath(), (string)aHint );
+				case AppMonitor.ROOT_DIR_REMOVED           :return true;
+				case AppMonitor.APPLICATIONS_CHANGED             :return true;
 			}
 			
 			return false;
@@ -272,7 +271,7 @@ namespace dratavo.arch.explorer
 			// is sent by hand.
 			FolderBackupCommand.removeDeletedFiles( getPath() );		
 			//this explicitly refreshes just because the remove does not change last modified on the folder
-			AppMonitor.getInstance().notifyViews(AppMonitor.DIR_CHANGED_REFRESH, getPath());		
+			AppMonitor.getInstance().notifyViews(AppMonitor.DIR_CHANGE, getPath());		
 		}											
 			
 		/// <summary>

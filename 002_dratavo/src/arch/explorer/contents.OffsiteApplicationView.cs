@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Collections;
 using System.Windows.Forms;
 using dratavo.app.ui;
-using dratavo.app.ui.restore;
 using dratavo.arch.ui;
 using dratavo.arch.lang;
 using dratavo.app.connection;
@@ -72,7 +71,7 @@ namespace dratavo.arch.explorer
 		public override bool update(byte aMessage, object aHint)
 		{					
 			switch(aMessage){
-				case AppMonitor.CLIENT_REFRESH				:return true;
+				case AppMonitor.DRATAVO_CLIENT_CHANGE				:return true;
 			}
 			
 			return false;

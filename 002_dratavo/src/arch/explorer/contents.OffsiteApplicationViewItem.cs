@@ -1,5 +1,4 @@
 using dratavo.app.connection;
-using dratavo.app.ui.simpletools;
 using dratavo.arch.ui;
 using dratavo.arch.lang;
 using dratavo.app.ui;

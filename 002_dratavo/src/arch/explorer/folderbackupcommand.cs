@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.IO;
 using System.Security.Principal;
-using AxSHDocVw;
 using Dratavo.CDPClientCore;
 using dratavo.arch.lang;
 using dratavo.app.ui;

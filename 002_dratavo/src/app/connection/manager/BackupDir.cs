@@ -22,7 +22,7 @@ namespace dratavo.app.connection.manager
         // ====================================================================================
 
         public BackupDir()
-            : this("", SynchStatus.Ok, true, false, false, "")
+            : this("", SynchStatus.TRUE, true, false, false, "")
         {
         }
 

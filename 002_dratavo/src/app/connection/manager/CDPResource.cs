@@ -13,6 +13,7 @@ namespace dratavo.app.connection.manager
 		Offsite,
 		LocalShare,
 		PublicShare,
-		Contacts
+		Contacts,
+		Canceled_With_Refresh
 	}
 }

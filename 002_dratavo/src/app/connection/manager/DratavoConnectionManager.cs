@@ -187,7 +187,7 @@ namespace dratavo.app.connection.manager
             // A dropped connection is reopened here with a fresh object. The stored Connection
             // field is not replaced, so later calls check the stale state again.
             DratavoConnectionState state = Connection.GetConnectionState();
-            if (state == DratavoConnection.CONNECTION_ESTABLISHED)
+            if (state == DratavoConnectionState.Open)
             {
                 return Connection;
             }
@@ -322,12 +322,12 @@ namespace dratavo.app.connection.manager
                                     // Reached when the connection went to the requested address
                                     // but the server identifies as neither the expected ServerId
                                     // nor that address. The connection is dropped and reported as
-                                    // HostNotFound.
+                                    // HostUnreachable.
                                     Connection.CloseConnection();
                                     Connection = null;
                                     DratavoClientConnection.ResetBackupServer();
                                     s_ConnectionErrorSent = true;
-                                    onConnection(CONNECTION_ERROR, NetworkServerStatus.HostNotFound);
+                                    onConnection(CONNECTION_ERROR, NetworkServerStatus.HostUnreachable);
                                 }
                                 else if (Connection != null)
                                 {
@@ -361,7 +361,7 @@ namespace dratavo.app.connection.manager
                                         Connection.CloseConnection();
                                         Connection = null;
                                         s_ConnectionErrorSent = true;
-                                        onConnection(CONNECTION_ERROR, NetworkServerStatus.Authentication);
+                                        onConnection(CONNECTION_ERROR, NetworkServerStatus.ServerNotRegistered);
                                     }
                                 }
                                 else if (!s_ConnectionErrorSent)
@@ -379,7 +379,7 @@ namespace dratavo.app.connection.manager
                             {
                                 s_ConnectionErrorSent = true;
                                 onConnection(DratavoConnectionManager.DISCONNECTED, null);
-                                onConnection(CONNECTION_ERROR, NetworkServerStatus.HostNotFound);
+                                onConnection(CONNECTION_ERROR, NetworkServerStatus.HostUnreachable);
                             }
                             Connection.CloseConnection();
                             Connection = null;

@@ -8,10 +8,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 
 using dratavo.arch.lang;
-using dratavo.core.net;
-using dratavo.core.net.protocol;
-using dratavo.core.net.protocol.command;
-using dratavo.core.net.protocol.response;
 using dratavo.app.ui;
 
 namespace dratavo.apps.enterprise.appbackup

@@ -2,10 +2,8 @@ using System;
 using System.Windows.Forms;
 
 using dratavo.arch.lang;
-using dratavo.arch.util;
 
 using dratavo.app.connection;
-using dratavo.app.dataset;
 using dratavo.app.ui;
 
 using dratavo.app.connection.manager;

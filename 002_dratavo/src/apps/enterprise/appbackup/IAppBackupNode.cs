@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using System.Collections;
 
 using dratavo.arch.lang;
-using dratavo.arch.DataAccess;
 
 namespace dratavo.apps.enterprise.appbackup
 {

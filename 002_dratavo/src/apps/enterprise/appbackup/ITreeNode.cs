@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 
 using dratavo.arch.lang;
-using dratavo.arch.DataAccess;
 
 namespace dratavo.apps.enterprise.appbackup
 {

@@ -106,7 +106,7 @@ namespace dratavo.apps.enterprise.appbackup
 		{
 			get 
 			{
-				return (int)AppBackupImageIndex.AppInstance;
+				return (int)AppBackupImageIndex.InstanceNode;
 			}
 		} //ImageIndex
 
@@ -114,7 +114,7 @@ namespace dratavo.apps.enterprise.appbackup
 		{
 			get 
 			{
-				return (int)AppBackupImageIndex.AppInstance;
+				return (int)AppBackupImageIndex.InstanceNode;
 			}
 		} //SelectedImageIndex;							
 

@@ -170,7 +170,7 @@ namespace dratavo.apps.enterprise.appbackup
 		{
 			get
 			{
-				return (int) AppBackupImageIndex.ServerApplicationsObject;
+				return (int) AppBackupImageIndex.ObjectNode;
 			}
 		}
 
@@ -178,7 +178,7 @@ namespace dratavo.apps.enterprise.appbackup
 		{
 			get
 			{
-				return (int) AppBackupImageIndex.ServerApplicationsObject;
+				return (int) AppBackupImageIndex.ObjectNode;
 			}
 		}
 

@@ -106,12 +106,12 @@ namespace dratavo.apps.enterprise.appbackup
 
 		public int ImageIndex
 		{
-			get { return (int)AppBackupImageIndex.Owner; }
+			get { return (int)AppBackupImageIndex.OwnerNode; }
 		}
 
 		public int SelectedImageIndex
 		{
-			get { return (int)AppBackupImageIndex.Owner; }
+			get { return (int)AppBackupImageIndex.OwnerNode; }
 		}
 
 		public TreeNode ToTreeNode()

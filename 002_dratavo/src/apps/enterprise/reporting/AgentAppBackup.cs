@@ -318,8 +318,8 @@ namespace dratavo.apps.enterprise.reporting
 							revisionInfo = appFile.Revision;
 							for (x=0; x<revisionInfo.Length; x++)
 							{
-								fileSize += revisionInfo[x].Size;
-								fileSizeOnDisk += revisionInfo[x].SizeOnBackup;
+								fileSize += (long)revisionInfo[x].Size;
+								fileSizeOnDisk += (long)revisionInfo[x].SizeOnBackup;
 								// Keeps the latest modification time across all revisions.
 								if (revisionInfo[x].LastModifiedTime > lastModifiedTime)
 								{
@@ -345,8 +345,8 @@ namespace dratavo.apps.enterprise.reporting
 									// Add up file sizes
 									for (x=0; x<revisionInfo.Length; x++)
 									{
-										fileSize += revisionInfo[x].Size;
-										fileSizeOnDisk += revisionInfo[x].SizeOnBackup;		
+										fileSize += (long)revisionInfo[x].Size;
+										fileSizeOnDisk += (long)revisionInfo[x].SizeOnBackup;		
 										if (revisionInfo[x].LastModifiedTime > lastModifiedTime)
 										{
 											lastModifiedTime = revisionInfo[x].LastModifiedTime;

@@ -718,7 +718,7 @@ namespace dratavo.apps.enterprise.reporting
 				}
 				catch (Dratavo.CDPClientCore.DratavoException dratavoEx)
 				{
-					if (dratavoEx.ErrorCode == Dratavo.CDPClientCore.ErrorCode.LASSOERR_PLUGIN_QUERY_REFRESHING)
+					if (dratavoEx.ErrorCode == Dratavo.CDPClientCore.DratavoErrorCode.ERR_SYSTEM_BUSY_RETRY_IN_1)
 					{
 						System.Threading.Thread.Sleep(1000);
 					}

@@ -5,9 +5,7 @@ using System.Threading;
 
 using dratavo.arch.lang;
 using dratavo.app.connection;
-using dratavo.app.connection.lib;
 using dratavo.app.connection.manager;
-using dratavo.app.cdp.config;
 
 
 using Dratavo.CDPClientCore;

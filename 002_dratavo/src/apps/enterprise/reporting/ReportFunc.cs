@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Windows.Forms;
-using dratavo.app.connection.exceptions;
-using dratavo.arch.column;
 using dratavo.arch.lang;
 using System.Data.SqlClient;
 

@@ -8,7 +8,6 @@ using System.Web;
 using System.Web.UI;
 using System.Windows.Forms;
 
-using dratavo.arch.config;
 using dratavo.arch.lang;
 
 namespace dratavo.apps.enterprise.reporting

@@ -5,8 +5,6 @@ using System.Text;
 
 using dratavo.arch.lang;
 using dratavo.app.connection;
-using dratavo.app.connection.lib;
-using dratavo.app.cdp.config;
 
 namespace dratavo.apps.enterprise.reporting
 {

@@ -4,12 +4,7 @@ using System.Threading;
 using System.Text;
 
 using dratavo.arch.lang;
-using dratavo.dal;
-using dratavo.dal.catalog;
-using dratavo.app.catalog;
 using dratavo.app.connection;
-using dratavo.app.connection.lib;
-using dratavo.app.cdp.config;
 
 
 namespace dratavo.apps.enterprise.reporting

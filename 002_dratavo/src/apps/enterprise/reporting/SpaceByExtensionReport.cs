@@ -4,7 +4,6 @@ using System.Data;
 using System.Threading;
 
 using dratavo.arch.lang;
-using dratavo.common.functions;
 
 
 namespace dratavo.apps.enterprise.reporting

@@ -8,7 +8,6 @@ using System.Threading;
 
 using dratavo.app.connection.manager;
 using dratavo.app.ui;
-using dratavo.app.query;
 using dratavo.arch.lang;
 using dratavo.apps.enterprise.reporting;
 

@@ -1,6 +1,5 @@
 using System;
 
-using dratavo.arch.func;
 
 using dratavo.app.ui;
 using dratavo.app.connection.manager;

@@ -167,7 +167,7 @@ namespace dratavo.apps.enterprise.search
             }
 
             string      dateClause = string.Empty;
-            if (_searchCriteria.ModifiedSpec != RangeSpecification.NoSelection)
+            if (_searchCriteria.ModifiedSpec != RangeSpecification.NotSpecified)
             {
                 if (_searchCriteria.ModifiedSpec == RangeSpecification.LessThan)
                 {
@@ -206,7 +206,7 @@ namespace dratavo.apps.enterprise.search
             }
 
             string      sizeClause = string.Empty;
-            if (_searchCriteria.FileSizeSpec != RangeSpecification.NoSelection)
+            if (_searchCriteria.FileSizeSpec != RangeSpecification.NotSpecified)
             {
                 if (_searchCriteria.FileSizeSpec == RangeSpecification.LessThan)
                 {
@@ -238,7 +238,7 @@ namespace dratavo.apps.enterprise.search
             // The same correlated count appears in the select list. Bounds here compare against
             // the total revision count, not only the revisions that pass the WinNT:FA filter.
             string revCountClause = "(select count(*) from revision r where r.fileId = f.fileId)";
-            if (_searchCriteria.VersionsSpec != RangeSpecification.NoSelection)
+            if (_searchCriteria.VersionsSpec != RangeSpecification.NotSpecified)
             {
             
                 if (_searchCriteria.VersionsSpec == RangeSpecification.LessThan)
@@ -272,7 +272,7 @@ namespace dratavo.apps.enterprise.search
             }
 
             string      existsOffsiteClause = string.Empty;
-            if (_searchCriteria.ExistsOffsite != TriValue.NoSelection)
+            if (_searchCriteria.ExistsOffsite != TriValue.Off)
             {
                 switch (_searchCriteria.ExistsOffsite)
                 {
@@ -288,7 +288,7 @@ namespace dratavo.apps.enterprise.search
             }
 
             string      offsiteClause = string.Empty;
-            if (_searchCriteria.PendingOffsite != TriValue.NoSelection)
+            if (_searchCriteria.PendingOffsite != TriValue.Off)
             {
                 string dirOffsiteClause = "(select offsite from directory d where d.directoryId = f.directoryId)";
 

@@ -9,8 +9,6 @@ using dratavo.app.ui;
 
 namespace dratavo.apps.enterprise.search
 {
-	public delegate void SearchTypeSelectedEventHandler(object sender, SearchTypeSelectedEventArgs e);
-
 	/// <summary>
 	/// Panel of links for choosing a search type; it fills its parent once placed in one.
 	/// </summary>

@@ -7,7 +7,6 @@ using System.Resources;
 using dratavo.app.ui;
 using dratavo.arch.lang;
 using dratavo.app.connection.manager;
-using dratavo.security.core;
 
 namespace dratavo.apps.enterprise.search
 {
