@@ -359,7 +359,7 @@ namespace dratavo.admin.ui
             // mRegisterButton
             // 
             this.mRegisterButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
-            this.mRegisterButton.Location = new System.Drawing.Point(568, 384);
+            this.mRegisterButton.Location = new System.Drawing.Point(568, 352);
             this.mRegisterButton.Name = "mRegisterButton";
             this.mRegisterButton.Size = new System.Drawing.Size(128, 32);
             this.mRegisterButton.TabIndex = 16;

@@ -278,7 +278,7 @@ namespace dratavo.admin.ui
             // mNextButton
             // 
             this.mNextButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
-            this.mNextButton.Location = new System.Drawing.Point(568, 384);
+            this.mNextButton.Location = new System.Drawing.Point(568, 352);
             this.mNextButton.Name = "mNextButton";
             this.mNextButton.Size = new System.Drawing.Size(128, 32);
             this.mNextButton.TabIndex = 11;

@@ -146,7 +146,7 @@ namespace dratavo.admin.ui
             // mContinueButton
             // 
             this.mContinueButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
-            this.mContinueButton.Location = new System.Drawing.Point(568, 384);
+            this.mContinueButton.Location = new System.Drawing.Point(568, 352);
             this.mContinueButton.Name = "mContinueButton";
             this.mContinueButton.Size = new System.Drawing.Size(128, 32);
             this.mContinueButton.TabIndex = 1;
