@@ -302,34 +302,34 @@ namespace dratavo.app.ui
 			this.mManageFoldersButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.mManageFoldersButton.Location = new System.Drawing.Point(8, 240);
 			this.mManageFoldersButton.Name = "mManageFoldersButton";
-			this.mManageFoldersButton.Size = new System.Drawing.Size(100, 23);
+			this.mManageFoldersButton.Size = new System.Drawing.Size(88, 23);
 			this.mManageFoldersButton.TabIndex = 18;
 			this.mManageFoldersButton.Text = "&Folders...";
 			// 
 			// mManageCommonFoldersButton
 			// 
 			this.mManageCommonFoldersButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.mManageCommonFoldersButton.Location = new System.Drawing.Point(114, 240);
+			this.mManageCommonFoldersButton.Location = new System.Drawing.Point(100, 240);
 			this.mManageCommonFoldersButton.Name = "mManageCommonFoldersButton";
-			this.mManageCommonFoldersButton.Size = new System.Drawing.Size(100, 23);
+			this.mManageCommonFoldersButton.Size = new System.Drawing.Size(124, 23);
 			this.mManageCommonFoldersButton.TabIndex = 19;
 			this.mManageCommonFoldersButton.Text = "&Common Folders...";
 			// 
 			// mManageFiltersButton
 			// 
 			this.mManageFiltersButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.mManageFiltersButton.Location = new System.Drawing.Point(220, 240);
+			this.mManageFiltersButton.Location = new System.Drawing.Point(228, 240);
 			this.mManageFiltersButton.Name = "mManageFiltersButton";
-			this.mManageFiltersButton.Size = new System.Drawing.Size(100, 23);
+			this.mManageFiltersButton.Size = new System.Drawing.Size(88, 23);
 			this.mManageFiltersButton.TabIndex = 20;
 			this.mManageFiltersButton.Text = "F&ilters...";
 			// 
 			// mManageApplicationsButton
 			// 
 			this.mManageApplicationsButton.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.mManageApplicationsButton.Location = new System.Drawing.Point(326, 240);
+			this.mManageApplicationsButton.Location = new System.Drawing.Point(320, 240);
 			this.mManageApplicationsButton.Name = "mManageApplicationsButton";
-			this.mManageApplicationsButton.Size = new System.Drawing.Size(100, 23);
+			this.mManageApplicationsButton.Size = new System.Drawing.Size(112, 23);
 			this.mManageApplicationsButton.TabIndex = 21;
 			this.mManageApplicationsButton.Text = "&Applications...";
 			// 

@@ -151,9 +151,19 @@ namespace dratavo.apps.enterprise.appbackup
 			mTimer.Enabled = true;
 		}
 
+		/// <summary>
+		/// Runs on the worker thread; an error is logged and the dialog still closes.
+		/// </summary>
 		private void LoadData()
 		{
-			mNodes.LoadData(mCancel);
+			try
+			{
+				mNodes.LoadData(mCancel);
+			}
+			catch(Exception ex)
+			{
+				AppMonitor.getInstance().logException(ex);
+			}
 		}
 
 		private void btnCancel_Click(object sender, System.EventArgs e)
