@@ -312,11 +312,15 @@ std::string ClientName() {
 }
 
 // Holds the process lock and an flock on <data>/lock while the local files are used.
+// Only the outermost lock of a thread takes the flock (a second one would wait for the first).
+static int gLocalDepth = 0;
 struct LocalLock {
     std::lock_guard<std::recursive_mutex> g{gLocalMu};
-    int fd;
-    LocalLock() { fd = open((DataDir() + "/lock").c_str(), O_CREAT | O_RDWR, 0600); if (fd >= 0) flock(fd, LOCK_EX); }
-    ~LocalLock() { if (fd >= 0) { flock(fd, LOCK_UN); close(fd); } }
+    int fd = -1;
+    LocalLock() {
+        if (gLocalDepth++ == 0) { fd = open((DataDir() + "/lock").c_str(), O_CREAT | O_RDWR, 0600); if (fd >= 0) flock(fd, LOCK_EX); }
+    }
+    ~LocalLock() { if (fd >= 0) { flock(fd, LOCK_UN); close(fd); } gLocalDepth--; }
 };
 
 static std::string Esc(const std::string& s) {

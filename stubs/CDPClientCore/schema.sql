@@ -13,7 +13,7 @@ CREATE TABLE IF NOT EXISTS owner (
   policyId bigint NULL REFERENCES policy ON DELETE SET NULL,
   ownerParent bigint NULL REFERENCES owner ON DELETE SET NULL,
   cookie text NULL);
-CREATE UNIQUE INDEX IF NOT EXISTS owner_name ON owner (lower(name));
+DO $$ BEGIN IF to_regclass('owner_name') IS NULL THEN CREATE UNIQUE INDEX owner_name ON owner (lower(name)); END IF; END $$;
 CREATE TABLE IF NOT EXISTS directory (
   directoryId bigserial PRIMARY KEY, parentId bigint NULL REFERENCES directory ON DELETE CASCADE,
   ownerId bigint NOT NULL REFERENCES owner ON DELETE CASCADE, name text NOT NULL,
