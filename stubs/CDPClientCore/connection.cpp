@@ -81,9 +81,9 @@ CDP_API int32_t RegisterCDPServerW_(const char16_t* id, const char16_t* desc, co
 }
 CDP_API int32_t UnregisterCDPServerW_(const char16_t* id) { return SrvUnregister('R', id); }
 CDP_API int32_t SetRegisteredCDPServerAsDefaultW_(const char16_t* id) {
-    std::string i = Trim(U8(id));
-    if (!i.empty() && LocalGet("server.R." + Lower(i)).empty()) return 0;
-    LocalSet("server.R.default", i);
+    std::string i = Trim(U8(id)), v = i.empty() ? "" : LocalGet("server.R." + Lower(i));
+    if (!i.empty() && v.empty()) return 0;
+    LocalSet("server.R.default", v.substr(0, v.find('\x1f')));
     return 1;
 }
 CDP_API char* GetDefaultCDPBackupServerIdA_() { return SrvDefault('B'); }
