@@ -296,7 +296,12 @@ CDP_API uint64_t GetServerVersion_(void* h, void** ex) {
 CDP_API int32_t ImpersonateClientW_(void* h, const char16_t* clientName, void** ex) {
     CDP_CONN(h, ex, 0);
     std::string name = Trim(U8(clientName));
-    if (name.empty()) name = C->localOwner;
+    if (name.empty() || Lower(name) == Lower(C->localOwner)) {   // back to the connection's own identity
+        C->localOwnerId = OwnerId(C, ex, C->localOwner);
+        C->ownerId = C->localOwnerId;
+        C->ownerName = C->localOwner;
+        return *ex ? 0 : 1;
+    }
     Res r = Q(C, ex, "select ownerId, name from owner where lower(name) = lower($1)", {name});
     if (!r) return 0;
     if (!r.rows()) { SetEx(ex, ERR_OWNERNOTFOUND, "Client " + name + " not found."); return 0; }
