@@ -50,4 +50,4 @@ CREATE TABLE IF NOT EXISTS appliance_setting (key text PRIMARY KEY, value bytea)
 
 INSERT INTO policy (name, description, isDefault, localQuota, offsiteQuota)
   SELECT 'Default Policy', 'Default Policy', true, 85899345920, 85899345920
-  WHERE NOT EXISTS (SELECT 1 FROM policy WHERE isDefault);
+  WHERE NOT EXISTS (SELECT 1 FROM policy WHERE isDefault OR name = 'Default Policy');
