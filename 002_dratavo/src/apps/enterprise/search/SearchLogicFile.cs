@@ -484,13 +484,13 @@ namespace dratavo.apps.enterprise.search
             StringBuilder sb = new StringBuilder();
             if (rootDir != string.Empty)
             {
-                string[] split = rootDir.Split(new Char [] {'\\'});
+                string[] split = rootDir.Split(new Char [] {System.IO.Path.DirectorySeparatorChar});
                 ulong dirId = 0;
                 for ( int i = 0; i < split.Length; i++)
                 {
                     foreach ( Directory dir in _clientDirsAL )
                     {
-                        if ( dir.ParentId == dirId && dir.Name == split[i] )
+                        if ( dir.ParentId == dirId && dir.Name.TrimEnd(System.IO.Path.DirectorySeparatorChar) == split[i] )
                         {
                             dirId = dir.DirectoryId;
                             break;
@@ -613,7 +613,7 @@ namespace dratavo.apps.enterprise.search
         public override void TrimRevisions(IWin32Window owner, int index)
         {
             File item = (File)this._results[index];
-            FolderBackupCommand.trimFileRevisions(item.Client, item.Path + item.Name);
+            FolderBackupCommand.trimFileRevisions(item.Client, item.Path + System.IO.Path.DirectorySeparatorChar + item.Name);
         }
 
         
@@ -657,7 +657,7 @@ namespace dratavo.apps.enterprise.search
                 if (item >= 0)
                 {
                     File file = (File)this._results[item];
-                    FolderBackupCommand.trimFileRevisions(file.Client, file.Path + file.Name, true);
+                    FolderBackupCommand.trimFileRevisions(file.Client, file.Path + System.IO.Path.DirectorySeparatorChar + file.Name, true);
                 }
                 
                 if ( nextItem < _results.Count )
@@ -677,7 +677,7 @@ namespace dratavo.apps.enterprise.search
         public override void RestoreFile(IWin32Window owner, int index)
         {
             File item = (File)this._results[index];
-            RestoreCommand.restoreRevision(item.Client, item.Path + item.Name);
+            RestoreCommand.restoreRevision(item.Client, item.Path + System.IO.Path.DirectorySeparatorChar + item.Name);
         }
        
         public override void GetItemDetails(int index, out string itemName, out string itemDesc, out bool canRestore, out bool canTrimRev)
