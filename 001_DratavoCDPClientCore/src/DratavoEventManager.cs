@@ -15,7 +15,8 @@ namespace Dratavo.CDPClientCore
         private static readonly object mLock = new object();
         private static DratavoEventManager mEventManager;
 
-        private ulong mLastLogId;
+        // Past the newest log, so that reading starts with the logs written from now on.
+        private ulong mLastLogId = ulong.MaxValue;
 
         public event LogHandler OnNewLog;
         public event BackupRootEventHandler RootEntryChanged;
@@ -69,7 +70,7 @@ namespace Dratavo.CDPClientCore
                     }
                     if (result == -1)
                     {
-                        // A new id range: reading goes on from the id given back.
+                        // A new id range, or the first read: reading goes on from the id given back.
                         continue;
                     }
                 }

@@ -25,7 +25,7 @@ static std::vector<std::string> Fields(const std::string& line) {
 CDP_API int32_t ReadNextLogW_(uint64_t* lastReadLogId, uint64_t* dateTime, char16_t* serverIP,
                               uint8_t* objectType, uint8_t* op, char16_t* path) {
     uint64_t last = strtoull(LocalGet("log.lastId", "0").c_str(), nullptr, 10);
-    if (*lastReadLogId > last) { *lastReadLogId = 0; return -1; }
+    if (*lastReadLogId > last) { *lastReadLogId = last; return -1; }   // a reader ahead of the pool goes on from its newest entry
     std::ifstream f(DataDir() + "/agentlog");
     std::string line;
     while (std::getline(f, line)) {
