@@ -1,0 +1,150 @@
+using System;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using dratavo.app.connection;
+using dratavo.app.connection.manager;
+using dratavo.app.ui;
+using Xunit;
+
+namespace Dratavo.Tests
+{
+    // Start and session: the client window and the admin console against the stand-in appliance
+    // (DRATAVO_DB). DratavoConnectionManager, AppMonitor and Controller keep their state in statics
+    // and the manager connects on its own timer, so each test runs the program in an application
+    // domain of its own, leaving the other tests' connections alone.
+    public class StartupTests
+    {
+        public class Program : MarshalByRefObject
+        {
+            private Form mForm;
+
+            // Builds and runs the window on a UI thread of its own, as DratavoApp.Main does.
+            public void Start(bool anAdmin)
+            {
+                Environment.SetEnvironmentVariable("DRATAVO_DB", "dbname=dratavo_test");
+                ManualResetEvent ready = new ManualResetEvent(false);
+                Thread thread = new Thread(delegate ()
+                {
+                    dratavo.application.AppForm form = anAdmin ? (dratavo.application.AppForm)new dratavo.admin.AdminForm() : new ClientForm();
+                    mForm = form;
+                    form.run();
+                    ready.Set();
+                    Application.Run(form);
+                });
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.IsBackground = true;
+                thread.Start();
+                ready.WaitOne();
+            }
+
+            // What the login screen's buttons do: the client resets with no user, the admin
+            // console with "admin" and the password typed.
+            public void Connect(string aServer, string aUser, string aPassword)
+            {
+                mForm.Invoke((MethodInvoker)delegate
+                {
+                    DratavoConnectionManager.ResetServer(aServer, 0, aUser, aPassword, "");
+                });
+            }
+
+            // Hands AppMonitor a connection as DratavoConnectionManager does for a registered
+            // appliance (the stand-in never is); returns the appliance's description. The system
+            // poll needs a portal port (SystemStatusManager reads the first), set as PortCommand does.
+            public string HandOver()
+            {
+                DratavoClientConnection conn = DratavoClientConnection.GetConnection("127.0.0.1", 0, "admin", "admin", "");
+                conn.SetParentTCPConnectionPorts(new ushort[] { 2000 });
+                DratavoConnectionManager.Server = "127.0.0.1";
+                DratavoConnectionManager.UserName = "admin";
+                DratavoConnectionManager.Password = "admin";
+                typeof(DratavoConnectionManager).GetField("Connection", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, conn);
+                mForm.Invoke((MethodInvoker)delegate
+                {
+                    AppMonitor.getInstance().connectedEvent(DratavoConnectionManager.CONNECTED, conn);
+                });
+                return conn.ServerDescription;
+            }
+
+            // The text of the named control on show, once it equals anExpected (at once for null) or
+            // after 20 s.
+            public string WaitText(string aName, string anExpected)
+            {
+                string text = null;
+                for (DateTime end = DateTime.Now.AddSeconds(20); ; Thread.Sleep(200))
+                {
+                    mForm.Invoke((MethodInvoker)delegate
+                    {
+                        Control[] found = mForm.Controls.Find(aName, true);
+                        text = found.Length > 0 ? found[0].Text : null;
+                    });
+                    if (anExpected == null || text == anExpected || DateTime.Now > end)
+                        return text;
+                }
+            }
+
+            // Closing the window would end in Application.Exit; the domain is unloaded instead,
+            // after the connection is closed.
+            public void Stop()
+            {
+                DratavoConnectionManager.Shutdown();
+            }
+        }
+
+        private static void Run(bool anAdmin, Action<Program> aTest)
+        {
+            AppDomain domain = AppDomain.CreateDomain("program", null, AppDomain.CurrentDomain.SetupInformation);
+            Program program = (Program)domain.CreateInstanceAndUnwrap(typeof(Program).Assembly.FullName, typeof(Program).FullName);
+            program.Start(anAdmin);
+            try
+            {
+                aTest(program);
+            }
+            finally
+            {
+                program.Stop();
+                AppDomain.Unload(domain);
+            }
+        }
+
+        [Fact]
+        public void ClientShowsUnregisteredApplianceAndUnreachableOne()
+        {
+            Run(false, delegate (Program p)
+            {
+                p.Connect("127.0.0.1", "", "");
+                Assert.Equal("The CDP Appliance must be registered to operate. Please launch the Enterprise Manager to initiate the registration process.",
+                    p.WaitText("mReasonLabel", "The CDP Appliance must be registered to operate. Please launch the Enterprise Manager to initiate the registration process."));
+
+                p.Connect("192.0.2.1", "", "");
+                Assert.Equal("Your network appears to be down. Please verify network connectivity.",
+                    p.WaitText("mReasonLabel", "Your network appears to be down. Please verify network connectivity."));
+            });
+        }
+
+        [Fact]
+        public void AdminLoginRefusesWrongPasswordThenAsksForRegistration()
+        {
+            Run(true, delegate (Program p)
+            {
+                p.Connect("127.0.0.1", "admin", "not the password");
+                Assert.Equal("Incorrect password.", p.WaitText("mReasonLabel", "Incorrect password."));
+
+                p.Connect("127.0.0.1", "admin", "admin");
+                Assert.Equal("Step 1 of 2: Appliance network settings", p.WaitText("mStepLabel", "Step 1 of 2: Appliance network settings"));
+            });
+        }
+
+        [Fact]
+        public void StatusPageShowsTheApplianceFromTheStatusManagers()
+        {
+            Run(true, delegate (Program p)
+            {
+                string description = p.HandOver();
+                Assert.Equal(description, p.WaitText("mApplianceLabel", description));
+                Assert.StartsWith("Enterprise Manager ", p.WaitText("mVersionLabel", null));
+                Assert.Equal("2000", p.WaitText("mPortalPortLabel", null));
+            });
+        }
+    }
+}
