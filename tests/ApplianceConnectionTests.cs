@@ -138,6 +138,9 @@ namespace Dratavo.Tests
 
             DratavoException ex = Assert.Throws<DratavoException>(() => mAdmin.GetRecordSet("delete from owner", "", null));
             Assert.Equal(DratavoErrorCode.ERR_SQL_CMD_EXECUTE_FAILED, ex.ErrorCode);
+            // The native error block gives the exception its class and message too.
+            Assert.StartsWith("std::logic_error.dratavo_error", ex.Class);
+            Assert.Contains("read-only", ex.Message);
         }
 
         [Fact]
