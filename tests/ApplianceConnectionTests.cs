@@ -68,8 +68,7 @@ namespace Dratavo.Tests
             Assert.Equal(name + "x", mAdmin.GetClientName());
             mAdmin.DeleteClient(name + "x");
             Assert.DoesNotContain(mAdmin.GetClients(), c => c.Name.StartsWith(name));
-            DratavoException gone = Assert.Throws<DratavoException>(() => mAdmin.DeleteClient(name + "x"));
-            Assert.Equal(DratavoErrorCode.ERR_OWNERNOTFOUND, gone.ErrorCode);
+            mAdmin.DeleteClient(name + "x");   // one that is gone is deleted already (the tester deletes before it adds)
         }
 
         [Fact]

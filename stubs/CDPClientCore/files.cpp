@@ -140,12 +140,21 @@ bool Store(Conn* C, void** ex, const Comps& c, const std::vector<uint8_t>& data,
     char attr[32];
     snprintf(attr, sizeof attr, "WinNT:FA=0x%08X", 0x20u | ((st.st_mode & S_IWUSR) ? 0u : 1u) |
              (c.back()[0] == '.' ? 2u : 0u));
-    uint64_t n = data.size();
+    uint64_t n = data.size(), phys = n;
+    // block-level delta: a revision takes up only the blocks that differ from the newest one
+    Res prev = isNew ? Res() : Q(C, ex, "select content from revision where fileId = $1 order by revisionId desc limit 1", {fid});
+    if (!isNew && !prev) return false;
+    if (prev.rows()) {
+        std::vector<uint8_t> old = prev.bytes(0, 0);
+        phys = 0;
+        for (uint64_t o = 0, k; o < n; o += k)
+            if (old.size() < o + (k = std::min<uint64_t>(BLOCK_SIZE, n - o)) || memcmp(&data[o], &old[o], k)) phys += k;
+    }
     if (!Q(C, ex, "update file set localDeleted = false where fileId = $1", {fid}) ||
         !Q(C, ex, "insert into revision(fileId, fileSize, physicalSize, modified, createdTime, accessedTime, "
-                  "attributes, blockSize, blocksCount, content) values ($1, $2, $2, $3, $4, $5, $6, $7, $8, $9)",
+                  "attributes, blockSize, blocksCount, content) values ($1, $2, $10, $3, $4, $5, $6, $7, $8, $9)",
            {fid, n, UnixMsTo1601(Ms(st.st_mtim)), UnixMsTo1601(Ms(st.st_ctim)), UnixMsTo1601(Ms(st.st_atim)),
-            attr, BLOCK_SIZE, (n + BLOCK_SIZE - 1) / BLOCK_SIZE, Bin(data.data(), n)}))
+            attr, BLOCK_SIZE, (n + BLOCK_SIZE - 1) / BLOCK_SIZE, Bin(data.data(), n), phys}))
         return false;
     if (limit > 0 && !Q(C, ex, "delete from revision where fileId = $1 and revisionId not in (select revisionId "
                                "from revision where fileId = $1 order by revisionId desc limit $2)", {fid, limit}))
@@ -714,7 +723,7 @@ CDP_API void DeleteFolderW_(void* h, const char16_t* folderPath, const char16_t*
                             DeleteFilesProgressFn cb, void* thisPtr, void** ex) {
     CDP_CONN(h, ex, );
     Comps c = At(folderPath, folderName);
-    int64_t d = NeedDir(C, ex, c);
+    int64_t d = DirOf(C, ex, c, false);   // a folder that isn't there is already deleted
     Tree t;
     if (d <= 0 || !t.Load(C, ex, C->ownerId)) return;
     std::vector<std::pair<int64_t, std::string>> files;

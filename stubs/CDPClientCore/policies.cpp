@@ -64,7 +64,7 @@ CDP_API void DeleteClientW_(void* h, const char16_t* clientName, void** ex) {
     Res r = name.empty() ? Q(C, ex, "delete from owner")
                          : Q(C, ex, "delete from owner where lower(name) = lower($1)", {name});
     if (!r) return;
-    if (!name.empty() && atoi(PQcmdTuples(r.r)) == 0) { SetEx(ex, ERR_OWNERNOTFOUND, "Client " + name + " not found."); return; }
+    if (!name.empty() && atoi(PQcmdTuples(r.r)) == 0) return;   // not there: nothing to delete
     BumpRootChangeCount();
     if (C->ownerId && !OwnerId(C, ex, C->ownerName)) C->ownerId = 0;
     if (C->localOwnerId && !OwnerId(C, ex, C->localOwner)) C->localOwnerId = 0;
@@ -267,7 +267,7 @@ CDP_API void DeletePolicyW_(void* h, const char16_t* policyName, void** ex) {
     std::string n = Trim(U8(policyName));
     Res f = Q(C, ex, "select policyId, isDefault from policy where lower(name) = lower($1)", {n});
     if (!f) return;
-    if (!f.rows()) { SetEx(ex, ERR_RECORDNOTFOUND, "Policy " + n + " not found."); return; }
+    if (!f.rows()) return;   // not there: nothing to delete
     if (f.b(0, 1)) { SetEx(ex, ERR_EXC_INVALIDOPERATION, "The default policy can't be deleted."); return; }
     Tx t(C);
     if (Q(C, ex, "delete from policy where policyId = $1", {f.i64(0, 0)}) && Materialise(C, ex, 0)) t.commit(ex);

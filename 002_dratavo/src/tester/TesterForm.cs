@@ -561,7 +561,7 @@ namespace dratavo.tester {
 		private string GetXmlFilePath() {
 			// The file path is rebuilt from the label each time, so changing the data folder
 			// immediately redirects all reads and writes.
-			return mDataPathLabel.Text + @"\TestCases.xml";
+			return mDataPathLabel.Text + Path.DirectorySeparatorChar + "TestCases.xml";
 		}
 
 		private void SelectTestCase() {
