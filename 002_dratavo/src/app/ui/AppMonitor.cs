@@ -50,7 +50,6 @@ namespace dratavo.app.ui
 			POLICY_REMOVED 			= 21,
 			
 			NETWORKMESSAGE 			= 23,
-			LOGIN_REFRESH 			= 24,
 			DETAIL_PANE_REFRESH 	= 25,
 			
 			EXLPORER_ITEM_SELECTED	= 99, 

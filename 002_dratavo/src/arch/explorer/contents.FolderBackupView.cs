@@ -82,7 +82,7 @@ namespace dratavo.arch.explorer
 		public override bool update(byte aMessage, object aHint)
 		{					
 			switch(aMessage){
-				case AppMonitor.LOGIN_REFRESH				:return true;
+				case AppMonitor.ROOT_DIR_CHANGE				:return true;
 				case AppMonitor.APPLICATIONS_CHANGED:return true;
 			}
 			
