@@ -106,5 +106,74 @@ namespace Dratavo.Tests
             c.ExistsOffsite = TriValue.Yes;
             Assert.Equal("", Names(Search(c)));
         }
+
+        // Notes how many versions the version dialog offers, and cancels it.
+        private static DialogResult Versions(Form f, List<int> versions)
+        {
+            versions.Add(((FileVersionDialog)f).mVersionListView.Items.Count);
+            return DialogResult.Cancel;
+        }
+
+        [Fact]
+        public void ResultOffersItsVersionsAndLosesTheOldOnes()
+        {
+            string agent, ext;
+            Backup(out agent, out ext);
+            FileSearchCriteria c = new FileSearchCriteria();
+            c.ClientName = agent;
+            c.FileName = "alpha.txt";
+            SearchLogicFile logic = Search(c);
+            List<int> versions = new List<int>();
+
+            // Restore offers the two versions of the result (the restore itself is RestoreCommand's).
+            mConsole.Run(() => logic.RestoreFile(mConsole.Form, 0), f => Versions(f, versions));
+            Assert.Equal(new List<int> { 2 }, versions);
+
+            List<string> texts = mConsole.Run(() => logic.TrimRevisions(mConsole.Form, 0), f => DialogResult.Yes);
+            Assert.StartsWith("Remove old versions for this file?", texts[0]);
+            Assert.Equal(1, ((SearchLogicFile.File)Search(c).Results[0]).Revisions);
+        }
+
+        [Fact]
+        public void NothingFoundAndRejectedCriterionGiveTheirMessages()
+        {
+            FileSearchCriteria c = new FileSearchCriteria();
+            c.FileName = Path.GetRandomFileName();
+            ResultsViewer viewer = null;
+            mConsole.Run(() => { viewer = new ResultsViewer(); viewer.SetData(Search(c)); });
+            Assert.Equal("Search returned no results.", AdminConsole.Find<ListView>(viewer, "lvResults").Items[0].Text);
+
+            // The client-application search takes its criterion as a row filter; one naming no
+            // column is rejected.
+            SearchLogicClientApp apps = new SearchLogicClientApp();
+            apps.SetSearchCriteria(new SearchLogicClientApp.ClientAppDataSet(new System.Data.DataTable(), "Owner = 'x'"));
+            List<string> texts = mConsole.Run(() => viewer.SetData(apps), f => DialogResult.OK);
+            Assert.Equal(new List<string> { "An error occurred while searching." }, texts);
+        }
+
+        [Fact]
+        public void ReportsBuiltOnTheBackups()
+        {
+            string agent, ext;
+            Backup(out agent, out ext);
+            Dictionary<string, string> html = new Dictionary<string, string>();
+            foreach (HtmlReportBase report in ReportFunc.GetReportList())
+            {
+                report.Build(new ManualResetEvent(false));
+                Assert.True(report.Successful, report.Code);
+                StringWriter text = new StringWriter();
+                report.RenderReport(new System.Web.UI.HtmlTextWriter(text));
+                html[report.Code] = System.Text.RegularExpressions.Regex.Replace(
+                    System.Text.RegularExpressions.Regex.Replace(text.ToString(), "<style.*?</style>|<[^>]*>|&nbsp;", " ",
+                    System.Text.RegularExpressions.RegexOptions.Singleline), "\\s+", " ");
+            }
+            // newest versions 10000 bytes, all versions 13000; beta 5000; gamma (1000) waits for offsite
+            Assert.Contains(agent + " 9.77 KB 12.70 KB 0.00 KB Default Policy", html["CDP-ExecutiveSummary"]);
+            Assert.Contains(agent + " 9.77 KB 12.70 KB 0.00 KB Default Policy", html["CDP-AgentSummary"]);
+            Assert.Contains(" " + ext + " 4.88 KB 4.88 KB 1 ", html["CDP-DiskSpaceByFileType"]);
+            Assert.Matches(agent + " 0.01 MB [0-9.]+% 4 ", html["CDP-DiskSpaceByAgent"]);
+            Assert.Contains(agent + " 0.00 KB 0.98 KB 0.98 KB", html["CDP-OffsiteService"]);
+            Assert.Matches("Default Policy [^<]*" + agent, html["CDP-AgentsByPolicy"]);
+        }
     }
 }
