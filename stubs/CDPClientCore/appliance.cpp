@@ -181,7 +181,7 @@ CDP_API void ResetServerAdminPassword(void* h, void** ex) {
 
 CDP_API uint8_t* GetParentTCPConnectionPorts(void* h, void** ex) {
     CDP_CONN(h, ex, nullptr);
-    std::stringstream ss(Setting(C, "ParentPorts"));
+    std::stringstream ss(Setting(C, "ParentPorts", "58273"));   // the appliance's offsite port until one is set
     std::string x;
     Block b;
     size_t at = b.count();

@@ -1,14 +1,14 @@
 namespace dratavo.app.ui
 {
 	/// <summary>
-	/// Notification codes tested by the admin explorer views in update(byte, object). They share
-	/// the byte space of AppMonitor's message constants, so each value must stay clear of those.
+	/// Notification codes tested by the admin explorer views in update(byte, object): the codes
+	/// the agent and policy commands send through notifyViews (AppMonitor's message constants).
 	/// </summary>
 	public enum ViewMessages : byte
 	{
-		MakeNotification		= 200,
-		RefreshPolicies			= 201,
-		RefreshFromServer		= 202,
-		RefreshClientPolicies	= 203
+		MakeNotification		= AppMonitor.DRATAVO_CLIENT_CHANGE,
+		RefreshPolicies			= AppMonitor.POLICY_CHANGED,
+		RefreshFromServer		= AppMonitor.POLICY_REMOVED,
+		RefreshClientPolicies	= AppMonitor.REMOVE_CLIENT_FROM_POLICY
 	}
 }
