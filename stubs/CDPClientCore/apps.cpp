@@ -11,7 +11,15 @@
 //               else ~/Documents
 //   Favorites-> ~/Favorites: the callers back up one plain folder of link files; Linux has no
 //               standard such folder, so the same-named folder in the home is taken.
-// Outlook and Outlook Express do not exist on Linux: every user is listed with no mail profiles.
+// Outlook and Outlook Express do not run on Linux; their files are read where Windows keeps them
+// under "Local Settings\Application Data", here the user's data folder ($XDG_DATA_HOME for the
+// calling user, else ~/.local/share):
+//   Outlook          -> one profile "Outlook" whose mail stores are the *.pst files and whose
+//                       address books are the *.pab files of <data>/Microsoft/Outlook (no profile
+//                       when there are none)
+//   Outlook Express  -> one profile per folder <data>/Identities/<id>/Microsoft/Outlook Express
+//                       holding *.dbx stores; address book <data>/Microsoft/Address Book/<user>.wab
+// As the agent, AddAppBackupEntries turns those files into the application's backup entries.
 // SQL Server, Active Directory and Exchange are Windows server programs that are not installed
 // here: the stand-in answers "none" (empty lists, 0, NULL), and restores into them return
 // ERR_BACKUP_APP_NOT_FOUND.
@@ -25,15 +33,21 @@
 #include <cstdlib>
 #include <cerrno>
 #include <cstring>
+#include <strings.h>
+#include <dirent.h>
+#include <algorithm>
 
 typedef int32_t (*RestoreBackupObjectProgressFn)(void* thisPtr, const char16_t* archiveName, int32_t archiveIndex,
     int32_t totalArchives, const char16_t* description, uint64_t restored, uint64_t totalSize);
 
 static const uint32_t ERR_BACKUP_APP_NOT_FOUND = 98;
 
+CDP_API void UpdateBackupEntryW_(void* h, const char16_t* path, const char16_t* fileNamePattern, uint64_t dataType,
+    uint8_t backupType, int32_t isExclusion, int32_t isActive, uint64_t policyId, const char16_t* application, void** ex);
+
 namespace {
 
-struct User { std::string name, sid, home, config; };
+struct User { std::string name, sid, home, config, data; };
 
 bool IsDir(const std::string& p)
 {
@@ -50,6 +64,8 @@ User MakeUser(const struct passwd* pw, bool self)
     u.home = (h && *h) ? h : pw->pw_dir;
     const char* c = self ? getenv("XDG_CONFIG_HOME") : nullptr;
     u.config = (c && *c) ? c : u.home + "/.config";
+    const char* d = self ? getenv("XDG_DATA_HOME") : nullptr;
+    u.data = (d && *d) ? d : u.home + "/.local/share";
     return u;
 }
 
@@ -103,16 +119,81 @@ uint8_t* FolderProfiles(bool currentOnly, const char* key, const char* fallback)
     return b.finish();
 }
 
-// R-OLPROF (outlookExpress false) / R-OEPROF (true) lists with no mail profiles
+// The files of folder dir whose names end with ext (sorted full paths)
+std::vector<std::string> Files(const std::string& dir, const char* ext)
+{
+    std::vector<std::string> v;
+    DIR* dp = opendir(dir.c_str());
+    size_t k = strlen(ext);
+    while (dp) {
+        dirent* de = readdir(dp);
+        if (!de) break;
+        std::string n = de->d_name, p = dir + "/" + n;
+        struct stat st;
+        if (n.size() > k && strcasecmp(n.c_str() + n.size() - k, ext) == 0 && stat(p.c_str(), &st) == 0 && S_ISREG(st.st_mode))
+            v.push_back(p);
+    }
+    if (dp) closedir(dp);
+    std::sort(v.begin(), v.end());
+    return v;
+}
+
+std::string OutlookDir(const User& u) { return u.data + "/Microsoft/Outlook"; }
+
+std::string AddressBook(const User& u)
+{
+    std::string p = u.data + "/Microsoft/Address Book/" + u.name + ".wab";
+    struct stat st;
+    return stat(p.c_str(), &st) == 0 && S_ISREG(st.st_mode) ? p : "";
+}
+
+// Outlook Express identities of u: (id, store folder)
+std::vector<std::pair<std::string, std::string>> Identities(const User& u)
+{
+    std::vector<std::pair<std::string, std::string>> v;
+    std::string root = u.data + "/Identities";
+    DIR* dp = opendir(root.c_str());
+    while (dp) {
+        dirent* de = readdir(dp);
+        if (!de) break;
+        std::string id = de->d_name, dir = root + "/" + id + "/Microsoft/Outlook Express";
+        if (id != "." && id != ".." && !Files(dir, ".dbx").empty()) v.push_back({id, dir});
+    }
+    if (dp) closedir(dp);
+    std::sort(v.begin(), v.end());
+    return v;
+}
+
+// R-OLPROF (outlookExpress false) / R-OEPROF (true) lists
 uint8_t* MailProfiles(bool currentOnly, bool outlookExpress)
 {
     std::vector<User> users = Users(currentOnly);
     cdp::Block b;
     b.u32((uint32_t)users.size());
     for (const User& u : users) {
-        b.str(u.name).str(u.sid).str("");
-        if (outlookExpress) b.str("");
-        b.u32(0);
+        if (outlookExpress) {
+            std::vector<std::pair<std::string, std::string>> ids = Identities(u);
+            b.str(u.name).str(u.sid).str(ids.empty() ? "" : ids[0].first).str(AddressBook(u));
+            b.u32((uint32_t)ids.size());
+            for (auto& id : ids) {
+                std::vector<std::string> stores = Files(id.second, ".dbx");
+                b.str(id.first).str(id.first).u32((uint32_t)stores.size());
+                for (auto& f : stores) b.str(f);
+            }
+            continue;
+        }
+        std::vector<std::string> pst = Files(OutlookDir(u), ".pst"), pab = Files(OutlookDir(u), ".pab");
+        bool any = !pst.empty() || !pab.empty();
+        b.str(u.name).str(u.sid).str(any ? "Outlook" : "").u32(any ? 1 : 0);
+        if (!any) continue;
+        b.str("Outlook").str("");
+        for (auto* l : {&pst, &pab}) {
+            b.u32((uint32_t)l->size());
+            for (auto& f : *l) {
+                std::vector<std::string> parts = cdp::SplitPath(f);
+                b.str(parts.back().substr(0, parts.back().size() - 4)).str(l == &pst ? "MSPST MS" : "MSPST AB").str(f);
+            }
+        }
     }
     return b.finish();
 }
@@ -238,4 +319,33 @@ CDP_API int32_t ExtractCDPStreamW_(const char16_t* archiveFile, const char16_t* 
         cdp::SetEx(ex, err, msg, cdp::CLS_ERROR, "ExtractCDPStreamW_");
     }
     return (int32_t)err;
+}
+
+// ---- the agent: backup entries of the mail applications ---------------------------------------
+// For each application of apps (i32 n; n x R-APP) that is Outlook or Outlook Express, adds the
+// backup entries of this machine's profiles to the current client, as the agent does when the
+// client's applications change: Outlook one entry per file; Outlook Express the address book
+// file and each identity's store folder with the pattern *.dbx. Only for the agent's own client.
+void AddAppBackupEntries(void* h, const uint8_t* apps, int32_t appsSize, void** ex)
+{
+    cdp::Conn* C = cdp::Check(h, ex);
+    if (!C || C->ownerId != C->localOwnerId) return;
+    cdp::Reader rd(apps, appsSize > 0 ? appsSize : 0);
+    for (int32_t n = appsSize > 0 ? rd.i32() : 0, i = 0; i < n && rd.ok && !*ex; ++i) {
+        std::string id = rd.str();
+        rd.str(); rd.str(); rd.str(); rd.boolean(); rd.bytes();
+        bool ol = strcasecmp(id.c_str(), "MSOutlook") == 0, oe = strcasecmp(id.c_str(), "MSOutlookExpress") == 0;
+        std::vector<std::pair<std::string, uint64_t>> items;   // path (folder/pattern), data type
+        for (const User& u : Users(false)) {
+            for (auto& f : ol ? Files(OutlookDir(u), ".pst") : std::vector<std::string>()) items.push_back({f, 0});
+            for (auto& f : ol ? Files(OutlookDir(u), ".pab") : std::vector<std::string>()) items.push_back({f, 0});
+            if (oe && !AddressBook(u).empty()) items.push_back({AddressBook(u), 0});
+            for (auto& d : oe ? Identities(u) : std::vector<std::pair<std::string, std::string>>()) items.push_back({d.second + "/*.dbx", 1});
+        }
+        for (auto& it : items) {
+            size_t k = it.first.rfind('/');
+            UpdateBackupEntryW_(h, cdp::U16(it.first.substr(0, k)).c_str(), cdp::U16(it.first.substr(k + 1)).c_str(),
+                it.second, 2 /* Folder */, 0, 1, 0, cdp::U16(id).c_str(), ex);
+        }
+    }
 }

@@ -256,7 +256,7 @@ bool Entries(Conn* C, void** ex, std::vector<Entry>& v) {
 bool Included(const std::vector<Entry>& es, const Comps& dir, const std::string& name) {
     bool in = false;
     for (const Entry& e : es) {
-        if (!e.active || !e.app.empty() || !e.Reaches(dir) || !e.Matches(name)) continue;
+        if (!e.active || !e.Reaches(dir) || !e.Matches(name)) continue;
         if (e.excl) return false;
         in = true;
     }
@@ -266,7 +266,7 @@ bool Included(const std::vector<Entry>& es, const Comps& dir, const std::string&
 bool IncludedDir(const std::vector<Entry>& es, const Comps& dir) {
     bool in = false;
     for (const Entry& e : es) {
-        if (!e.active || !e.app.empty() || !e.Reaches(dir)) continue;
+        if (!e.active || !e.Reaches(dir)) continue;
         if (e.excl && e.pattern.empty()) return false;
         in = in || !e.excl;
     }
@@ -799,7 +799,7 @@ CDP_API void UpdateBackupEntryW_(void* h, const char16_t* path, const char16_t* 
     BumpRootChangeCount();
     Log(C, OBJ_ROOT, found < 0 ? OP_CREATE : OP_CHANGE, p);
     std::vector<Entry> es;
-    if (isActive && !isExclusion && app.empty() && Entries(C, ex, es)) Sync(C, ex, es, SplitPath(p), true);
+    if (isActive && !isExclusion && Entries(C, ex, es)) Sync(C, ex, es, SplitPath(p), true);
 }
 
 namespace {

@@ -127,6 +127,8 @@ CDP_API uint8_t* GetClientApplicationBackup_(void* h, void** ex) {
     return b.finish();
 }
 
+void AddAppBackupEntries(void* h, const uint8_t* apps, int32_t appsSize, void** ex);   // apps.cpp
+
 // Replaces the current client's applications and removes the backup entries named in roots
 // (i32 n; n x { str FolderPath; str FileName }).
 CDP_API void SetClientApplicationBackup_(void* h, const uint8_t* apps, int32_t appsSize,
@@ -149,7 +151,9 @@ CDP_API void SetClientApplicationBackup_(void* h, const uint8_t* apps, int32_t a
                     !Q(C, ex, "delete from backup_entry where ctid = $1::tid", {e.s(j, 0)})) return;
         }
     }
-    if (t.commit(ex)) BumpRootChangeCount();
+    if (!t.commit(ex)) return;
+    BumpRootChangeCount();
+    AddAppBackupEntries(h, apps, appsSize, ex);
 }
 
 // ---- policies -------------------------------------------------------------------------------
