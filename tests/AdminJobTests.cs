@@ -50,35 +50,41 @@ namespace Dratavo.Tests
         }
 
         // Runs act on the UI thread. Each modal window it opens goes, in turn, to the next answer,
-        // which fills it in and says how to close it (None: ask again later). Returns the texts
-        // of the windows answered (a message box's message, else the title).
+        // which fills it in and says how to close it. Returns the texts of the windows answered
+        // (a message box's message, else the title).
         public List<string> Run(Action act, params Func<Form, DialogResult>[] answers)
         {
-            List<string> texts = new List<string>();
+            string[] texts = new string[answers.Length];
             Form.Invoke((MethodInvoker)delegate
             {
                 List<Form> seen = new List<Form>();
-                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-                timer.Interval = 100;
-                timer.Tick += delegate
+                int next = 0;
+                // A timer's tick does not come again while it runs, so each answer gets its own
+                // timer for the windows it opens in turn.
+                System.Windows.Forms.Timer Watch()
                 {
-                    Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal && x.Visible && !seen.Contains(x));
-                    if (f == null || texts.Count >= answers.Length)
-                        return;
-                    DialogResult r = answers[texts.Count](f);
-                    if (r == DialogResult.None)
-                        return;
-                    seen.Add(f);
-                    FieldInfo msg = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    texts.Add(msg != null ? (string)msg.GetValue(f) : f.Text);
-                    f.DialogResult = r;
-                    f.Close();
-                };
-                timer.Start();
-                try { act(); }
-                finally { timer.Dispose(); }
+                    System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+                    timer.Interval = 100;
+                    timer.Tick += delegate
+                    {
+                        Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal && x.Visible && !seen.Contains(x));
+                        if (f == null || next >= answers.Length)
+                            return;
+                        int i = next++;
+                        seen.Add(f);
+                        FieldInfo msg = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                        texts[i] = msg != null ? (string)msg.GetValue(f) : f.Text;
+                        using (Watch())
+                            f.DialogResult = answers[i](f);
+                        f.Close();
+                    };
+                    timer.Start();
+                    return timer;
+                }
+                using (Watch())
+                    act();
             });
-            return texts;
+            return texts.ToList();
         }
 
         public static T Find<T>(Control c, string name) where T : Control
@@ -196,6 +202,61 @@ namespace Dratavo.Tests
             mConsole.Run(() => Press<ClientControl>(mConsole.Form, 2), Answer(DialogResult.OK), Answer(DialogResult.OK));
             mConsole.Run(() => Press<ClientControl>(mConsole.Form, 3), Answer(DialogResult.Yes), Done);
             mConsole.Run(() => Assert.DoesNotContain(renamed, List<ClientsControl>(null)));
+        }
+
+        [Fact]
+        public void ApplianceSettingsAreKeptAndShown()
+        {
+            string empty = null;
+            List<string> texts = mConsole.Run(() => Item("Edit", "Mail Server Settings").PerformClick(), f =>
+            {
+                AdminConsole.Find<Button>(f, "mEditButton").PerformClick();
+                AdminConsole.Find<TextBox>(f, "mMailServerTextBox").Text = "";
+                AdminConsole.Find<Button>(f, "mSaveButton").PerformClick();
+                empty = AdminConsole.Find<Label>(f, "mStatusLabel").Text;
+                AdminConsole.Find<TextBox>(f, "mMailServerTextBox").Text = "localhost";
+                AdminConsole.Find<TextBox>(f, "mToEmailTextBox").Text = "admin@example.com";
+                AdminConsole.Find<TextBox>(f, "mFromEmailTextBox").Text = "appliance@example.com";
+                AdminConsole.Find<TextBox>(f, "mFromDomainTextBox").Text = "example.com";
+                AdminConsole.Find<Button>(f, "mSaveButton").PerformClick();
+                AdminConsole.Find<Button>(f, "mSendTestEmailButton").PerformClick();
+                return DialogResult.Cancel;
+            }, Answer(DialogResult.OK), Answer(DialogResult.OK));
+            Assert.Equal("Mail server is required.", empty);
+            Assert.Equal(new[] { "Mail settings saved.", "Test email sent." }, texts.Skip(1));
+            Assert.Equal("admin@example.com", mConsole.Connection.GetMailConfiguration().ToEmail);
+
+            mConsole.Run(() => Item("Tools", "Set Offsite Connection").PerformClick(), f =>
+            {
+                AdminConsole.Find<ComboBox>(f, "mPortComboBox").SelectedItem = "2000";
+                return DialogResult.OK;
+            });
+            Assert.Equal((ushort)2000, mConsole.Connection.GetParentTCPConnectionPorts()[0]);
+
+            string key = null;
+            texts = mConsole.Run(() => Item("Edit", "Encryption Settings").PerformClick(), f =>
+            {
+                // Once the appliance has a key (the test database outlives a run) the button
+                // only points to support
+                if (AdminConsole.Find<TextBox>(f, "mKeyEdit").Text == "Not Set.")
+                    AdminConsole.Find<Button>(f, "mEncryptionButton").PerformClick();
+                key = AdminConsole.Find<TextBox>(f, "mKeyEdit").Text;
+                AdminConsole.Find<Button>(f, "mCopyToClipboardButton").PerformClick();
+                return DialogResult.OK;
+            }, Answer(DialogResult.OK));
+            Assert.Equal(mConsole.Connection.GetEncryptionKey(), key);
+            Assert.Contains("copied", texts[1]);
+            Assert.Equal(key, Clipboard.GetText());
+
+            texts = mConsole.Run(() => Item("Tools", "Check for Updates").PerformClick(), Answer(DialogResult.No));
+            Assert.Contains("(" + mConsole.Connection.GetServerVersion() + ")", texts[0]);
+            texts = mConsole.Run(() => Item("Help", "About").PerformClick(), Answer(DialogResult.OK));
+            Assert.Contains("About", texts[0]);
+            mConsole.Run(() =>
+            {
+                Item("View", "Alerts").PerformClick();
+                Assert.Equal(5, All(mConsole.Form).OfType<AlertControl>().Single().Controls.Find("mNotifyListView", true).Cast<ListView>().Single().Items.Count);
+            });
         }
 
         private static IEnumerable<Control> All(Control aControl)

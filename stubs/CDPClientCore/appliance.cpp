@@ -120,13 +120,15 @@ static bool IsAddress(const std::string& s) {
     return at != std::string::npos && at > 0 && at + 1 < s.size() && s.find_first_of(" ,;") == std::string::npos;
 }
 
-// Checks the stored mail settings; the stand-in has no mail server to hand the test mail to.
+// Checks the stored mail settings and hands the test mail to the appliance's outgoing mail
+// (<data>/outbox).
 CDP_API void TestMailConfiguration(void* h, void** ex) {
     CDP_CONN(h, ex, );
     std::string to = Setting(C, "Mail.ToEmail"), from = Setting(C, "Mail.FromEmail"), server = Setting(C, "Mail.MailServer");
     if (!IsAddress(to)) SetEx(ex, ERR_EXC_ARGUMENT, "Invalid recipient address '" + to + "'.");
     else if (!IsAddress(from)) SetEx(ex, ERR_EXC_ARGUMENT, "Invalid sender address '" + from + "'.");
     else if (Trim(server).empty()) SetEx(ex, ERR_EXC_ARGUMENT, "No mail server is set.");
+    else std::ofstream(DataDir() + "/outbox", std::ios::app) << "To: " << to << "\nFrom: " << from << "\nSubject: Test email\n\n";
 }
 
 CDP_API int32_t IsRegistered(void* h, void** ex) {

@@ -947,6 +947,7 @@ namespace dratavo.admin
 			// Modal and owned by this form, so the main window stays blocked until the dialog
 			// closes.
 			admin.ShowDialog( this );
+			admin.Dispose();
 		}
 
 		private void mExitMenuItem_Click(object sender, System.EventArgs e)

@@ -403,7 +403,8 @@ namespace dratavo.app.ui
 						String userName = mUserNameTextBox.Text.Trim();
 						String password = mPasswordTextBox.Text.Trim();
 
-						connection.SetMailConfiguration( toEmail, fromEmail, fromDomain, mailServer, userName, password );
+						if ( !connection.SetMailConfiguration( toEmail, fromEmail, fromDomain, mailServer, userName, password ) )
+							throw new InvalidOperationException();
 
 						MessageBox.Show( this, CDPLang.GetCDPLang().GetString("T1662","Mail settings saved."), Application.CompanyName, MessageBoxButtons.OK, MessageBoxIcon.Information );
 
@@ -434,7 +435,8 @@ namespace dratavo.app.ui
 
 					// No field values are passed; the test relies solely on the configuration
 					// already saved.
-					connection.TestMailConfiguration();
+					if ( !connection.TestMailConfiguration() )
+						throw new InvalidOperationException();
 
 					MessageBox.Show( this, CDPLang.GetCDPLang().GetString("T1664","Test email sent."), Application.CompanyName, MessageBoxButtons.OK, MessageBoxIcon.Information );
 				}

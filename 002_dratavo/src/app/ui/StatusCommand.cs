@@ -69,16 +69,19 @@ namespace dratavo.app.ui
 			lSettings.Dock = DockStyle.Fill;
 			lForm.Controls.Add(lSettings);
 			lForm.ShowDialog(AppMonitor.getInstance().getForm());
+			lForm.Dispose();
 		}
 
 		/// <summary>
-		/// EncryptionSettings needs init() before it is shown.
+		/// EncryptionSettings needs init() before it is shown. A modal form is not disposed when it
+		/// closes; left to the finalizer, an owned form is unhooked from its owner off the UI thread.
 		/// </summary>
 		public static void manageEncryption()
 		{
 			EncryptionSettings lEncryptionSettings = new EncryptionSettings();
 			lEncryptionSettings.init();
 			lEncryptionSettings.ShowDialog(AppMonitor.getInstance().getForm());
+			lEncryptionSettings.Dispose();
 		}
 	}
 }
