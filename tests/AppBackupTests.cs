@@ -121,5 +121,42 @@ namespace Dratavo.Tests
             Assert.DoesNotContain(ApplicationBackupItem.MSOutlook, mConn.GetClientApplications().Select(a => a.Id));
             Assert.Empty(mConn.GetRevisions(Pst));
         }
+
+        [Fact]
+        public void ApplicationBackupsBrowsedDownToTheVersions()
+        {
+            AddOutlook();
+            AppNodeCollection nodes = Load();
+            TreeView tree = new TreeView();
+            tree.Nodes.Add("Client Applications");
+            tree.Nodes.Add("Server Applications");
+            nodes.FillTree(tree);
+            Assert.Equal("Microsoft Outlook", tree.Nodes[0].Nodes[0].Text);
+            ObjectNode mail = Object(nodes, ApplicationBackupItem.MSOutlook);
+            Assert.Equal(Pst, mail.Path);
+            Assert.Equal(new long[] { 3, 7 }, mail.BackupNodes.Cast<BackupNode>().Select(b => b.Size).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void ApplicationFileRestoredToAVersionAndItsOldVersionsTrimmed()
+        {
+            AddOutlook();
+            ObjectNode mail = Object(Load(), ApplicationBackupItem.MSOutlook);
+            string target = Path.Combine(mDir, "restored");
+            Directory.CreateDirectory(target);
+            mConsole.Run(() => mail.RestoreClientFile(null, EventArgs.Empty), f =>
+            {
+                ListView list = AdminConsole.Find<ListView>(f, "mVersionListView");
+                ListViewItem oldest = list.Items.Cast<ListViewItem>().OrderBy(i => ((FileVersionItem)i).getRevisionID()).First();
+                oldest.Focused = true;
+                oldest.Selected = true;
+                AdminConsole.Find<Button>(f, "mRestoreButton").PerformClick();
+                return DialogResult.OK;
+            }, Folder(target), Started);
+            Assert.Equal("one", File.ReadAllText(Path.Combine(target, "mail.pst")));
+
+            mConsole.Run(() => mail.TrimRevisions(null, EventArgs.Empty), Answer(DialogResult.Yes));
+            Assert.Single(mConn.GetRevisions(Pst));
+        }
     }
 }
