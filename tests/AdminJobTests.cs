@@ -50,7 +50,7 @@ namespace Dratavo.Tests
         }
 
         // Runs act on the UI thread. Each modal window it opens goes, in turn, to the next answer,
-        // which fills it in and says how to close it. Returns the texts of the windows answered
+        // which fills it in and says how to close it (None: ask again later). Returns the texts of the windows answered
         // (a message box's message, else the title).
         public List<string> Run(Action act, params Func<Form, DialogResult>[] answers)
         {
@@ -74,8 +74,18 @@ namespace Dratavo.Tests
                         seen.Add(f);
                         FieldInfo msg = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                         texts[i] = msg != null ? (string)msg.GetValue(f) : f.Text;
+                        DialogResult r;
                         using (Watch())
-                            f.DialogResult = answers[i](f);
+                            r = answers[i](f);
+                        if (r == DialogResult.None)
+                        {
+                            // not answered yet: asked again later
+                            if (next == i + 1)
+                                next = i;
+                            seen.Remove(f);
+                            return;
+                        }
+                        f.DialogResult = r;
                         f.Close();
                     };
                     timer.Start();
