@@ -11,7 +11,7 @@ namespace dratavo.arch
 {
 	public class DirUtils
 	{
-		public static readonly string SLASH = @"\";
+		public static readonly string SLASH = "" + System.IO.Path.DirectorySeparatorChar;
 		public static readonly string NETWORK_DIVIDER = @"\\";
 		/// <summary>
 		/// Accepts either a drive-letter path such as C:\dir\file or a slash-rooted path such as

@@ -186,7 +186,7 @@ namespace dratavo.app.ui
 				mItemLabel.Text = UIManager.GetErrorMessage((DratavoErrorCode) aTotalCount, aPath);
 				return false;
 			}
-			else if (aCDPResource ==  CDPResource.Canceled_With_Refresh)
+			else if (aCDPResource ==  CDPResource.None)
 			{
 				closeDialog();
 				return false;

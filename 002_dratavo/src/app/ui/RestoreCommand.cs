@@ -77,7 +77,7 @@ namespace dratavo.app.ui
 			// A root drive path already ends in a separator. For example, "C:\" plus "a.txt" gives
 			// "C:\a.txt", while "C:\data" gives "C:\data\a.txt".
 			if (!DirUtils.isRootDrive(aDestPath))
-				destFile = aDestPath + "\\" + DratavoConnection.GetFileName(aSourceFile);
+				destFile = aDestPath + Path.DirectorySeparatorChar + DratavoConnection.GetFileName(aSourceFile);
 			else
 				destFile = aDestPath + DratavoConnection.GetFileName(aSourceFile);
 			// A full path of 260 characters or more is refused. The user is told and nothing is
@@ -249,7 +249,7 @@ namespace dratavo.app.ui
 			}
 			else
 			{
-				localDestDir = aDestDir + "\\" + lastDir;
+				localDestDir = aDestDir + Path.DirectorySeparatorChar + lastDir;
 			}
 			if (Directory.Exists(localDestDir))
 			{

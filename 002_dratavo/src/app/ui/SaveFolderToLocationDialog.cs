@@ -845,7 +845,7 @@ namespace dratavo.app.ui
 				// Keeps the source folder's last segment and everything below it. Example: source
 				// "C:\Data\Docs", path "C:\Data\Docs\Sub" gives "\Docs\Sub". This requires
 				// mFromPath to contain a backslash.
-				fromPathFromHere = path.Substring(mFromPath.LastIndexOf(@"\"));
+				fromPathFromHere = path.Substring(mFromPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar));
 				fileAllVer = new FileAllVer(file.Name, path, fromPathFromHere, file.Id, versions);
 				mFileList.Add(fileAllVer);
 				

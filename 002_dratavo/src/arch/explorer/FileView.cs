@@ -38,7 +38,7 @@ namespace dratavo.arch.explorer
 		{
 			// Builds the local path from the parent folder; with no FolderView parent the result
 			// starts with a backslash only.
-			return getCurrentPath() + @"\" + mBackupFile.Name;
+			return getCurrentPath() + Path.DirectorySeparatorChar + mBackupFile.Name;
 		}
 		
 		public override string getDetailPath()

@@ -84,6 +84,7 @@ namespace dratavo.arch.explorer
 			switch(aMessage){
 				case AppMonitor.ROOT_DIR_CHANGE				:return true;
 				case AppMonitor.APPLICATIONS_CHANGED:return true;
+				case AppMonitor.OFFSITE_CHANGED				:return true;
 			}
 			
 			return false;

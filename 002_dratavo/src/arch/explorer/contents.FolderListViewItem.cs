@@ -46,7 +46,7 @@ namespace dratavo.arch.explorer
 				path = mBackupDir.Path;
 			else
 			{
-				path = mPath + "\\" + mBackupDir.Path;
+				path = mPath + DirUtils.SLASH + mBackupDir.Path;
 				path = DirUtils.getLastDir(path);
 			}
 			

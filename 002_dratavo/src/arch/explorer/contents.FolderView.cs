@@ -155,6 +155,7 @@ namespace dratavo.arch.explorer
 				case AppMonitor.DIR_CHANGE            :return checkDirectoryRefresh(getPath(), (string)aHint );
 				case AppMonitor.ROOT_DIR_REMOVED           :return true;
 				case AppMonitor.APPLICATIONS_CHANGED             :return true;
+				case AppMonitor.OFFSITE_CHANGED             :return true;
 			}
 			
 			return false;
@@ -365,7 +366,7 @@ namespace dratavo.arch.explorer
 				BackupDir backupDir = directories[i];
 				// The child path must be parent path plus name; the item and its later FolderView
 				// use this full path, and the offsite lookup matches on it.
-				string dir = aPath + "\\" + backupDir.Path;//      !-----IMPORTANT------!      //
+				string dir = aPath + Path.DirectorySeparatorChar + backupDir.Path;//      !-----IMPORTANT------!      //
 
 				
 				FolderListViewItem item = new FolderListViewItem();				
@@ -492,7 +493,7 @@ namespace dratavo.arch.explorer
             for (int i = 0; i < directories.Length; i++)
 			{
                 BackupDir record = directories[i];				
-				string dir = aPath + "\\" + record.Path;//IMPORTANT		we have to add the directory name to the folder path  for these to show up under this dir		
+				string dir = aPath + Path.DirectorySeparatorChar + record.Path;//IMPORTANT		we have to add the directory name to the folder path  for these to show up under this dir		
 														//below we save dir as the subfolder listviewitem path (column 1 value)
 
 				FolderListViewItem item = new FolderListViewItem();

@@ -13,7 +13,6 @@ namespace dratavo.app.connection.manager
 		Offsite,
 		LocalShare,
 		PublicShare,
-		Contacts,
-		Canceled_With_Refresh
+		Contacts
 	}
 }

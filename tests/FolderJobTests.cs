@@ -1,0 +1,349 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using dratavo.app.connection;
+using dratavo.app.connection.manager;
+using dratavo.app.ui;
+using dratavo.arch.explorer;
+using Dratavo.CDPClientCore;
+using Xunit;
+
+namespace Dratavo.Tests
+{
+    // The client window's Folders view and status page on the stand-in appliance (DRATAVO_DB),
+    // behind the registration check: the connection is handed to AppMonitor as
+    // DratavoConnectionManager does for a registered appliance. The window keeps its state in
+    // statics (as the admin console of the other tests does), so it runs in an application domain
+    // of its own; each test runs one static job there.
+    public class ClientWindow : IDisposable
+    {
+        private readonly AppDomain mDomain;
+        private readonly FolderJobTests.Remote mRemote;
+
+        public ClientWindow()
+        {
+            mDomain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
+            mRemote = (FolderJobTests.Remote)mDomain.CreateInstanceAndUnwrap(typeof(FolderJobTests).Assembly.FullName, typeof(FolderJobTests.Remote).FullName);
+        }
+
+        public void Run(string aJob)
+        {
+            string error = mRemote.Run(aJob);
+            if (error != null)
+                throw new Xunit.Sdk.XunitException(error);
+        }
+
+        public void Dispose()
+        {
+            mRemote.Stop();
+            AppDomain.Unload(mDomain);
+        }
+    }
+
+    public class FolderJobTests : IClassFixture<ClientWindow>
+    {
+        private readonly ClientWindow mWindow;
+
+        public FolderJobTests(ClientWindow aWindow)
+        {
+            mWindow = aWindow;
+        }
+
+        public class Remote : MarshalByRefObject
+        {
+            public Remote()
+            {
+                Environment.SetEnvironmentVariable("DRATAVO_DB", "dbname=dratavo_test");
+                ManualResetEvent ready = new ManualResetEvent(false);
+                Thread thread = new Thread(delegate ()
+                {
+                    sConn = DratavoClientConnection.GetConnection("127.0.0.1", 0, "");
+                    DratavoConnectionManager.Server = "127.0.0.1";
+                    typeof(DratavoConnectionManager).GetField("Connection", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, sConn);
+                    ClientForm form = new ClientForm();
+                    sForm = form;
+                    form.run();
+                    AppMonitor.getInstance().connectedEvent(DratavoConnectionManager.CONNECTED, sConn);
+                    ready.Set();
+                    Application.Run(form);
+                });
+                thread.SetApartmentState(ApartmentState.STA);
+                thread.IsBackground = true;
+                thread.Start();
+                ready.WaitOne();
+            }
+
+            public string Run(string aJob)
+            {
+                sDir = Path.Combine(Path.GetTempPath(), "dratavo-folders-" + Path.GetRandomFileName());
+                Directory.CreateDirectory(Path.Combine(sDir, "src", "sub"));
+                File.WriteAllText(Path.Combine(sDir, "src", "a.txt"), "one");
+                File.WriteAllText(Path.Combine(sDir, "src", "sub", "b.txt"), "bee");
+                try
+                {
+                    typeof(FolderJobTests).GetMethod(aJob, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+                    return null;
+                }
+                catch (TargetInvocationException e)
+                {
+                    return e.InnerException.ToString();
+                }
+                finally
+                {
+                    sConn.RemoveFolderBackup(Src, null);
+                    Directory.Delete(sDir, true);
+                }
+            }
+
+            public void Stop()
+            {
+                DratavoConnectionManager.Shutdown();
+                sForm.Invoke((MethodInvoker)delegate { Application.ExitThread(); });
+            }
+        }
+
+        private static Form sForm;
+        private static DratavoClientConnection sConn;
+        private static string sDir;
+
+        private static string Src { get { return Path.Combine(sDir, "src"); } }
+
+        // Runs act on the UI thread. Each modal window it opens goes, in turn, to the next answer,
+        // which fills it in and says how to close it (None: ask again later). Returns the texts
+        // of the windows answered (a message box's message, else the title).
+        private static List<string> Do(Action act, params Func<Form, DialogResult>[] answers)
+        {
+            List<string> texts = new List<string>();
+            sForm.Invoke((MethodInvoker)delegate
+            {
+                List<Form> seen = new List<Form>();
+                Dictionary<Form, DateTime> since = new Dictionary<Form, DateTime>();
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+                timer.Interval = 100;
+                timer.Tick += delegate
+                {
+                    Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal && x.Visible && !seen.Contains(x));
+                    if (f == null)
+                        return;
+                    // A window past the answers is closed after 5 s, so that the test fails
+                    // rather than hangs.
+                    if (!since.ContainsKey(f))
+                        since[f] = DateTime.Now;
+                    DialogResult r = texts.Count < answers.Length ? answers[texts.Count](f) :
+                        DateTime.Now > since[f].AddSeconds(5) ? DialogResult.Cancel : DialogResult.None;
+                    if (r == DialogResult.None)
+                        return;
+                    seen.Add(f);
+                    FieldInfo msg = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+                    texts.Add(msg != null ? (string)msg.GetValue(f) : f.Text);
+                    f.DialogResult = r;
+                    f.Close();
+                };
+                timer.Start();
+                try { act(); }
+                finally { timer.Dispose(); }
+            });
+            return texts;
+        }
+
+        private static Func<Form, DialogResult> Answer(DialogResult aResult)
+        {
+            return f => aResult;
+        }
+
+        // A progress window (DialogController) starts its work when first activated (raised here
+        // as no window manager does) and closes itself when done; the next window gets aThen.
+        private static Func<Form, DialogResult> Started(DialogResult aThen)
+        {
+            return f =>
+            {
+                if (!(f is ComplexDialog))
+                    return aThen;
+                typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { EventArgs.Empty });
+                return DialogResult.None;
+            };
+        }
+
+        // A folder picker (Mono's dialog form) answered with aPath.
+        private static Func<Form, DialogResult> Folder(string aPath)
+        {
+            return f =>
+            {
+                object dialog = f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                typeof(FolderBrowserDialog).GetField("selectedPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, aPath);
+                return DialogResult.OK;
+            };
+        }
+
+        // The text of the named control on show, once it satisfies aDone (or after 20 s).
+        private static string Text(string aName, Func<string, bool> aDone)
+        {
+            string text = null;
+            for (DateTime end = DateTime.Now.AddSeconds(20); ; Thread.Sleep(200))
+            {
+                sForm.Invoke((MethodInvoker)delegate
+                {
+                    Control found = sForm.Controls.Find(aName, true).FirstOrDefault(c => c.Visible);
+                    text = found != null ? found.Text : null;
+                });
+                if (aDone(text ?? "") || DateTime.Now > end)
+                    return text;
+            }
+        }
+
+        // The names in the explorer list shown, once aDone holds for them (or after 20 s).
+        private static string[] List(Func<string[], bool> aDone)
+        {
+            string[] names = null;
+            for (DateTime end = DateTime.Now.AddSeconds(20); ; Thread.Sleep(200))
+            {
+                sForm.Invoke((MethodInvoker)delegate
+                {
+                    ListView list = sForm.Controls.Find("mExplorerListView", true).Cast<ListView>().First(l => l.Visible);
+                    names = list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
+                });
+                if (aDone(names) || DateTime.Now > end)
+                    return names;
+            }
+        }
+
+        private static void Menu(string aMenu, string anItem)
+        {
+            sForm.Invoke((MethodInvoker)delegate
+            {
+                MenuItem menu = sForm.Menu.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == aMenu);
+                menu.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == anItem).PerformClick();
+            });
+        }
+
+        // Selects anItem in the list shown (null: none) and, with aCommand, clicks that command
+        // of the detail panel (the list's context menu holds the same), answering its windows.
+        private static List<string> Command(string anItem, string aCommand, params Func<Form, DialogResult>[] answers)
+        {
+            List(n => anItem == null || n.Contains(anItem));
+            sForm.Invoke((MethodInvoker)delegate
+            {
+                ListView list = sForm.Controls.Find("mExplorerListView", true).Cast<ListView>().First(l => l.Visible);
+                list.SelectedItems.Clear();
+                foreach (ListViewItem i in list.Items)
+                    i.Selected = i.Focused = i.Text == anItem;
+            });
+            return aCommand == null ? null : Do(() => ExplorerView.mViewer.getContextMenu().MenuItems.Cast<MenuItem>().First(m => m.Text == aCommand).PerformClick(), answers);
+        }
+
+        // Browses into anItem of the list shown, as Enter does.
+        private static void Open(string anItem)
+        {
+            Command(anItem, null);
+            sForm.Invoke((MethodInvoker)delegate
+            {
+                ListView list = sForm.Controls.Find("mExplorerListView", true).Cast<ListView>().First(l => l.Visible);
+                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new KeyEventArgs(Keys.Return) });
+            });
+        }
+
+        private static void Folders()
+        {
+            Menu("View", "Folders");
+            Do(() => FolderBackupCommand.addNewDirectory(), Folder(Src));
+        }
+
+        [Fact]
+        public void StatusPageShowsCountsDiskPolicyStateAndLog()
+        {
+            mWindow.Run(nameof(StatusPage));
+        }
+
+        private static void StatusPage()
+        {
+            Menu("View", "Status");
+            Assert.Equal("Default Policy", Text("mPolicyNameLabel", t => t.Length > 0));
+            Assert.Equal("Normal", Text("mAgentStateLabel", t => t.Length > 0));
+            Assert.EndsWith(" MB", Text("mDiskUsedLabel", t => t.Length > 0));
+            Assert.EndsWith(" MB", Text("mDiskAvailableLabel", t => t.Length > 0));
+            string files = Text("mFileCountLabel", t => t.Length > 0);
+            Assert.True(ulong.Parse(files, System.Globalization.NumberStyles.AllowThousands) > 0);
+            sForm.Invoke((MethodInvoker)delegate
+            {
+                StatusBar bar = (StatusBar)sForm.Controls.Find("mStatusBarRight", true)[0];
+                Assert.StartsWith("Files ", bar.Panels[2].Text);
+            });
+        }
+
+        [Fact]
+        public void AddFolderAndCommonFolder()
+        {
+            mWindow.Run(nameof(AddFolders));
+        }
+
+        private static void AddFolders()
+        {
+            Menu("View", "Folders");
+            List<string> texts = Command(null, "Add Folder", Folder("/"), Answer(DialogResult.OK), Answer(DialogResult.Cancel));
+            Assert.Equal("Root drive letters cannot be selected. Please choose a folder within this drive.", texts[1]);
+            Command(null, "Add Folder", Folder(Src));
+            Assert.Contains(Src, List(n => n.Contains(Src)));
+            // Favorites is the folder of that name in the home folder (made here if missing).
+            string favorites = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Favorites");
+            bool made = !Directory.Exists(favorites);
+            Directory.CreateDirectory(favorites);
+            try
+            {
+                Command(null, "Add Common Folder", f =>
+                {
+                    ListView l = (ListView)f.Controls.Find("mAppListView", true)[0];
+                    ListViewItem item = l.Items.Cast<ListViewItem>().FirstOrDefault(i => i.Text.Contains(favorites));
+                    if (item == null)
+                        return DialogResult.Cancel;
+                    item.Selected = item.Focused = true;
+                    return DialogResult.OK;
+                });
+                Assert.Contains(favorites, List(n => n.Contains(favorites)));
+            }
+            finally
+            {
+                sConn.RemoveFolderBackup(favorites, null);
+                if (made)
+                    Directory.Delete(favorites);
+            }
+        }
+
+        [Fact]
+        public void FileVersionsRestoreAndDeletedFile()
+        {
+            mWindow.Run(nameof(FileVersions));
+        }
+
+        private static void FileVersions()
+        {
+            Folders();
+            Open(Src);
+            Assert.Equal(new[] { "a", "sub" }, List(n => n.Length == 2).OrderBy(n => n));
+            string a = Path.Combine(Src, "a.txt"), target = Path.Combine(sDir, "out");
+            File.WriteAllText(a, "one-two");
+            sConn.GetFiles(sConn.GetClientName(), Src);
+            int versions = 0;
+            Func<Form, DialogResult> oldest = f =>
+            {
+                ListView l = (ListView)f.Controls.Find("mVersionListView", true)[0];
+                versions = l.Items.Count;
+                l.Items[versions - 1].Selected = l.Items[versions - 1].Focused = true;
+                return DialogResult.OK;
+            };
+            Command("a", "Restore File Version", oldest, Folder(target), Started(DialogResult.OK));
+            Assert.Equal(2, versions);
+            Assert.Equal("one", File.ReadAllText(Path.Combine(target, "a.txt")));
+
+            List<string> texts = Command("a", "Restore File Version", oldest, Folder(Path.Combine(a, "x")), Started(DialogResult.OK));
+            Assert.Equal("Either drive is read-only or you don't have permission to write data. Restore failed", texts[2]);
+
+            File.Delete(a);
+            Command("a", "Restore Deleted File", Started(DialogResult.OK));
+            Assert.Equal("one-two", File.ReadAllText(a));
+        }
+    }
+}
