@@ -163,7 +163,9 @@ namespace dratavo.admin
 			this.mNavBar.Buttons.AddRange(new System.Windows.Forms.ToolBarButton[] {
 																					   this.toolBarButton1,
 																					   this.mAddClientToolButton});
-			this.mNavBar.Dock = System.Windows.Forms.DockStyle.Fill;
+			// Top, not Fill: Mono lays out an auto-sized ToolBar docked Fill in a taller panel over and
+			// over without end (hanging DoEvents); the bar keeps its own height at the top either way.
+			this.mNavBar.Dock = System.Windows.Forms.DockStyle.Top;
 			this.mNavBar.DropDownArrows = true;
 			this.mNavBar.ImageList = this.mToolBarImages;
 			this.mNavBar.Location = new System.Drawing.Point(0, 0);

@@ -140,7 +140,9 @@ namespace dratavo.apps.enterprise.appbackup
 			this.mNavBar.Buttons.AddRange(new System.Windows.Forms.ToolBarButton[] {
 																					   this.tbbRefresh,
 																					   this.tbbExpandAll});
-			this.mNavBar.Dock = System.Windows.Forms.DockStyle.Fill;
+			// Top, not Fill: Mono lays out an auto-sized ToolBar docked Fill in a taller panel over and
+			// over without end (hanging DoEvents); the bar keeps its own height at the top either way.
+			this.mNavBar.Dock = System.Windows.Forms.DockStyle.Top;
 			this.mNavBar.DropDownArrows = true;
 			this.mNavBar.ImageList = this.mNavBarImageList;
 			this.mNavBar.Location = new System.Drawing.Point(0, 0);
