@@ -345,5 +345,26 @@ namespace Dratavo.Tests
             Command("a", "Restore Deleted File", Started(DialogResult.OK));
             Assert.Equal("one-two", File.ReadAllText(a));
         }
+
+        [Fact]
+        public void OffsiteMarkAndUnmark()
+        {
+            mWindow.Run(nameof(Offsite));
+        }
+
+        private static void Offsite()
+        {
+            Folders();
+            foreach (bool mark in new[] { true, false })
+            {
+                Command(Src, "Backup Offsite", f =>
+                {
+                    ((CheckBox)f.Controls.Find("mCheckBox", true)[0]).Checked = mark;
+                    ((Button)f.Controls.Find("mAcceptButton", true)[0]).PerformClick();
+                    return DialogResult.None;
+                });
+                Assert.Equal(mark, sConn.IsFolderOffsite(Src));
+            }
+        }
     }
 }
