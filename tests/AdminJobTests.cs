@@ -139,9 +139,9 @@ namespace Dratavo.Tests
         }
 
         // A click on a tool bar button of the shown control of type T
-        private static void Press<T>(Control aParent, int aButton) where T : Control
+        private static void Press<T>(Control aParent, int aButton, string aBar = "mToolBar") where T : Control
         {
-            ToolBar bar = Owned<T, ToolBar>(aParent, "mToolBar");
+            ToolBar bar = Owned<T, ToolBar>(aParent, aBar);
             typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(bar.Buttons[aButton]) });
         }
@@ -214,6 +214,26 @@ namespace Dratavo.Tests
             mConsole.Run(() => Assert.DoesNotContain(renamed, List<ClientsControl>(null)));
         }
 
+        // The applications view loads while the other views' tool bars stand by (their layout
+        // once looped without end and hung the load's DoEvents)
+        [Fact]
+        public void AnAgentsApplicationsAreShown()
+        {
+            string name = Unique("agent");
+            mConsole.Run(() => ClientCommand.addClient(), AdminConsole.Enter(name));
+            mConsole.Run(() =>
+            {
+                Item("View", "Policies").PerformClick();
+                Item("View", "Alerts").PerformClick();
+                Item("View", "Agents").PerformClick();
+                List<ClientsControl>(name);
+                Press<ClientControl>(mConsole.Form, 6);
+                TreeView tree = All(mConsole.Form).OfType<dratavo.apps.enterprise.appbackup.AppBackupViewer>().Single(v => v.Visible)
+                    .Controls.Find("mTreeView", true).Cast<TreeView>().Single();
+                Until(() => tree.Enabled && tree.Nodes.Count == 2);
+            });
+        }
+
         [Fact]
         public void ApplianceSettingsAreKeptAndShown()
         {
@@ -267,6 +287,126 @@ namespace Dratavo.Tests
                 Item("View", "Alerts").PerformClick();
                 Assert.Equal(5, All(mConsole.Form).OfType<AlertControl>().Single().Controls.Find("mNotifyListView", true).Cast<ListView>().Single().Items.Count);
             });
+        }
+
+        // Fills in the policy form and saves it (aFill may open the form's own dialogs)
+        private static Func<Form, DialogResult> Save(Action<Form> aFill)
+        {
+            return f =>
+            {
+                aFill(f);
+                AdminConsole.Find<Button>(f, "mAcceptButton").PerformClick();
+                return DialogResult.OK;
+            };
+        }
+
+        // Clicks aButton in a window and keeps what the windows it opens are given
+        private static Func<Form, DialogResult> Click(string aButton)
+        {
+            return f => { AdminConsole.Find<Button>(f, aButton).PerformClick(); return DialogResult.OK; };
+        }
+
+        // Picks the first row of the list aList and clicks aButton
+        private static Func<Form, DialogResult> Pick(string aList, string aButton)
+        {
+            return f =>
+            {
+                ListViewItem item = AdminConsole.Find<ListView>(f, aList).Items[0];
+                item.Focused = true;
+                item.Selected = true;
+                return Click(aButton)(f);
+            };
+        }
+
+        [Fact]
+        public void PoliciesAreAddedEditedAndRemoved()
+        {
+            string name = Unique("policy"), folder = "/srv/" + Path.GetRandomFileName();
+            List<string> texts = mConsole.Run(() =>
+            {
+                Item("View", "Policies").PerformClick();
+                Press<PoliciesControl>(mConsole.Form, 0, "mNavBar");
+            }, Save(f => { }), Answer(DialogResult.OK), Save(f =>
+            {
+                AdminConsole.Find<TextBox>(f, "mPolicyNameTextBox").Text = name;
+                AdminConsole.Find<NumericUpDown>(f, "mLocalQuota").Value = 7;
+                AdminConsole.Find<NumericUpDown>(f, "mOffsiteQuota").Value = 3;
+                AdminConsole.Find<NumericUpDown>(f, "mRevisionLimit").Value = 4;
+                AdminConsole.Find<CheckBox>(f, "mRemoteAccessCheckBox").Checked = true;
+                AdminConsole.Find<CheckBox>(f, "mOffsiteBackupCheckBox").Checked = true;
+                foreach (string b in new[] { "mManageFoldersButton", "mManageCommonFoldersButton", "mManageFiltersButton", "mManageApplicationsButton" })
+                    AdminConsole.Find<Button>(f, b).PerformClick();
+            }), Click("mAddButton"), f => { AdminConsole.Find<TextBox>(f, "mEditBox").Text = folder; return DialogResult.OK; },
+                Click("mAddButton"), Pick("mCommonFolderListView", "mAddAppButton"),
+                Click("mAddButton"), AdminConsole.Enter("tmp"),
+                Click("mAddButton"), Pick("mAppListView", "mAddAppButton"));
+            Assert.Equal("Policy must have a name.", texts[1]);
+            Policy policy = mConsole.Connection.GetPolicy(name);
+            Assert.Equal(new object[] { 7UL, 3UL, 4, true, true, "tmp", folder }, new object[] { policy.LocalQuota, policy.OffsiteQuota, policy.RevisionLimit,
+                policy.RemoteAccessEnabled, policy.OffsiteStorageEnabled, policy.BackupExclusionFilter, policy.Roots.Single().FolderPathName });
+            Assert.Equal(new[] { false, true }, policy.Applications.Select(a => a.BackupApplication.IsFileSystemDataBackup).OrderBy(b => b));
+
+            mConsole.Run(() =>
+            {
+                Assert.Contains(name, List<PoliciesControl>(name));
+                Press<PolicyControl>(mConsole.Form, 1, "mNavBar");
+            }, Save(f => AdminConsole.Find<NumericUpDown>(f, "mRevisionLimit").Value = 9), Done);
+            Assert.Equal(9, mConsole.Connection.GetPolicy(name).RevisionLimit);
+
+            Policy master = mConsole.Connection.GetDefaultPolicy();
+            try
+            {
+                mConsole.Run(() => Item("Edit", "Default Policy").PerformClick(), Save(f =>
+                {
+                    Assert.Equal(master.Name, AdminConsole.Find<TextBox>(f, "mPolicyNameTextBox").Text);
+                    AdminConsole.Find<CheckBox>(f, "mRemoteFileSharingCheckBox").Checked = !master.RemoteShareEnabled;
+                }), Done);
+                Assert.Equal(!master.RemoteShareEnabled, mConsole.Connection.GetDefaultPolicy().RemoteShareEnabled);
+            }
+            finally
+            {
+                mConsole.Connection.AddPolicy(master, true, null);
+            }
+
+            mConsole.Run(() =>
+            {
+                List<PoliciesControl>(name);
+                Press<PolicyControl>(mConsole.Form, 2, "mNavBar");
+            }, Answer(DialogResult.Yes), Done);
+            Assert.Null(mConsole.Connection.GetPolicy(name));
+            mConsole.Run(() => Assert.DoesNotContain(name, List<PoliciesControl>(null)));
+        }
+
+        [Fact]
+        public void AgentsAreAssignedToAPolicyAndRemovedFromIt()
+        {
+            string agent = Unique("agent");
+            Policy policy = new Policy(true);
+            policy.Name = Unique("policy");
+            mConsole.Connection.AddPolicy(policy, true, null);
+            mConsole.Connection.AddClient(agent);
+            mConsole.Run(() =>
+            {
+                Item("View", "Policies").PerformClick();
+                List<PoliciesControl>(policy.Name);
+                Press<PolicyControl>(mConsole.Form, 0, "mNavBar");
+            }, f =>
+            {
+                ListBox outside = AdminConsole.Find<ListBox>(f, "lbNotInPolicy");
+                outside.SelectedItem = agent;
+                foreach (string b in new[] { "btnRightSelected", "btnNext", "btnContinue", "btnFinish" })
+                    AdminConsole.Find<Button>(f, b).PerformClick();
+                return DialogResult.OK;
+            });
+            Assert.Equal(policy.Name, mConsole.Connection.GetClientInfo(agent).PolicyName);
+            mConsole.Run(() =>
+            {
+                Assert.Equal(new[] { agent }, List<PolicyControl>(agent));
+                All(mConsole.Form).OfType<dratavo.client.common.DetailControl>().Single().getContextMenu().MenuItems
+                    .Cast<MenuItem>().First(m => m.Text == "Remove From Policy").PerformClick();
+            }, Answer(DialogResult.Yes), Done);
+            Assert.NotEqual(policy.Name, mConsole.Connection.GetClientInfo(agent).PolicyName);
+            mConsole.Run(() => Assert.Empty(List<PolicyControl>(null)));
         }
 
         private static IEnumerable<Control> All(Control aControl)

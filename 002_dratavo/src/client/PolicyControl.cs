@@ -84,6 +84,7 @@ namespace dratavo.client
             // user did inside it.
             PolicyManageClients dlg = new PolicyManageClients(mPolicy);
             dlg.ShowDialog(this);
+            dlg.Dispose();
             // Rebuilds the info list and restarts the explorer with the same policy object, so
             // agent changes made in the dialog show up here.
             initialize(mPolicy);
