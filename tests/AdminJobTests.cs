@@ -300,7 +300,7 @@ namespace Dratavo.Tests
             };
         }
 
-        // Clicks aButton in a window and keeps what the windows it opens are given
+        // Clicks aButton in a window (answering what it opens), then closes it with OK
         private static Func<Form, DialogResult> Click(string aButton)
         {
             return f => { AdminConsole.Find<Button>(f, aButton).PerformClick(); return DialogResult.OK; };
