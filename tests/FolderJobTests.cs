@@ -59,7 +59,7 @@ namespace Dratavo.Tests
             {
                 Environment.SetEnvironmentVariable("DRATAVO_DB", "dbname=dratavo_test");
                 ManualResetEvent ready = new ManualResetEvent(false);
-                Thread thread = new Thread(delegate ()
+                Thread thread = sThread = new Thread(delegate ()
                 {
                     sConn = DratavoClientConnection.GetConnection("127.0.0.1", 0, "");
                     DratavoConnectionManager.Server = "127.0.0.1";
@@ -103,10 +103,14 @@ namespace Dratavo.Tests
             {
                 DratavoConnectionManager.Shutdown();
                 sForm.Invoke((MethodInvoker)delegate { Application.ExitThread(); });
+                // The domain is unloaded next: a UI thread still running then is aborted mid-paint
+                // and Mono crashes.
+                sThread.Join();
             }
         }
 
         private static Form sForm;
+        private static Thread sThread;
         private static DratavoClientConnection sConn;
         private static string sDir;
 

@@ -18,13 +18,14 @@ namespace Dratavo.Tests
         public class Program : MarshalByRefObject
         {
             private Form mForm;
+            private Thread mThread;
 
             // Builds and runs the window on a UI thread of its own, as DratavoApp.Main does.
             public void Start(bool anAdmin)
             {
                 Environment.SetEnvironmentVariable("DRATAVO_DB", "dbname=dratavo_test");
                 ManualResetEvent ready = new ManualResetEvent(false);
-                Thread thread = new Thread(delegate ()
+                Thread thread = mThread = new Thread(delegate ()
                 {
                     dratavo.application.AppForm form = anAdmin ? (dratavo.application.AppForm)new dratavo.admin.AdminForm() : new ClientForm();
                     mForm = form;
@@ -84,10 +85,13 @@ namespace Dratavo.Tests
             }
 
             // Closing the window would end in Application.Exit; the domain is unloaded instead,
-            // after the connection is closed.
+            // after the connection is closed and the UI thread has ended (a domain unloaded under a
+            // live UI thread aborts it mid-paint and Mono crashes).
             public void Stop()
             {
                 DratavoConnectionManager.Shutdown();
+                mForm.Invoke((MethodInvoker)delegate { Application.ExitThread(); });
+                mThread.Join();
             }
         }
 
