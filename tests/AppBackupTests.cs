@@ -1,7 +1,10 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using dratavo.app.connection;
@@ -10,6 +13,7 @@ using dratavo.arch.explorer;
 using dratavo.apps.enterprise.appbackup;
 using Dratavo.CDPClientCore;
 using Dratavo.CDPClientCore.Application;
+using dratavo.arch.ui;
 using Xunit;
 
 namespace Dratavo.Tests
@@ -79,6 +83,8 @@ namespace Dratavo.Tests
         // manager, so the activation is raised as one would) and closes itself when done.
         private static DialogResult Started(Form aForm)
         {
+            if (aForm.GetType().Name == "MessageBoxForm")
+                return DialogResult.OK;
             typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(aForm, new object[] { EventArgs.Empty });
             return DialogResult.None;
         }
@@ -107,6 +113,49 @@ namespace Dratavo.Tests
         private ObjectNode Object(AppNodeCollection aNodes, string aAppId)
         {
             return aNodes[aAppId].Owners[mClient].Instances.Cast<InstanceNode>().SelectMany(i => i.ObjectNodes.Cast<ObjectNode>()).First();
+        }
+
+        [DllImport("libc")]
+        private static extern int setxattr(string aPath, string aName, byte[] aValue, IntPtr aSize, int aFlags);
+
+        // An archive as a server application's agent uploads it: under :\<app>\<instance>\<object>,
+        // its backup attributes beside it (the stand-in reads them from user.cdp.attributes).
+        private void Archive(string aObjectPath, string aName, string aText, string aAttributes)
+        {
+            string file = Write(Path.Combine(mDir, "archives", aName), aText, 0);
+            byte[] value = Encoding.UTF8.GetBytes(aAttributes);
+            Assert.Equal(0, setxattr(file, "user.cdp.attributes", value, (IntPtr)value.Length, 0));
+            using (DratavoConnection agent = DratavoConnection.GetDratavoConnection("127.0.0.1", 0, ""))
+                agent.ArchiveFile(Path.GetDirectoryName(file), aName, @":\" + aObjectPath, aName, 0, ulong.MaxValue);
+            Thread.Sleep(20);
+        }
+
+        // A server application protected on this client with one instance and object, whose full
+        // backup and a differential on it are on the appliance.
+        private ApplicationBackupItem ServerApp(string aAppId, string anInstance, string anObject)
+        {
+            Archive(aAppId + @"\" + anInstance + @"\" + anObject, "full.bak", "full", "BackupType=D;LLSN=1;RestoreSize=4");
+            Archive(aAppId + @"\" + anInstance + @"\" + anObject, "diff.bak", "diff", "BackupType=I;RelativeTo=full;LLSN=2");
+            ApplicationBackupItem app = ApplicationBackupItem.getApplicationBackupItem(aAppId);
+            BackupObject obj = new BackupObject(new ObjectName(anObject, anObject, anObject), DataBackupType.Full, new ScheduleInterval());
+            BackupInstance instance = new BackupInstance(new ObjectName(anInstance, anInstance, anInstance), false, DataBackupType.Full,
+                new AuthenticationInfo(AuthenticationType.Trusted, "", "", null), new ScheduleInterval(), new BackupObject[] { obj });
+            app.ApplicationData = new ServerBackup(DataBackupType.Full, new ScheduleInterval(), new BackupInstance[] { instance });
+            mConn.AddClientApplication(app);
+            return app;
+        }
+
+        // RestoreObjectDialog: picks the newest backup, to disk or into the application.
+        private static Func<Form, DialogResult> Backup(bool aToDisk)
+        {
+            return f =>
+            {
+                ListView list = AdminConsole.Find<ListView>(f, "mBackupListView");
+                list.Items[0].Selected = true;
+                AdminConsole.Find<RadioButton>(f, aToDisk ? "mDiskRadioButton" : "mApplicationRadioButton").Checked = true;
+                AdminConsole.Find<Button>(f, "mRestoreButton").PerformClick();
+                return DialogResult.OK;
+            };
         }
 
         [Fact]
@@ -157,6 +206,137 @@ namespace Dratavo.Tests
 
             mConsole.Run(() => mail.TrimRevisions(null, EventArgs.Empty), Answer(DialogResult.Yes));
             Assert.Single(mConn.GetRevisions(Pst));
+        }
+
+        [Fact]
+        public void OutlookExpressStoresRestoredAsOfTheirOlderVersion()
+        {
+            string store = Path.Combine(mDir, "Identities", "{1}", "Microsoft", "Outlook Express");
+            Write(Path.Combine(store, "Inbox.dbx"), "one", 2 * 24 * 60);
+            mConsole.Run(() => AppBackupCommand.addAppBackup(), Pick(ApplicationBackupItem.MSOutlookExpress));
+            Write(Path.Combine(store, "Inbox.dbx"), "one-two", 5);
+            mConn.GetFolder(mClient, store);
+            ObjectNode inbox = Object(Load(), ApplicationBackupItem.MSOutlookExpress);   // a restore point a day
+            DateTime[] dates = inbox.BackupNodes.Cast<BackupNode>().Select(b => b.BackupDateTime).ToArray();
+            string target = Path.Combine(mDir, "restored");
+            Directory.CreateDirectory(target);
+            mConsole.Run(() => inbox.RestoreClientFolder(null, EventArgs.Empty), f =>
+            {
+                AdminConsole.Find<ListView>(f, "mVersionListView").Items[Array.IndexOf(dates, dates.Min())].Selected = true;
+                AdminConsole.Find<Button>(f, "mRestoreButton").PerformClick();
+                return DialogResult.OK;
+            }, Folder(target), Answer(DialogResult.None));
+            Assert.Equal("one", File.ReadAllText(Path.Combine(target, "Inbox.dbx")));
+        }
+
+        [Fact]
+        public void ServerApplicationsNotOfferedAndNoInstanceToAddWithoutTheServer()
+        {
+            ServerApp(ApplicationBackupItem.MSSQL, "MSSQLSERVER", "sales");
+            OwnerNode owner = Load()[ApplicationBackupItem.MSSQL].Owners[mClient];
+            List<string> offered = null;
+            mConsole.Run(() => AppBackupCommand.addAppBackup(), f =>
+            {
+                offered = AdminConsole.Find<ListView>(f, "mAppListView").Items.Cast<AppBackupListViewItem>().Select(i => i.getApplication().Id).ToList();
+                return DialogResult.Cancel;
+            });
+            Assert.Empty(offered.Intersect(new[] { ApplicationBackupItem.MSSQL, ApplicationBackupItem.MSExchange, ApplicationBackupItem.MSADS }));
+            int instances = -1;
+            mConsole.Run(() => owner.AddServerChildNode(null, EventArgs.Empty), f =>
+            {
+                instances = AdminConsole.Find<ListView>(f, "mInstanceListView").Items.Count;
+                return DialogResult.Cancel;
+            });
+            Assert.Equal(0, instances);
+        }
+
+        [Fact]
+        public void ServerApplicationSettingsChangedThenObjectAndInstanceRemoved()
+        {
+            ServerApp(ApplicationBackupItem.MSSQL, "MSSQLSERVER", "sales");
+            AppNodeCollection nodes = Load();
+            OwnerNode owner = nodes[ApplicationBackupItem.MSSQL].Owners[mClient];
+            InstanceNode instance = owner.Instances["MSSQLSERVER"];
+            mConsole.Run(() => instance.ConfigServerAuth(null, EventArgs.Empty), f =>
+            {
+                AdminConsole.Find<CheckBox>(f, "mTrustedConnectionCheckBox").Checked = false;
+                AdminConsole.Find<TextBox>(f, "mUserNameTextBox").Text = "sa";
+                AdminConsole.Find<Button>(f, "mApplyButton").PerformClick();
+                return DialogResult.OK;
+            });
+            mConsole.Run(() => Object(nodes, ApplicationBackupItem.MSSQL).SetServerBackupInterval(null, EventArgs.Empty), f =>
+            {
+                ComboBox full = AdminConsole.Find<ComboBox>(f, "mFullBackupCombo");
+                full.SelectedIndex = full.Items.Count - 1;
+                AdminConsole.Find<Button>(f, "mSaveButton").PerformClick();
+                return DialogResult.OK;
+            });
+            mConsole.Run(() => owner.SetOffsiteBackup(null, EventArgs.Empty), f =>
+            {
+                AdminConsole.Find<CheckBox>(f, "mCheckBox").Checked = true;
+                AdminConsole.Find<Button>(f, "mAcceptButton").PerformClick();
+                return DialogResult.OK;
+            });
+            ApplicationBackupItem app = mConn.GetClientApplications().First(a => a.Id == ApplicationBackupItem.MSSQL);
+            BackupInstance saved = ((ServerBackup)app.ApplicationData).Instances[0];
+            Assert.Equal(AuthenticationType.UserNamePassword, saved.Authentication.Type);
+            Assert.Equal("sa", saved.Authentication.UserName);
+            Assert.NotEqual(0u, saved.Objects[0].Schedule.FullBackupInterval);
+            Assert.True(app.IsOffsite);
+
+            mConsole.Run(() => Object(nodes, ApplicationBackupItem.MSSQL).RemoveNode(null, EventArgs.Empty), Answer(DialogResult.Yes));
+            Assert.Empty(((ServerBackup)mConn.GetClientApplications().First(a => a.Id == ApplicationBackupItem.MSSQL).ApplicationData).Instances[0].Objects);
+            Assert.Empty(mConn.GetServerBackupObjects(ApplicationBackupItem.MSSQL, "MSSQLSERVER"));
+            instance = Load()[ApplicationBackupItem.MSSQL].Owners[mClient].Instances["MSSQLSERVER"];
+            mConsole.Run(() => instance.RemoveNode(null, EventArgs.Empty), Answer(DialogResult.Yes));
+            Assert.Empty(((ServerBackup)mConn.GetClientApplications().First(a => a.Id == ApplicationBackupItem.MSSQL).ApplicationData).Instances);
+        }
+
+        [Fact]
+        public void SqlServerBackupBrowsedRestoredToDiskAndIntoSqlServer()
+        {
+            ServerApp(ApplicationBackupItem.MSSQL, "MSSQLSERVER", "sales");
+            AppNodeCollection nodes = Load();
+            ObjectNode sales = Object(nodes, ApplicationBackupItem.MSSQL);
+            Assert.Equal("sales", sales.Name);
+            Assert.Equal(new[] { DataBackupType.Full, DataBackupType.Differential }, sales.BackupNodes.Cast<BackupNode>().Select(b => b.DataBackupType).OrderBy(t => t).ToArray());
+
+            string target = Path.Combine(mDir, "disk");
+            Directory.CreateDirectory(target);
+            mConsole.Run(() => sales.RestoreServerNode(null, EventArgs.Empty), Backup(true), Folder(target), Started);
+            Assert.Equal("full", File.ReadAllText(Path.Combine(target, "MSSQL_MSSQLSERVER_sales_full.bak")));
+            Assert.Equal("diff", File.ReadAllText(Path.Combine(target, "MSSQL_MSSQLSERVER_sales_diff_1.bak")));
+
+            // into SQL Server: its data folder is asked of the server, which is not there; the
+            // restore ends there (logged), nothing is restored
+            List<string> texts = mConsole.Run(() => sales.RestoreServerNode(null, EventArgs.Empty), Backup(false), Folder(target), Started);
+            Assert.Null(texts[2]);
+        }
+
+        [Fact]
+        public void ExchangeBackupExtractedToDiskAndNotRestoredIntoExchange()
+        {
+            ServerApp(ApplicationBackupItem.MSExchange, "MAIL", "First Storage Group");
+            ObjectNode group = Object(Load(), ApplicationBackupItem.MSExchange);
+            string target = Path.Combine(mDir, "disk");
+            Directory.CreateDirectory(target);
+            List<string> texts = mConsole.Run(() => group.RestoreServerNode(null, EventArgs.Empty), Backup(true), Folder(target), Started);
+            Assert.Equal("Extracting Files For Restore", texts[2]);
+            Assert.Equal("full", File.ReadAllText(Path.Combine(target, "Backup0001", "MSEXCHANGE_MAIL_First Storage Group_full.bak")));
+            Assert.Equal("diff", File.ReadAllText(Path.Combine(target, "Backup0002", "MSEXCHANGE_MAIL_First Storage Group_diff_1.bak")));
+            texts = mConsole.Run(() => group.RestoreServerNode(null, EventArgs.Empty), Backup(false), Folder(target), Started);
+            Assert.Equal("Please create a storage group to properly restore exchange data.", texts[2]);
+        }
+
+        [Fact]
+        public void ActiveDirectoryBackupNotRestoredWithoutTheDirectoryService()
+        {
+            ServerApp(ApplicationBackupItem.MSADS, Environment.MachineName, "Windows Active Directory Services");
+            ObjectNode directory = Object(Load(), ApplicationBackupItem.MSADS);
+            string target = Path.Combine(mDir, "temp");
+            Directory.CreateDirectory(target);
+            List<string> texts = mConsole.Run(() => directory.RestoreServerNode(null, EventArgs.Empty), Backup(false), Folder(target), Started);
+            Assert.Equal("The application service you are trying to restore to is not currently running.", texts[2]);
         }
     }
 }

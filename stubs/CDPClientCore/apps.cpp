@@ -21,8 +21,9 @@
 //                       holding *.dbx stores; address book <data>/Microsoft/Address Book/<user>.wab
 // As the agent, AddAppBackupEntries turns those files into the application's backup entries.
 // SQL Server, Active Directory and Exchange are Windows server programs that are not installed
-// here: the stand-in answers "none" (empty lists, 0, NULL), and restores into them return
-// ERR_BACKUP_APP_NOT_FOUND.
+// here: the stand-in answers "none" (empty lists, 0, NULL); a restore into Active Directory returns
+// ERR_BACKUP_APP_NOT_ONLINE (no directory service runs here), one into Exchange
+// ERR_RESTORE_EXCHANGE_INSTANCE_NOT_EXIST (no Exchange server to restore to).
 // ExtractCDPStreamW_: the native archive format can't be had; each archive is taken as the
 // stream of one file and written into the target folder under the archive's own name.
 #include "cdp.h"
@@ -40,7 +41,8 @@
 typedef int32_t (*RestoreBackupObjectProgressFn)(void* thisPtr, const char16_t* archiveName, int32_t archiveIndex,
     int32_t totalArchives, const char16_t* description, uint64_t restored, uint64_t totalSize);
 
-static const uint32_t ERR_BACKUP_APP_NOT_FOUND = 98;
+static const uint32_t ERR_BACKUP_APP_NOT_FOUND = 98, ERR_BACKUP_APP_NOT_ONLINE = 99,
+    ERR_RESTORE_EXCHANGE_INSTANCE_NOT_EXIST = 153;
 
 CDP_API void UpdateBackupEntryW_(void* h, const char16_t* path, const char16_t* fileNamePattern, uint64_t dataType,
     uint8_t backupType, int32_t isExclusion, int32_t isActive, uint64_t policyId, const char16_t* application, void** ex);
@@ -242,7 +244,7 @@ CDP_API int32_t RestoreNtDSW_(uint8_t processUser, const char16_t* user, const c
     const char16_t* archiveFile, const char16_t* backupDataFolder, RestoreBackupObjectProgressFn cb,
     void* thisPtr, void** ex)
 {
-    return ERR_BACKUP_APP_NOT_FOUND;
+    return ERR_BACKUP_APP_NOT_ONLINE;
 }
 
 // ---- Exchange: not installed ------------------------------------------------------------------
@@ -254,13 +256,13 @@ CDP_API int32_t RestoreMSExchangeW_(const char16_t* instanceId, const char16_t* 
     int32_t archivePathsSize, const char16_t* restoreDataPath, const char16_t* restoreLogPath,
     const char16_t* backupLogPath, RestoreBackupObjectProgressFn cb, void* thisPtr, void** ex)
 {
-    return ERR_BACKUP_APP_NOT_FOUND;
+    return ERR_RESTORE_EXCHANGE_INSTANCE_NOT_EXIST;
 }
 CDP_API int32_t RestoreMSExchangeInstanceW_(const uint8_t* instance, int32_t instanceSize, const char16_t* restoreDataPath,
     const char16_t* restoreLogPath, const char16_t* backupLogPath, RestoreBackupObjectProgressFn cb,
     void* thisPtr, void** ex)
 {
-    return ERR_BACKUP_APP_NOT_FOUND;
+    return ERR_RESTORE_EXCHANGE_INSTANCE_NOT_EXIST;
 }
 
 // ---- CDP archive: one file per archive --------------------------------------------------------

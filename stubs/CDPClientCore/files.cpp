@@ -3,6 +3,9 @@
 // (directory, file, revision with its content, backup_entry, offsite_mark). It also plays the
 // agent beside the client: adding a folder entry, and listing a backed-up folder, stores the
 // local files that are new or changed since their newest stored revision.
+// An application agent's archive (uploaded under the application root ":") carries its backup
+// attributes (BackupType=…;RelativeTo=…;LLSN=…;RestoreSize=…) as the local file's extended
+// attribute user.cdp.attributes; they are stored as the archive's attributes.
 #include "cdp.h"
 #include <cstring>
 #include <cerrno>
@@ -14,6 +17,7 @@
 #include <fcntl.h>
 #include <unistd.h>
 #include <sys/stat.h>
+#include <sys/xattr.h>
 
 using namespace cdp;
 
@@ -117,7 +121,8 @@ int64_t NeedDir(Conn* C, void** ex, const Comps& c) {
 
 // Stores data as the newest revision of the file at c (creating its rows), with the times of
 // the local file st; applies the owner's policy (quota, revision limit) and logs the upload.
-bool Store(Conn* C, void** ex, const Comps& c, const std::vector<uint8_t>& data, const struct stat& st) {
+bool Store(Conn* C, void** ex, const Comps& c, const std::vector<uint8_t>& data, const struct stat& st,
+           const std::string& attributes = "") {
     int64_t start = NowUnixMs();
     Res p = Q(C, ex, "select localQuota, revisionLimit, (select coalesce(sum(r.physicalSize), 0) from revision r "
                      "join file f on f.fileId = r.fileId where f.ownerId = $2) from policy where policyId = $1",
@@ -140,6 +145,7 @@ bool Store(Conn* C, void** ex, const Comps& c, const std::vector<uint8_t>& data,
     char attr[32];
     snprintf(attr, sizeof attr, "WinNT:FA=0x%08X", 0x20u | ((st.st_mode & S_IWUSR) ? 0u : 1u) |
              (c.back()[0] == '.' ? 2u : 0u));
+    std::string attrs = attributes.empty() ? attr : attributes;
     uint64_t n = data.size(), phys = n;
     // block-level delta: a revision takes up only the blocks that differ from the newest one
     Res prev = isNew ? Res() : Q(C, ex, "select content from revision where fileId = $1 order by revisionId desc limit 1", {fid});
@@ -154,7 +160,7 @@ bool Store(Conn* C, void** ex, const Comps& c, const std::vector<uint8_t>& data,
         !Q(C, ex, "insert into revision(fileId, fileSize, physicalSize, modified, createdTime, accessedTime, "
                   "attributes, blockSize, blocksCount, content) values ($1, $2, $10, $3, $4, $5, $6, $7, $8, $9)",
            {fid, n, UnixMsTo1601(Ms(st.st_mtim)), UnixMsTo1601(Ms(st.st_ctim)), UnixMsTo1601(Ms(st.st_atim)),
-            attr, BLOCK_SIZE, (n + BLOCK_SIZE - 1) / BLOCK_SIZE, Bin(data.data(), n), phys}))
+            attrs, BLOCK_SIZE, (n + BLOCK_SIZE - 1) / BLOCK_SIZE, Bin(data.data(), n), phys}))
         return false;
     if (limit > 0 && !Q(C, ex, "delete from revision where fileId = $1 and revisionId not in (select revisionId "
                                "from revision where fileId = $1 order by revisionId desc limit $2)", {fid, limit}))
@@ -470,7 +476,9 @@ CDP_API int32_t ArchiveFileEx2TestW_(void* h, const char16_t* filePath, const ch
         if (data.size() < offset + part.size()) data.resize(offset + part.size());
         std::copy(part.begin(), part.end(), data.begin() + offset);
     }
-    return Store(C, ex, dst, data, st) ? 1 : 0;
+    char xa[1024];
+    ssize_t k = dst[0] == ":" ? getxattr(Local(src).c_str(), "user.cdp.attributes", xa, sizeof xa) : -1;
+    return Store(C, ex, dst, data, st, k > 0 ? std::string(xa, k) : "") ? 1 : 0;
 }
 
 CDP_API int32_t ArchiveFileW_(void* h, const char16_t* filePath, const char16_t* fileName, uint64_t reserved, void** ex) {
