@@ -370,5 +370,71 @@ namespace Dratavo.Tests
                 Assert.Equal(mark, sConn.IsFolderOffsite(Src));
             }
         }
+
+        [Fact]
+        public void RemoveFolderFromBackup()
+        {
+            mWindow.Run(nameof(Remove));
+        }
+
+        private static void Remove()
+        {
+            Folders();
+            Command(Src, "Remove Folder", Answer(DialogResult.Yes), Started(DialogResult.OK));
+            Assert.DoesNotContain(Src, List(n => !n.Contains(Src)));
+        }
+
+        [Fact]
+        public void FolderPropertiesCountFilesAndFolders()
+        {
+            mWindow.Run(nameof(Properties));
+        }
+
+        private static void Properties()
+        {
+            Folders();
+            Command(Src, "Properties");
+            string counts = null;
+            sForm.Invoke((MethodInvoker)delegate
+            {
+                Form f = Application.OpenForms.OfType<FolderPropertyProgress>().Last();
+                counts = f.Controls.Find("mCounts", true)[0].Text;
+                f.Close();
+            });
+            Assert.Contains("2", counts);
+        }
+
+        // Old versions removed for one file, one folder and all folders; then deleted items.
+        [Fact]
+        public void RemoveOldVersionsAndDeletedItems()
+        {
+            mWindow.Run(nameof(Trim));
+        }
+
+        private static int Versions(string aPath)
+        {
+            File.AppendAllText(aPath, "+");
+            sConn.GetFiles(sConn.GetClientName(), Src);
+            return FolderBackupCommand.getRevisions(sConn.GetClientName(), aPath).Length;
+        }
+
+        private static void Trim()
+        {
+            Folders();
+            string a = Path.Combine(Src, "a.txt");
+            Assert.Equal(2, Versions(a));
+            Command(null, "Remove Old Versions", Answer(DialogResult.Yes));
+            Assert.Equal(2, Versions(a));
+            Command(Src, "Remove Old Versions", Answer(DialogResult.Yes));
+            Assert.Equal(2, Versions(a));
+            Open(Src);
+            Command("a", "Remove Old Versions", Answer(DialogResult.Yes));
+            Assert.Single(FolderBackupCommand.getRevisions(sConn.GetClientName(), a));
+            File.Delete(a);
+            sConn.GetFiles(sConn.GetClientName(), Src);
+            Menu("View", "Folders");
+            Command(Src, "Remove Deleted Items", Answer(DialogResult.Yes), Started(DialogResult.OK));
+            Assert.Empty(FolderBackupCommand.getRevisions(sConn.GetClientName(), a));
+        }
     }
 }

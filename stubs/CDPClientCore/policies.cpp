@@ -297,6 +297,8 @@ CDP_API void UpdateClientPolicyW_(void* h, const char16_t* clientName, const cha
 
 // R-CBP: the current client's effective backup: the policy's exclusion filter and its backup
 // entries grouped by origin (policy / client), data type (folder / application) and offsite flag.
+// The client's own folders are left out: the client reads them with ReadBackupEntry, and each
+// entry here marks the same folder there as not editable (not removable).
 static uint8_t* BackupPolicy(Conn* C, void** ex) {
     if (!NeedOwner(C, ex)) return nullptr;
     int64_t pid = OwnerPolicyId(C, ex, C->ownerId);
@@ -305,6 +307,7 @@ static uint8_t* BackupPolicy(Conn* C, void** ex) {
                      "b.policyId, b.application, exists (select 1 from policy_root r where r.policyId = b.policyId "
                      "and r.folderPathName = b.folderPathName and r.fileNamePattern = b.fileNamePattern "
                      "and r.ownerFlags ilike '%IsOffsite%') from backup_entry b where b.ownerId = $1 "
+                     "and (b.policyId <> 0 or b.application <> '') "
                      "order by b.policyId = 0, b.application <> '', b.folderPathName, b.fileNamePattern", {C->ownerId});
     if (!f || !e) return nullptr;
     std::map<int, std::vector<int>> groups;   // key: policy? | app? | offsite?
