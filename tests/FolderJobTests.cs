@@ -436,5 +436,21 @@ namespace Dratavo.Tests
             Command(Src, "Remove Deleted Items", Answer(DialogResult.Yes), Started(DialogResult.OK));
             Assert.Empty(FolderBackupCommand.getRevisions(sConn.GetClientName(), a));
         }
+
+        // A deleted subfolder restored in place.
+        [Fact]
+        public void RestoreDeletedFolderInPlace()
+        {
+            mWindow.Run(nameof(RestoreFolder));
+        }
+
+        private static void RestoreFolder()
+        {
+            Folders();
+            Directory.Delete(Path.Combine(Src, "sub"), true);
+            Open(Src);
+            Command("sub", "Restore Deleted Folder", Started(DialogResult.OK));
+            Assert.Equal("bee", File.ReadAllText(Path.Combine(Src, "sub", "b.txt")));
+        }
     }
 }
