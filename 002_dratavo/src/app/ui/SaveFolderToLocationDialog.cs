@@ -754,6 +754,8 @@ namespace dratavo.app.ui
 						lretval = Int64.Parse(disk["FreeSpace"].ToString());
 					}
 				}
+				else
+					lretval = (long)Utility.GetFreeSpaceAvailableForProcessUser(path);
 
             }
             catch
