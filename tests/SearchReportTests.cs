@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using dratavo.app.connection;
@@ -107,11 +108,20 @@ namespace Dratavo.Tests
             Assert.Equal("", Names(Search(c)));
         }
 
-        // Notes how many versions the version dialog offers, and cancels it.
+        // Notes how many versions the version dialog offers and picks the oldest (listed last).
         private static DialogResult Versions(Form f, List<int> versions)
         {
-            versions.Add(((FileVersionDialog)f).mVersionListView.Items.Count);
-            return DialogResult.Cancel;
+            ListView list = ((FileVersionDialog)f).mVersionListView;
+            versions.Add(list.Items.Count);
+            list.Items[list.Items.Count - 1].Focused = true;
+            list.Items[list.Items.Count - 1].Selected = true;
+            return DialogResult.OK;
+        }
+
+        // The dialog of Mono that owns the form f (a folder picker, a save file dialog).
+        private static T Owner<T>(Form f)
+        {
+            return (T)f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
         }
 
         [Fact]
@@ -125,13 +135,64 @@ namespace Dratavo.Tests
             SearchLogicFile logic = Search(c);
             List<int> versions = new List<int>();
 
-            // Restore offers the two versions of the result (the restore itself is RestoreCommand's).
-            mConsole.Run(() => logic.RestoreFile(mConsole.Form, 0), f => Versions(f, versions));
+            // Restore offers the two versions of the result; the older goes to the folder picked.
+            // The restore window starts on its first activation (a window manager's; none here).
+            string target = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), agent + "-restored")).FullName;
+            List<string> texts = mConsole.Run(() => logic.RestoreFile(mConsole.Form, 0), f => Versions(f, versions), f =>
+            {
+                typeof(FolderBrowserDialog).GetField("selectedPath", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(Owner<FolderBrowserDialog>(f), target);
+                return DialogResult.OK;
+            }, f =>
+            {
+                typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { EventArgs.Empty });
+                return DialogResult.Cancel;
+            }, f => DialogResult.OK);
             Assert.Equal(new List<int> { 2 }, versions);
+            Assert.Null(texts[3]); // no error message
+            Assert.Equal(new string('a', 3000), File.ReadAllText(Path.Combine(target, "alpha.txt")));
 
-            List<string> texts = mConsole.Run(() => logic.TrimRevisions(mConsole.Form, 0), f => DialogResult.Yes);
+            texts = mConsole.Run(() => logic.TrimRevisions(mConsole.Form, 0), f => DialogResult.Yes);
             Assert.StartsWith("Remove old versions for this file?", texts[0]);
             Assert.Equal(1, ((SearchLogicFile.File)Search(c).Results[0]).Revisions);
+        }
+
+        // Closes a message box (an error); other windows, such as progress dialogs, close themselves.
+        private static DialogResult Message(Form f)
+        {
+            return f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance) != null ? DialogResult.OK : DialogResult.None;
+        }
+
+        // A click on button aButton of the tool bar aName in aParent
+        private static void Press(Control aParent, string aName, int aButton)
+        {
+            ToolBar bar = AdminConsole.Find<ToolBar>(aParent, aName);
+            typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(bar.Buttons[aButton]) });
+        }
+
+        [Fact]
+        public void AllResultsLoseTheirOldVersions()
+        {
+            string agent, ext;
+            Backup(out agent, out ext);
+            FileSearchCriteria c = new FileSearchCriteria();
+            c.ClientName = agent;
+            c.FolderName = c.FileName = "";
+            ResultsViewer viewer = null;
+            List<string> texts = mConsole.Run(() =>
+            {
+                // as CriteriaViewerFile hands a search to its results viewer
+                viewer = new ResultsViewer();
+                SearchLogicFile logic = new SearchLogicFile(viewer.IconList);
+                logic.SetSearchCriteria(c);
+                viewer.SetData(logic);
+            }, Message);
+            Assert.DoesNotContain("An error occurred while searching.", texts);
+            // Only alpha.txt has old versions; the progress dialog trims it and closes itself.
+            texts = mConsole.Run(() => Press(viewer, "tbResults", 0), f => DialogResult.Yes);
+            Assert.Equal(new List<string> { "Trim Revisions for the following number of files: 1 ?" }, texts);
+            Assert.Equal(new long[] { 1, 1, 1 }, Search(c).Results.Cast<SearchLogicFile.File>().Select(f => f.Revisions));
         }
 
         [Fact]
@@ -174,6 +235,46 @@ namespace Dratavo.Tests
             Assert.Matches(agent + " 0.01 MB [0-9.]+% 4 ", html["CDP-DiskSpaceByAgent"]);
             Assert.Contains(agent + " 0.00 KB 0.98 KB 0.98 KB", html["CDP-OffsiteService"]);
             Assert.Matches("Default Policy [^<]*" + agent, html["CDP-AgentsByPolicy"]);
+        }
+
+        [Fact]
+        public void ReportShownInTheViewerAndSaved()
+        {
+            string agent, ext;
+            Backup(out agent, out ext);
+            string saved = Path.Combine(Path.GetTempPath(), agent + ".htm");
+            string name = ReportFunc.GetReportList().Cast<HtmlReportBase>().First(r => r.Code == "CDP-AgentSummary").Name;
+            Control viewer = null;
+            string shown = null;
+            List<string> texts = mConsole.Run(() =>
+            {
+                MenuItem view = mConsole.Form.Menu.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == "View");
+                view.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == "Reports").PerformClick();
+                viewer = AdminConsole.Find<ReportViewer>(mConsole.Form, "ReportViewer");
+                ListView list = AdminConsole.Find<ListView>(viewer, "lvReports");
+                list.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
+                // Enter builds the report (its progress dialog closes itself) and shows it.
+                typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(list, new object[] { new KeyPressEventArgs('\r') });
+                shown = Texts(viewer).First(t => t.ReadOnly).Text.Replace('\u00a0', ' ');
+            }, Message);
+            Assert.DoesNotContain("An error occurred while generating the report.", texts);
+            Assert.Contains(agent + "\t9.77 KB\t12.70 KB\t0.00 KB\tDefault Policy", shown);
+
+            // Save: the file name typed in Mono's dialog, then its save button (which closes it).
+            mConsole.Run(() => Press(viewer, "tbReport", 0), f =>
+            {
+                f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = saved;
+                ((Button)f.AcceptButton).PerformClick();
+                return DialogResult.None;
+            });
+            Assert.Equal(File.ReadAllText(Path.Combine(Path.GetTempPath(), "swcdp.htm")), File.ReadAllText(saved));
+            Assert.Contains(agent, File.ReadAllText(saved));
+        }
+
+        private static IEnumerable<TextBox> Texts(Control aControl)
+        {
+            return aControl.Controls.Cast<Control>().SelectMany(c => (c is TextBox ? new[] { (TextBox)c } : new TextBox[0]).Concat(Texts(c)));
         }
     }
 }
