@@ -140,7 +140,7 @@ static bool Prepare(PGconn* pg, const std::string& dsn, void** ex) {
     std::vector<std::pair<std::string, std::string>> defs = {
         {"ApplianceId", RandomHex(16)}, {"Description", "Dratavo appliance"},
         {"Password", pw && *pw ? pw : "admin"}, {"AllowAutoCreateOwner", "1"}, {"RemoteAccessEnabled", "1"},
-        {"RemoteShareEnabled", "1"}, {"ParentPorts", "80"}};   // the first of the ports PortCommand offers
+        {"RemoteShareEnabled", "1"}};
     for (auto& kv : defs) {
         const char* v[2] = {kv.first.c_str(), kv.second.c_str()};
         PQclear(PQexecParams(pg, "insert into appliance_setting(key, value) values ($1, convert_to($2, 'UTF8')) "
