@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using dratavo.app.connection;
@@ -264,6 +265,7 @@ namespace Dratavo.Tests
 
         private static void StatusPage()
         {
+            Folders();
             Menu("View", "Status");
             Assert.Equal("Default Policy", Text("mPolicyNameLabel", t => t.Length > 0));
             Assert.Equal("Normal", Text("mAgentStateLabel", t => t.Length > 0));
@@ -451,6 +453,44 @@ namespace Dratavo.Tests
             Open(Src);
             Command("sub", "Restore Deleted Folder", Started(DialogResult.OK));
             Assert.Equal("bee", File.ReadAllText(Path.Combine(Src, "sub", "b.txt")));
+        }
+        // A folder saved to another location with all versions of its files.
+        [Fact]
+        public void SaveFolderToLocationWithAllVersions()
+        {
+            mWindow.Run(nameof(SaveToLocation));
+        }
+
+        private static void SaveToLocation()
+        {
+            Folders();
+            File.WriteAllText(Path.Combine(Src, "a.txt"), "one-two");
+            sConn.GetFiles(sConn.GetClientName(), Src);
+            string target = Path.Combine(sDir, "out");
+            Directory.CreateDirectory(target);
+            // Browse is clicked once the dialog shows; the folder picker it opens gets the target.
+            bool browsed = false;
+            Command(Src, "Save To Location", f =>
+            {
+                if (!(f is SaveFolderToLocationDialog))
+                    return Folder(target)(f);
+                if (!browsed)
+                    f.BeginInvoke((MethodInvoker)delegate { ((Button)f.Controls.Find("mBrowseButton", true)[0]).PerformClick(); });
+                browsed = true;
+                return DialogResult.None;
+            }, f =>
+            {
+                // Browsing pumps messages while the free space is found: wait until it is shown.
+                if (!Regex.IsMatch(f.Controls.Find("mFreeSpaceLabel", true)[0].Text, "[0-9]"))
+                    return DialogResult.None;
+                ((CheckBox)f.Controls.Find("mRestoreAllVersionsCheckBox", true)[0]).Checked = true;
+                return ((Button)f.Controls.Find("mRestoreButton", true)[0]).Enabled ? DialogResult.OK : DialogResult.Cancel;
+            }, Started(DialogResult.OK));
+            // The older version of a.txt is saved beside it, named with its time.
+            string[] saved = Directory.GetFiles(Path.Combine(target, "src"), "a_*.txt");
+            Assert.Equal("one", File.ReadAllText(Assert.Single(saved)));
+            Assert.Equal("one-two", File.ReadAllText(Path.Combine(target, "src", "a.txt")));
+            Assert.Equal("bee", File.ReadAllText(Path.Combine(target, "src", "sub", "b.txt")));
         }
     }
 }
