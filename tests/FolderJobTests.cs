@@ -184,6 +184,16 @@ namespace Dratavo.Tests
             };
         }
 
+        // Clicks the named button of a window that stays open (once, after this answer), so that
+        // the windows it opens are answered in turn.
+        private static DialogResult ClickOnce(Form f, string aButton, ref bool aClicked)
+        {
+            if (!aClicked)
+                f.BeginInvoke((MethodInvoker)delegate { ((Button)f.Controls.Find(aButton, true)[0]).PerformClick(); });
+            aClicked = true;
+            return DialogResult.None;
+        }
+
         // The text of the named control on show, once it satisfies aDone (or after 20 s).
         private static string Text(string aName, Func<string, bool> aDone)
         {
@@ -474,10 +484,7 @@ namespace Dratavo.Tests
             {
                 if (!(f is SaveFolderToLocationDialog))
                     return Folder(target)(f);
-                if (!browsed)
-                    f.BeginInvoke((MethodInvoker)delegate { ((Button)f.Controls.Find("mBrowseButton", true)[0]).PerformClick(); });
-                browsed = true;
-                return DialogResult.None;
+                return ClickOnce(f, "mBrowseButton", ref browsed);
             }, f =>
             {
                 // Browsing pumps messages while the free space is found: wait until it is shown.
@@ -491,6 +498,28 @@ namespace Dratavo.Tests
             Assert.Equal("one", File.ReadAllText(Assert.Single(saved)));
             Assert.Equal("one-two", File.ReadAllText(Path.Combine(target, "src", "a.txt")));
             Assert.Equal("bee", File.ReadAllText(Path.Combine(target, "src", "sub", "b.txt")));
+        }
+
+        // Restore Agent (Tools menu, offered with /RestoreAgent) brings back this machine's folders.
+        [Fact]
+        public void RestoreAgentRestoresThisMachine()
+        {
+            mWindow.Run(nameof(RestoreAgent));
+        }
+
+        private static void RestoreAgent()
+        {
+            Folders();
+            Directory.Delete(Src, true);
+            bool clicked = false;
+            Do(() => Menu("Tools", "Restore Agent"), f =>
+            {
+                if (!(f is RestoreAgentDialog))
+                    return Started(DialogResult.OK)(f);
+                return ClickOnce(f, "mRestoreButton", ref clicked);
+            });
+            Assert.Equal("one", File.ReadAllText(Path.Combine(Src, "a.txt")));
+            Assert.Equal("bee", File.ReadAllText(Path.Combine(Src, "sub", "b.txt")));
         }
     }
 }

@@ -2600,8 +2600,10 @@ namespace Dratavo.CDPClientCore
         if (_path == GetPathRoot(_path))
         {
           // For a root path, the name is the root with its separators removed. Example: "C:\"
-          // gives "C:". This pairs with the "" parent returned by GetDirectoryName.
-          return _path.Replace("" + Path.DirectorySeparatorChar, "");
+          // gives "C:"; a root of separators alone ("/") keeps them. This pairs with the "" parent
+          // returned by GetDirectoryName.
+          string name = _path.Replace("" + Path.DirectorySeparatorChar, "");
+          return name.Length > 0 ? name : _path;
         }
         return Path.GetFileName(_path);
       }

@@ -304,7 +304,8 @@ namespace dratavo.app.connection
             }
             for( int m = 0; m < _folder.Folders.Length; ++m )
             {
-                if( !IsLocalName( _folder.Folders[m].Name ) ) { continue; }
+                // Below a restore of everything (no target) stand the drive roots themselves.
+                if( path.Length > 0 && !IsLocalName( _folder.Folders[m].Name ) ) { continue; }
                 if( restore( srcPath, path, false, _folder.Folders[m] ) ) { return true; }
             }
             return false;
