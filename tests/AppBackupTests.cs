@@ -11,6 +11,7 @@ using dratavo.app.connection;
 using dratavo.app.ui;
 using dratavo.arch.explorer;
 using dratavo.apps.enterprise.appbackup;
+using dratavo.apps.enterprise.search;
 using Dratavo.CDPClientCore;
 using Dratavo.CDPClientCore.Application;
 using dratavo.arch.ui;
@@ -337,6 +338,77 @@ namespace Dratavo.Tests
             Directory.CreateDirectory(target);
             List<string> texts = mConsole.Run(() => directory.RestoreServerNode(null, EventArgs.Empty), Backup(false), Folder(target), Started);
             Assert.Equal("The application service you are trying to restore to is not currently running.", texts[2]);
+        }
+        // The search window's criteria view for application backups (all agents, as in the admin
+        // console) loads the agents' applications, then searches for anApp of this client; returns
+        // the results view with the search it was handed.
+        private ResultsViewer SearchApps(Func<ResultsViewer, UserControl> aCriteria, string anApp)
+        {
+            ResultsViewer results = null;
+            UserControl criteria = null;
+            mConsole.Run(() =>
+            {
+                results = new ResultsViewer();
+                criteria = aCriteria(results);
+                criteria.CreateControl();
+                criteria.GetType().GetMethod("Activate").Invoke(criteria, null);
+            });
+            FieldInfo done = criteria.GetType().GetField("_done", BindingFlags.NonPublic | BindingFlags.Instance);
+            for (DateTime end = DateTime.Now.AddSeconds(20); !(bool)mConsole.Form.Invoke((Func<bool>)(() => (bool)done.GetValue(criteria))) && DateTime.Now < end; )
+                Thread.Sleep(100);
+            mConsole.Run(() =>
+            {
+                foreach (var pick in new[] { Tuple.Create("cbApplication", anApp), Tuple.Create("cbClient", mClient) })
+                {
+                    ComboBox box = AdminConsole.Find<ComboBox>(criteria, pick.Item1);
+                    box.SelectedItem = box.Items.Cast<object>().First(i => i.ToString() == pick.Item2);
+                }
+                AdminConsole.Find<Button>(criteria, "btnSearch").PerformClick();
+            });
+            return results;
+        }
+
+        private static string[] Found(ResultsViewer aResults)
+        {
+            return AdminConsole.Find<ListView>(aResults, "lvResults").Items.Cast<ListViewItem>()
+                .Select(i => string.Join("|", i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(x => x.Text))).ToArray();
+        }
+
+        private static ISearchLogic Logic(ResultsViewer aResults)
+        {
+            return (ISearchLogic)typeof(ResultsViewer).GetField("_searchLogic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aResults);
+        }
+
+        [Fact]
+        public void ClientApplicationSearchFindsOutlookAndRestoresAVersion()
+        {
+            AddOutlook();
+            ResultsViewer results = SearchApps(r => new CriteriaViewerClientApp(r), ApplicationBackupItem.MSOutlook);
+            Assert.StartsWith(mClient + "|MSOutlook|mail.pst|", Assert.Single(Found(results)));
+            string target = Path.Combine(mDir, "restored");
+            Directory.CreateDirectory(target);
+            mConsole.Run(() => Logic(results).RestoreFile(results, 0), f =>
+            {
+                ListView list = AdminConsole.Find<ListView>(f, "mVersionListView");
+                ListViewItem oldest = list.Items.Cast<ListViewItem>().OrderBy(i => ((FileVersionItem)i).getRevisionID()).First();
+                oldest.Focused = true;
+                oldest.Selected = true;
+                AdminConsole.Find<Button>(f, "mRestoreButton").PerformClick();
+                return DialogResult.OK;
+            }, Folder(target), Started);
+            Assert.Equal("one", File.ReadAllText(Path.Combine(target, "mail.pst")));
+        }
+
+        [Fact]
+        public void ServerApplicationSearchFindsTheDatabaseAndRestoresItToDisk()
+        {
+            ServerApp(ApplicationBackupItem.MSSQL, "MSSQLSERVER", "sales");
+            ResultsViewer results = SearchApps(r => new CriteriaViewerServerApp(r), ApplicationBackupItem.MSSQL);
+            Assert.Equal(new[] { mClient + "|MSSQL|MSSQLSERVER|sales|0.00 MB|2" }, Found(results));
+            string target = Path.Combine(mDir, "disk");
+            Directory.CreateDirectory(target);
+            mConsole.Run(() => Logic(results).RestoreFile(results, 0), Backup(true), Folder(target), Started);
+            Assert.Equal("full", File.ReadAllText(Path.Combine(target, "MSSQL_MSSQLSERVER_sales_full.bak")));
         }
     }
 }

@@ -1,5 +1,8 @@
 using System;
+using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using dratavo.app.connection;
@@ -65,6 +68,33 @@ namespace Dratavo.Tests
                     AppMonitor.getInstance().connectedEvent(DratavoConnectionManager.CONNECTED, conn);
                 });
                 return conn.ServerDescription;
+            }
+
+            // Clicks the login screen's lost-password link and answers its question with Yes;
+            // returns the message shown then.
+            public string LostPassword()
+            {
+                string text = null;
+                mForm.Invoke((MethodInvoker)delegate
+                {
+                    using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
+                    {
+                        timer.Interval = 100;
+                        timer.Tick += delegate
+                        {
+                            Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+                            if (box == null)
+                                return;
+                            text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
+                            box.DialogResult = DialogResult.Yes;
+                            box.Close();
+                        };
+                        timer.Start();
+                        LinkLabel link = (LinkLabel)mForm.Controls.Find("mLostPasswordLinkLabel", true)[0];
+                        typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+                    }
+                });
+                return text;
             }
 
             // The text of the named control on show, once it equals anExpected (at once for null) or
@@ -137,6 +167,25 @@ namespace Dratavo.Tests
                 p.Connect("127.0.0.1", "admin", "admin");
                 Assert.Equal("Step 1 of 2: Appliance network settings", p.WaitText("mStepLabel", "Step 1 of 2: Appliance network settings"));
             });
+        }
+
+        // The new password goes to the appliance's outgoing mail (the stand-in's outbox); the test
+        // sets the old one back with it.
+        [Fact]
+        public void AdminLoginScreenResetsALostPassword()
+        {
+            Run(true, delegate (Program p)
+            {
+                Assert.StartsWith("Your password has been reset.", p.LostPassword());
+            });
+            string data = Environment.GetEnvironmentVariable("DRATAVO_DATA");
+            string mail = File.ReadAllText(Path.Combine(string.IsNullOrEmpty(data) ? Path.Combine(Environment.GetEnvironmentVariable("HOME"), ".dratavo") : data, "outbox"));
+            string password = Regex.Matches(mail, "The new admin password is (\\S+)").Cast<Match>().Last().Groups[1].Value;
+            DratavoClientConnection conn = DratavoClientConnection.GetConnection("127.0.0.1", 0, "admin", password, "");
+            Dratavo.CDPClientCore.ServerInfo info = conn.GetServerInfo();
+            info.Password = "admin";
+            conn.UpdateServerInfo(info);
+            conn.CloseConnection();
         }
 
         [Fact]
