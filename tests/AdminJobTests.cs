@@ -22,6 +22,9 @@ namespace Dratavo.Tests
     {
         public const string Password = "admin";
         public Form Form;
+        // Mono's Help.ShowHelp (the browser of the printable key and of the report viewer) runs
+        // MONO_HELP_VIEWER with the file: here a viewer that notes the file it is given there.
+        public readonly string Viewed = Path.Combine(Path.GetTempPath(), "dratavo-viewed-" + Path.GetRandomFileName());
         public DratavoClientConnection Connection;
         private Thread mThread;
 
@@ -29,6 +32,9 @@ namespace Dratavo.Tests
         {
             Environment.SetEnvironmentVariable("DRATAVO_DB", "dbname=dratavo_test");
             Environment.SetEnvironmentVariable("DRATAVO_DATA", Path.Combine(Path.GetTempPath(), "dratavo-admin-" + Path.GetRandomFileName()));
+            File.WriteAllText(Viewed + ".sh", "#!/bin/sh\necho \"$1\" > " + Viewed + ".new && mv " + Viewed + ".new " + Viewed + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Viewed + ".sh").WaitForExit();
+            Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", Viewed + ".sh");
             ManualResetEvent ready = new ManualResetEvent(false);
             mThread = new Thread(delegate ()
             {
@@ -95,6 +101,14 @@ namespace Dratavo.Tests
                     act();
             });
             return texts.ToList();
+        }
+
+        // The file last handed to the viewer (which runs on its own: waited for up to 10 s).
+        public string ViewedFile()
+        {
+            for (DateTime end = DateTime.Now.AddSeconds(10); !File.Exists(Viewed) && DateTime.Now < end; )
+                Thread.Sleep(100);
+            return File.ReadAllText(Viewed).Trim();
         }
 
         public static T Find<T>(Control c, string name) where T : Control
@@ -264,6 +278,7 @@ namespace Dratavo.Tests
             Assert.Equal((ushort)2000, mConsole.Connection.GetParentTCPConnectionPorts()[0]);
 
             string key = null;
+            File.Delete(mConsole.Viewed);
             texts = mConsole.Run(() => Item("Edit", "Encryption Settings").PerformClick(), f =>
             {
                 // Once the appliance has a key (the test database outlives a run) the button
@@ -271,15 +286,27 @@ namespace Dratavo.Tests
                 if (AdminConsole.Find<TextBox>(f, "mKeyEdit").Text == "Not Set.")
                     AdminConsole.Find<Button>(f, "mEncryptionButton").PerformClick();
                 key = AdminConsole.Find<TextBox>(f, "mKeyEdit").Text;
+                AdminConsole.Find<Button>(f, "mPrintableKey").PerformClick();
                 AdminConsole.Find<Button>(f, "mCopyToClipboardButton").PerformClick();
                 return DialogResult.OK;
             }, Answer(DialogResult.OK));
             Assert.Equal(mConsole.Connection.GetEncryptionKey(), key);
             Assert.Contains("copied", texts[1]);
-            Assert.Equal(key, Clipboard.GetText());
+            // read on the window's thread: Mono's X11 clipboard read from another thread can wait
+            // for ever on the selection the window's thread takes
+            Assert.Equal(key, (string)mConsole.Form.Invoke((Func<string>)Clipboard.GetText));
+            // the printable key: a report file, handed to the browser
+            Assert.Equal(Path.Combine(Path.GetTempPath(), "swcdp.htm"), mConsole.ViewedFile());
+            Assert.Contains(key, File.ReadAllText(Path.Combine(Path.GetTempPath(), "swcdp.htm")));
 
             texts = mConsole.Run(() => Item("Tools", "Check for Updates").PerformClick(), Answer(DialogResult.No));
             Assert.Contains("(" + mConsole.Connection.GetServerVersion() + ")", texts[0]);
+            foreach (string item in new[] { "CDP Help", "CDP Downloads" })
+            {
+                File.Delete(mConsole.Viewed);
+                mConsole.Run(() => Item("Help", item).PerformClick());
+                Assert.Equal("http://software.vendor.example/applications/dataprotect/", mConsole.ViewedFile());
+            }
             texts = mConsole.Run(() => Item("Help", "About").PerformClick(), Answer(DialogResult.OK));
             Assert.Contains("About", texts[0]);
             mConsole.Run(() =>

@@ -270,6 +270,11 @@ namespace Dratavo.Tests
             });
             Assert.Equal(File.ReadAllText(Path.Combine(Path.GetTempPath(), "swcdp.htm")), File.ReadAllText(saved));
             Assert.Contains(agent, File.ReadAllText(saved));
+
+            // Browser: the report handed to the web browser
+            File.Delete(mConsole.Viewed);
+            mConsole.Run(() => Press(viewer, "tbReport", 1));
+            Assert.Contains(agent, File.ReadAllText(mConsole.ViewedFile()));
         }
 
         private static IEnumerable<TextBox> Texts(Control aControl)

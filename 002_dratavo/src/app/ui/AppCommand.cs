@@ -1,5 +1,4 @@
 using System;
-using System.Diagnostics;
 using System.Windows.Forms;
 
 namespace dratavo.app.ui
@@ -47,13 +46,14 @@ namespace dratavo.app.ui
 		}
 
 		/// <summary>
-		/// Opens the page in the default browser; a failure (no browser) is only logged.
+		/// Opens the page in the default browser, as the report files are opened; a failure (no
+		/// browser) is only logged.
 		/// </summary>
 		private static void openBrowser(string anUrl)
 		{
 			try
 			{
-				Process.Start(anUrl);
+				Help.ShowHelp(null, anUrl);
 			}
 			catch (Exception e)
 			{
