@@ -301,6 +301,19 @@ namespace Dratavo.Tests
 
             texts = mConsole.Run(() => Item("Tools", "Check for Updates").PerformClick(), Answer(DialogResult.No));
             Assert.Contains("(" + mConsole.Connection.GetServerVersion() + ")", texts[0]);
+            // Administrative settings show the appliance's; saving them takes the licence key of a
+            // registered appliance, which this one never is.
+            string shown = null, refused = null;
+            mConsole.Run(() => Item("Edit", "Administrative Settings").PerformClick(), f =>
+            {
+                shown = AdminConsole.Find<TextBox>(f, "mDescriptionTextBox").Text;
+                AdminConsole.Find<Button>(f, "mRegisterButton").PerformClick();
+                refused = AdminConsole.Find<Label>(f, "mMessageLabel").Text;
+                return DialogResult.Cancel;
+            });
+            Assert.Equal(mConsole.Connection.GetServerInfo().Description, shown);
+            Assert.Equal("Please enter the license key.", refused);
+
             foreach (string item in new[] { "CDP Help", "CDP Downloads" })
             {
                 File.Delete(mConsole.Viewed);
