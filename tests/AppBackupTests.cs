@@ -187,6 +187,17 @@ namespace Dratavo.Tests
             Assert.Equal(new long[] { 3, 7 }, mail.BackupNodes.Cast<BackupNode>().Select(b => b.Size).OrderBy(n => n));
         }
 
+        // The file versions window: the oldest version restored.
+        private static DialogResult Oldest(Form f)
+        {
+            ListView list = AdminConsole.Find<ListView>(f, "mVersionListView");
+            ListViewItem oldest = list.Items.Cast<ListViewItem>().OrderBy(i => ((FileVersionItem)i).getRevisionID()).First();
+            oldest.Focused = true;
+            oldest.Selected = true;
+            AdminConsole.Find<Button>(f, "mRestoreButton").PerformClick();
+            return DialogResult.OK;
+        }
+
         [Fact]
         public void ApplicationFileRestoredToAVersionAndItsOldVersionsTrimmed()
         {
@@ -194,15 +205,7 @@ namespace Dratavo.Tests
             ObjectNode mail = Object(Load(), ApplicationBackupItem.MSOutlook);
             string target = Path.Combine(mDir, "restored");
             Directory.CreateDirectory(target);
-            mConsole.Run(() => mail.RestoreClientFile(null, EventArgs.Empty), f =>
-            {
-                ListView list = AdminConsole.Find<ListView>(f, "mVersionListView");
-                ListViewItem oldest = list.Items.Cast<ListViewItem>().OrderBy(i => ((FileVersionItem)i).getRevisionID()).First();
-                oldest.Focused = true;
-                oldest.Selected = true;
-                AdminConsole.Find<Button>(f, "mRestoreButton").PerformClick();
-                return DialogResult.OK;
-            }, Folder(target), Started);
+            mConsole.Run(() => mail.RestoreClientFile(null, EventArgs.Empty), Oldest, Folder(target), Started);
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "mail.pst")));
 
             mConsole.Run(() => mail.TrimRevisions(null, EventArgs.Empty), Answer(DialogResult.Yes));
@@ -387,15 +390,7 @@ namespace Dratavo.Tests
             Assert.StartsWith(mClient + "|MSOutlook|mail.pst|", Assert.Single(Found(results)));
             string target = Path.Combine(mDir, "restored");
             Directory.CreateDirectory(target);
-            mConsole.Run(() => Logic(results).RestoreFile(results, 0), f =>
-            {
-                ListView list = AdminConsole.Find<ListView>(f, "mVersionListView");
-                ListViewItem oldest = list.Items.Cast<ListViewItem>().OrderBy(i => ((FileVersionItem)i).getRevisionID()).First();
-                oldest.Focused = true;
-                oldest.Selected = true;
-                AdminConsole.Find<Button>(f, "mRestoreButton").PerformClick();
-                return DialogResult.OK;
-            }, Folder(target), Started);
+            mConsole.Run(() => Logic(results).RestoreFile(results, 0), Oldest, Folder(target), Started);
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "mail.pst")));
         }
 
