@@ -211,10 +211,10 @@ namespace Dratavo.Tests
         }
 
         // The names in the explorer list shown, once aDone holds for them (or after 20 s).
-        private static string[] List(Func<string[], bool> aDone)
+        private static string[] List(Func<string[], bool> aDone, int aSeconds = 20)
         {
             string[] names = null;
-            for (DateTime end = DateTime.Now.AddSeconds(20); ; Thread.Sleep(200))
+            for (DateTime end = DateTime.Now.AddSeconds(aSeconds); ; Thread.Sleep(200))
             {
                 sForm.Invoke((MethodInvoker)delegate
                 {
@@ -251,14 +251,21 @@ namespace Dratavo.Tests
         }
 
         // Browses into anItem of the list shown, as Enter does.
+        // A refresh of the list (the appliance's change messages) can drop the selection before
+        // the key comes: then it is pressed again.
         private static void Open(string anItem)
         {
-            Command(anItem, null);
-            sForm.Invoke((MethodInvoker)delegate
+            for (int i = 0; i < 5; i++)
             {
-                ListView list = sForm.Controls.Find("mExplorerListView", true).Cast<ListView>().First(l => l.Visible);
-                typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new KeyEventArgs(Keys.Return) });
-            });
+                Command(anItem, null);
+                sForm.Invoke((MethodInvoker)delegate
+                {
+                    ListView list = sForm.Controls.Find("mExplorerListView", true).Cast<ListView>().First(l => l.Visible);
+                    typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(list, new object[] { new KeyEventArgs(Keys.Return) });
+                });
+                if (!List(n => !n.Contains(anItem), 3).Contains(anItem))
+                    return;
+            }
         }
 
         private static void Folders()
