@@ -116,6 +116,17 @@ namespace Dratavo.Tests
             return (T)c.Controls.Find(name, true).First();
         }
 
+        // A folder picker (Mono's dialog form) answered with aPath.
+        public static Func<Form, DialogResult> Folder(string aPath)
+        {
+            return f =>
+            {
+                object dialog = f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
+                typeof(FolderBrowserDialog).GetField("selectedPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, aPath);
+                return DialogResult.OK;
+            };
+        }
+
         public static Func<Form, DialogResult> Enter(string text)
         {
             return f => { Find<TextBox>(f, "mEditBox").Text = text; return DialogResult.OK; };

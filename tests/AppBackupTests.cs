@@ -69,17 +69,6 @@ namespace Dratavo.Tests
             };
         }
 
-        // A folder picker (Mono's dialog form) answered with aPath.
-        private static Func<Form, DialogResult> Folder(string aPath)
-        {
-            return f =>
-            {
-                object dialog = f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
-                typeof(FolderBrowserDialog).GetField("selectedPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, aPath);
-                return DialogResult.OK;
-            };
-        }
-
         // A DialogController window starts its work when first activated (here without a window
         // manager, so the activation is raised as one would) and closes itself when done.
         private static DialogResult Started(Form aForm)
@@ -205,7 +194,7 @@ namespace Dratavo.Tests
             ObjectNode mail = Object(Load(), ApplicationBackupItem.MSOutlook);
             string target = Path.Combine(mDir, "restored");
             Directory.CreateDirectory(target);
-            mConsole.Run(() => mail.RestoreClientFile(null, EventArgs.Empty), Oldest, Folder(target), Started);
+            mConsole.Run(() => mail.RestoreClientFile(null, EventArgs.Empty), Oldest, AdminConsole.Folder(target), Started);
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "mail.pst")));
 
             mConsole.Run(() => mail.TrimRevisions(null, EventArgs.Empty), Answer(DialogResult.Yes));
@@ -229,7 +218,7 @@ namespace Dratavo.Tests
                 AdminConsole.Find<ListView>(f, "mVersionListView").Items[Array.IndexOf(dates, dates.Min())].Selected = true;
                 AdminConsole.Find<Button>(f, "mRestoreButton").PerformClick();
                 return DialogResult.OK;
-            }, Folder(target), Answer(DialogResult.None));
+            }, AdminConsole.Folder(target), Answer(DialogResult.None));
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "Inbox.dbx")));
         }
 
@@ -307,13 +296,13 @@ namespace Dratavo.Tests
 
             string target = Path.Combine(mDir, "disk");
             Directory.CreateDirectory(target);
-            mConsole.Run(() => sales.RestoreServerNode(null, EventArgs.Empty), Backup(true), Folder(target), Started);
+            mConsole.Run(() => sales.RestoreServerNode(null, EventArgs.Empty), Backup(true), AdminConsole.Folder(target), Started);
             Assert.Equal("full", File.ReadAllText(Path.Combine(target, "MSSQL_MSSQLSERVER_sales_full.bak")));
             Assert.Equal("diff", File.ReadAllText(Path.Combine(target, "MSSQL_MSSQLSERVER_sales_diff_1.bak")));
 
             // into SQL Server: its data folder is asked of the server, which is not there; the
             // restore ends there (logged), nothing is restored
-            List<string> texts = mConsole.Run(() => sales.RestoreServerNode(null, EventArgs.Empty), Backup(false), Folder(target), Started);
+            List<string> texts = mConsole.Run(() => sales.RestoreServerNode(null, EventArgs.Empty), Backup(false), AdminConsole.Folder(target), Started);
             Assert.Null(texts[2]);
         }
 
@@ -324,11 +313,11 @@ namespace Dratavo.Tests
             ObjectNode group = Object(Load(), ApplicationBackupItem.MSExchange);
             string target = Path.Combine(mDir, "disk");
             Directory.CreateDirectory(target);
-            List<string> texts = mConsole.Run(() => group.RestoreServerNode(null, EventArgs.Empty), Backup(true), Folder(target), Started);
+            List<string> texts = mConsole.Run(() => group.RestoreServerNode(null, EventArgs.Empty), Backup(true), AdminConsole.Folder(target), Started);
             Assert.Equal("Extracting Files For Restore", texts[2]);
             Assert.Equal("full", File.ReadAllText(Path.Combine(target, "Backup0001", "MSEXCHANGE_MAIL_First Storage Group_full.bak")));
             Assert.Equal("diff", File.ReadAllText(Path.Combine(target, "Backup0002", "MSEXCHANGE_MAIL_First Storage Group_diff_1.bak")));
-            texts = mConsole.Run(() => group.RestoreServerNode(null, EventArgs.Empty), Backup(false), Folder(target), Started);
+            texts = mConsole.Run(() => group.RestoreServerNode(null, EventArgs.Empty), Backup(false), AdminConsole.Folder(target), Started);
             Assert.Equal("Please create a storage group to properly restore exchange data.", texts[2]);
         }
 
@@ -339,7 +328,7 @@ namespace Dratavo.Tests
             ObjectNode directory = Object(Load(), ApplicationBackupItem.MSADS);
             string target = Path.Combine(mDir, "temp");
             Directory.CreateDirectory(target);
-            List<string> texts = mConsole.Run(() => directory.RestoreServerNode(null, EventArgs.Empty), Backup(false), Folder(target), Started);
+            List<string> texts = mConsole.Run(() => directory.RestoreServerNode(null, EventArgs.Empty), Backup(false), AdminConsole.Folder(target), Started);
             Assert.Equal("The application service you are trying to restore to is not currently running.", texts[2]);
         }
         // The search window's criteria view for application backups (all agents, as in the admin
@@ -390,7 +379,7 @@ namespace Dratavo.Tests
             Assert.StartsWith(mClient + "|MSOutlook|mail.pst|", Assert.Single(Found(results)));
             string target = Path.Combine(mDir, "restored");
             Directory.CreateDirectory(target);
-            mConsole.Run(() => Logic(results).RestoreFile(results, 0), Oldest, Folder(target), Started);
+            mConsole.Run(() => Logic(results).RestoreFile(results, 0), Oldest, AdminConsole.Folder(target), Started);
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "mail.pst")));
         }
 
@@ -402,7 +391,7 @@ namespace Dratavo.Tests
             Assert.Equal(new[] { mClient + "|MSSQL|MSSQLSERVER|sales|0.00 MB|2" }, Found(results));
             string target = Path.Combine(mDir, "disk");
             Directory.CreateDirectory(target);
-            mConsole.Run(() => Logic(results).RestoreFile(results, 0), Backup(true), Folder(target), Started);
+            mConsole.Run(() => Logic(results).RestoreFile(results, 0), Backup(true), AdminConsole.Folder(target), Started);
             Assert.Equal("full", File.ReadAllText(Path.Combine(target, "MSSQL_MSSQLSERVER_sales_full.bak")));
         }
     }

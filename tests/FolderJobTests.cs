@@ -173,17 +173,6 @@ namespace Dratavo.Tests
             };
         }
 
-        // A folder picker (Mono's dialog form) answered with aPath.
-        private static Func<Form, DialogResult> Folder(string aPath)
-        {
-            return f =>
-            {
-                object dialog = f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
-                typeof(FolderBrowserDialog).GetField("selectedPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dialog, aPath);
-                return DialogResult.OK;
-            };
-        }
-
         // Clicks the named button of a window that stays open (once, after this answer), so that
         // the windows it opens are answered in turn.
         private static DialogResult ClickOnce(Form f, string aButton, ref bool aClicked)
@@ -271,7 +260,7 @@ namespace Dratavo.Tests
         private static void Folders()
         {
             Menu("View", "Folders");
-            Do(() => FolderBackupCommand.addNewDirectory(), Folder(Src));
+            Do(() => FolderBackupCommand.addNewDirectory(), AdminConsole.Folder(Src));
         }
 
         [Fact]
@@ -306,9 +295,9 @@ namespace Dratavo.Tests
         private static void AddFolders()
         {
             Menu("View", "Folders");
-            List<string> texts = Command(null, "Add Folder", Folder("/"), Answer(DialogResult.OK), Answer(DialogResult.Cancel));
+            List<string> texts = Command(null, "Add Folder", AdminConsole.Folder("/"), Answer(DialogResult.OK), Answer(DialogResult.Cancel));
             Assert.Equal("Root drive letters cannot be selected. Please choose a folder within this drive.", texts[1]);
-            Command(null, "Add Folder", Folder(Src));
+            Command(null, "Add Folder", AdminConsole.Folder(Src));
             Assert.Contains(Src, List(n => n.Contains(Src)));
             // Favorites is the folder of that name in the home folder (made here if missing).
             string favorites = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Favorites");
@@ -357,11 +346,11 @@ namespace Dratavo.Tests
                 l.Items[versions - 1].Selected = l.Items[versions - 1].Focused = true;
                 return DialogResult.OK;
             };
-            Command("a", "Restore File Version", oldest, Folder(target), Started(DialogResult.OK));
+            Command("a", "Restore File Version", oldest, AdminConsole.Folder(target), Started(DialogResult.OK));
             Assert.Equal(2, versions);
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "a.txt")));
 
-            List<string> texts = Command("a", "Restore File Version", oldest, Folder(Path.Combine(a, "x")), Started(DialogResult.OK));
+            List<string> texts = Command("a", "Restore File Version", oldest, AdminConsole.Folder(Path.Combine(a, "x")), Started(DialogResult.OK));
             Assert.Equal("Either drive is read-only or you don't have permission to write data. Restore failed", texts[2]);
 
             File.Delete(a);
@@ -490,7 +479,7 @@ namespace Dratavo.Tests
             Command(Src, "Save To Location", f =>
             {
                 if (!(f is SaveFolderToLocationDialog))
-                    return Folder(target)(f);
+                    return AdminConsole.Folder(target)(f);
                 return ClickOnce(f, "mBrowseButton", ref browsed);
             }, f =>
             {

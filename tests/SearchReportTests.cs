@@ -118,12 +118,6 @@ namespace Dratavo.Tests
             return DialogResult.OK;
         }
 
-        // The dialog of Mono that owns the form f (a folder picker, a save file dialog).
-        private static T Owner<T>(Form f)
-        {
-            return (T)f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f);
-        }
-
         [Fact]
         public void ResultOffersItsVersionsAndLosesTheOldOnes()
         {
@@ -138,12 +132,7 @@ namespace Dratavo.Tests
             // Restore offers the two versions of the result; the older goes to the folder picked.
             // The restore window starts on its first activation (a window manager's; none here).
             string target = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), agent + "-restored")).FullName;
-            List<string> texts = mConsole.Run(() => logic.RestoreFile(mConsole.Form, 0), f => Versions(f, versions), f =>
-            {
-                typeof(FolderBrowserDialog).GetField("selectedPath", BindingFlags.NonPublic | BindingFlags.Instance)
-                    .SetValue(Owner<FolderBrowserDialog>(f), target);
-                return DialogResult.OK;
-            }, f =>
+            List<string> texts = mConsole.Run(() => logic.RestoreFile(mConsole.Form, 0), f => Versions(f, versions), AdminConsole.Folder(target), f =>
             {
                 typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { EventArgs.Empty });
                 return DialogResult.Cancel;
