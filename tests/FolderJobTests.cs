@@ -226,17 +226,19 @@ namespace Dratavo.Tests
 
         // Selects anItem in the list shown (null: none) and, with aCommand, clicks that command
         // of the detail panel (the list's context menu holds the same), answering its windows.
+        // Both run in one call on the UI thread, so that no refresh of the list comes between.
         private static List<string> Command(string anItem, string aCommand, params Func<Form, DialogResult>[] answers)
         {
             List(n => anItem == null || n.Contains(anItem));
-            sForm.Invoke((MethodInvoker)delegate
+            return Do(() =>
             {
                 ListView list = sForm.Controls.Find("mExplorerListView", true).Cast<ListView>().First(l => l.Visible);
                 list.SelectedItems.Clear();
                 foreach (ListViewItem i in list.Items)
                     i.Selected = i.Focused = i.Text == anItem;
-            });
-            return aCommand == null ? null : Do(() => ExplorerView.mViewer.getContextMenu().MenuItems.Cast<MenuItem>().First(m => m.Text == aCommand).PerformClick(), answers);
+                if (aCommand != null)
+                    ExplorerView.mViewer.getContextMenu().MenuItems.Cast<MenuItem>().First(m => m.Text == aCommand).PerformClick();
+            }, answers);
         }
 
         // Browses into anItem of the list shown, as Enter does.
