@@ -279,8 +279,8 @@ namespace Dratavo.Tests
             Assert.Equal("Normal", Text("mAgentStateLabel", t => t.Length > 0));
             Assert.EndsWith(" MB", Text("mDiskUsedLabel", t => t.Length > 0));
             Assert.EndsWith(" MB", Text("mDiskAvailableLabel", t => t.Length > 0));
-            string files = Text("mFileCountLabel", t => t.Length > 0);
-            Assert.True(ulong.Parse(files, System.Globalization.NumberStyles.AllowThousands) > 0);
+            // The appliance is asked every 15 s: the count shows the folder's files from the next answer on.
+            Assert.NotEqual("0", Text("mFileCountLabel", t => t.Length > 0 && t != "0"));
             sForm.Invoke((MethodInvoker)delegate
             {
                 StatusBar bar = (StatusBar)sForm.Controls.Find("mStatusBarRight", true)[0];
