@@ -55,15 +55,22 @@ namespace Dratavo.Tests
             ready.WaitOne();
         }
 
-        // Runs act on the UI thread. Each modal window it opens goes, in turn, to the next answer,
-        // which fills it in and says how to close it (None: ask again later). Returns the texts of the windows answered
-        // (a message box's message, else the title).
         public List<string> Run(Action act, params Func<Form, DialogResult>[] answers)
         {
+            return Run(Form, act, answers);
+        }
+
+        // Runs act on the UI thread of aForm. Each modal window it opens goes, in turn, to the next answer,
+        // which fills it in and says how to close it (None: ask again later). Returns the texts of the windows answered
+        // (a message box's message, else the title). A window past the answers is left to close
+        // itself (a progress window) for 30 s, then closed, so that the test fails rather than hangs.
+        public static List<string> Run(Control aForm, Action act, params Func<Form, DialogResult>[] answers)
+        {
             string[] texts = new string[answers.Length];
-            Form.Invoke((MethodInvoker)delegate
+            aForm.Invoke((MethodInvoker)delegate
             {
                 List<Form> seen = new List<Form>();
+                Dictionary<Form, DateTime> since = new Dictionary<Form, DateTime>();
                 int next = 0;
                 // A timer's tick does not come again while it runs, so each answer gets its own
                 // timer for the windows it opens in turn.
@@ -74,6 +81,13 @@ namespace Dratavo.Tests
                     timer.Tick += delegate
                     {
                         Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal && x.Visible && !seen.Contains(x));
+                        if (f != null && next >= answers.Length)
+                        {
+                            if (!since.ContainsKey(f))
+                                since[f] = DateTime.Now;
+                            if (DateTime.Now > since[f].AddSeconds(30))
+                                f.Close();
+                        }
                         if (f == null || next >= answers.Length)
                             return;
                         int i = next++;
@@ -126,6 +140,25 @@ namespace Dratavo.Tests
                 return DialogResult.OK;
             };
         }
+
+        // A progress window (DialogController) starts its work when first activated (raised here,
+        // as no window manager does) and closes itself when done; the message box after it is
+        // closed with OK.
+        public static DialogResult Started(Form aForm)
+        {
+            if (aForm.GetType().Name == "MessageBoxForm")
+                return DialogResult.OK;
+            typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(aForm, new object[] { EventArgs.Empty });
+            return DialogResult.None;
+        }
+
+        // Closes a progress dialog after its first activation, which runs its operation (no
+        // window manager activates it here)
+        public static readonly Func<Form, DialogResult> Done = f =>
+        {
+            typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { EventArgs.Empty });
+            return DialogResult.Cancel;
+        };
 
         public static Func<Form, DialogResult> Enter(string text)
         {
@@ -201,14 +234,6 @@ namespace Dratavo.Tests
             return f => aResult;
         }
 
-        // Closes a progress dialog after its first activation, which runs its operation (no
-        // window manager activates it here)
-        private static readonly Func<Form, DialogResult> Done = f =>
-        {
-            typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { EventArgs.Empty });
-            return DialogResult.Cancel;
-        };
-
         [Fact]
         public void AgentsAreAddedRenamedMovedResetAndRemoved()
         {
@@ -223,7 +248,7 @@ namespace Dratavo.Tests
             {
                 AdminConsole.Find<ComboBox>(f, "mPolicyComboBox").SelectedItem = policy.Name;
                 return DialogResult.OK;
-            }, Done);
+            }, AdminConsole.Done);
             Assert.Equal(policy.Name, mConsole.Connection.GetClientInfo(name).PolicyName);
             mConsole.Run(() =>
             {
@@ -235,7 +260,7 @@ namespace Dratavo.Tests
             mConsole.Run(() => Press<ClientControl>(mConsole.Form, 0), AdminConsole.Enter(renamed));
             mConsole.Run(() => Assert.Contains(renamed, List<ClientsControl>(renamed)));
             mConsole.Run(() => Press<ClientControl>(mConsole.Form, 2), Answer(DialogResult.OK), Answer(DialogResult.OK));
-            mConsole.Run(() => Press<ClientControl>(mConsole.Form, 3), Answer(DialogResult.Yes), Done);
+            mConsole.Run(() => Press<ClientControl>(mConsole.Form, 3), Answer(DialogResult.Yes), AdminConsole.Done);
             mConsole.Run(() => Assert.DoesNotContain(renamed, List<ClientsControl>(null)));
         }
 
@@ -401,7 +426,7 @@ namespace Dratavo.Tests
             {
                 Assert.Contains(name, List<PoliciesControl>(name));
                 Press<PolicyControl>(mConsole.Form, 1, "mNavBar");
-            }, Save(f => AdminConsole.Find<NumericUpDown>(f, "mRevisionLimit").Value = 9), Done);
+            }, Save(f => AdminConsole.Find<NumericUpDown>(f, "mRevisionLimit").Value = 9), AdminConsole.Done);
             Assert.Equal(9, mConsole.Connection.GetPolicy(name).RevisionLimit);
 
             Policy master = mConsole.Connection.GetDefaultPolicy();
@@ -411,7 +436,7 @@ namespace Dratavo.Tests
                 {
                     Assert.Equal(master.Name, AdminConsole.Find<TextBox>(f, "mPolicyNameTextBox").Text);
                     AdminConsole.Find<CheckBox>(f, "mRemoteFileSharingCheckBox").Checked = !master.RemoteShareEnabled;
-                }), Done);
+                }), AdminConsole.Done);
                 Assert.Equal(!master.RemoteShareEnabled, mConsole.Connection.GetDefaultPolicy().RemoteShareEnabled);
             }
             finally
@@ -423,7 +448,7 @@ namespace Dratavo.Tests
             {
                 List<PoliciesControl>(name);
                 Press<PolicyControl>(mConsole.Form, 2, "mNavBar");
-            }, Answer(DialogResult.Yes), Done);
+            }, Answer(DialogResult.Yes), AdminConsole.Done);
             Assert.Null(mConsole.Connection.GetPolicy(name));
             mConsole.Run(() => Assert.DoesNotContain(name, List<PoliciesControl>(null)));
         }
@@ -455,7 +480,7 @@ namespace Dratavo.Tests
                 Assert.Equal(new[] { agent }, List<PolicyControl>(agent));
                 All(mConsole.Form).OfType<dratavo.client.common.DetailControl>().Single().getContextMenu().MenuItems
                     .Cast<MenuItem>().First(m => m.Text == "Remove From Policy").PerformClick();
-            }, Answer(DialogResult.Yes), Done);
+            }, Answer(DialogResult.Yes), AdminConsole.Done);
             Assert.NotEqual(policy.Name, mConsole.Connection.GetClientInfo(agent).PolicyName);
             mConsole.Run(() => Assert.Empty(List<PolicyControl>(null)));
         }

@@ -69,16 +69,6 @@ namespace Dratavo.Tests
             };
         }
 
-        // A DialogController window starts its work when first activated (here without a window
-        // manager, so the activation is raised as one would) and closes itself when done.
-        private static DialogResult Started(Form aForm)
-        {
-            if (aForm.GetType().Name == "MessageBoxForm")
-                return DialogResult.OK;
-            typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(aForm, new object[] { EventArgs.Empty });
-            return DialogResult.None;
-        }
-
         private static Func<Form, DialogResult> Answer(DialogResult aResult)
         {
             return f => aResult;
@@ -156,7 +146,7 @@ namespace Dratavo.Tests
             Assert.Equal(2, mConn.GetRevisions(Pst).Length);
 
             OwnerNode owner = Load()[ApplicationBackupItem.MSOutlook].Owners[mClient];
-            mConsole.Run(() => owner.RemoveNode(null, EventArgs.Empty), Answer(DialogResult.Yes), Started);
+            mConsole.Run(() => owner.RemoveNode(null, EventArgs.Empty), Answer(DialogResult.Yes), AdminConsole.Started);
             Assert.DoesNotContain(ApplicationBackupItem.MSOutlook, mConn.GetClientApplications().Select(a => a.Id));
             Assert.Empty(mConn.GetRevisions(Pst));
         }
@@ -194,7 +184,7 @@ namespace Dratavo.Tests
             ObjectNode mail = Object(Load(), ApplicationBackupItem.MSOutlook);
             string target = Path.Combine(mDir, "restored");
             Directory.CreateDirectory(target);
-            mConsole.Run(() => mail.RestoreClientFile(null, EventArgs.Empty), Oldest, AdminConsole.Folder(target), Started);
+            mConsole.Run(() => mail.RestoreClientFile(null, EventArgs.Empty), Oldest, AdminConsole.Folder(target), AdminConsole.Started);
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "mail.pst")));
 
             mConsole.Run(() => mail.TrimRevisions(null, EventArgs.Empty), Answer(DialogResult.Yes));
@@ -296,13 +286,13 @@ namespace Dratavo.Tests
 
             string target = Path.Combine(mDir, "disk");
             Directory.CreateDirectory(target);
-            mConsole.Run(() => sales.RestoreServerNode(null, EventArgs.Empty), Backup(true), AdminConsole.Folder(target), Started);
+            mConsole.Run(() => sales.RestoreServerNode(null, EventArgs.Empty), Backup(true), AdminConsole.Folder(target), AdminConsole.Started);
             Assert.Equal("full", File.ReadAllText(Path.Combine(target, "MSSQL_MSSQLSERVER_sales_full.bak")));
             Assert.Equal("diff", File.ReadAllText(Path.Combine(target, "MSSQL_MSSQLSERVER_sales_diff_1.bak")));
 
             // into SQL Server: its data folder is asked of the server, which is not there; the
             // restore ends there (logged), nothing is restored
-            List<string> texts = mConsole.Run(() => sales.RestoreServerNode(null, EventArgs.Empty), Backup(false), AdminConsole.Folder(target), Started);
+            List<string> texts = mConsole.Run(() => sales.RestoreServerNode(null, EventArgs.Empty), Backup(false), AdminConsole.Folder(target), AdminConsole.Started);
             Assert.Null(texts[2]);
         }
 
@@ -313,11 +303,11 @@ namespace Dratavo.Tests
             ObjectNode group = Object(Load(), ApplicationBackupItem.MSExchange);
             string target = Path.Combine(mDir, "disk");
             Directory.CreateDirectory(target);
-            List<string> texts = mConsole.Run(() => group.RestoreServerNode(null, EventArgs.Empty), Backup(true), AdminConsole.Folder(target), Started);
+            List<string> texts = mConsole.Run(() => group.RestoreServerNode(null, EventArgs.Empty), Backup(true), AdminConsole.Folder(target), AdminConsole.Started);
             Assert.Equal("Extracting Files For Restore", texts[2]);
             Assert.Equal("full", File.ReadAllText(Path.Combine(target, "Backup0001", "MSEXCHANGE_MAIL_First Storage Group_full.bak")));
             Assert.Equal("diff", File.ReadAllText(Path.Combine(target, "Backup0002", "MSEXCHANGE_MAIL_First Storage Group_diff_1.bak")));
-            texts = mConsole.Run(() => group.RestoreServerNode(null, EventArgs.Empty), Backup(false), AdminConsole.Folder(target), Started);
+            texts = mConsole.Run(() => group.RestoreServerNode(null, EventArgs.Empty), Backup(false), AdminConsole.Folder(target), AdminConsole.Started);
             Assert.Equal("Please create a storage group to properly restore exchange data.", texts[2]);
         }
 
@@ -328,7 +318,7 @@ namespace Dratavo.Tests
             ObjectNode directory = Object(Load(), ApplicationBackupItem.MSADS);
             string target = Path.Combine(mDir, "temp");
             Directory.CreateDirectory(target);
-            List<string> texts = mConsole.Run(() => directory.RestoreServerNode(null, EventArgs.Empty), Backup(false), AdminConsole.Folder(target), Started);
+            List<string> texts = mConsole.Run(() => directory.RestoreServerNode(null, EventArgs.Empty), Backup(false), AdminConsole.Folder(target), AdminConsole.Started);
             Assert.Equal("The application service you are trying to restore to is not currently running.", texts[2]);
         }
         // The search window's criteria view for application backups (all agents, as in the admin
@@ -379,7 +369,7 @@ namespace Dratavo.Tests
             Assert.StartsWith(mClient + "|MSOutlook|mail.pst|", Assert.Single(Found(results)));
             string target = Path.Combine(mDir, "restored");
             Directory.CreateDirectory(target);
-            mConsole.Run(() => Logic(results).RestoreFile(results, 0), Oldest, AdminConsole.Folder(target), Started);
+            mConsole.Run(() => Logic(results).RestoreFile(results, 0), Oldest, AdminConsole.Folder(target), AdminConsole.Started);
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "mail.pst")));
         }
 
@@ -391,7 +381,7 @@ namespace Dratavo.Tests
             Assert.Equal(new[] { mClient + "|MSSQL|MSSQLSERVER|sales|0.00 MB|2" }, Found(results));
             string target = Path.Combine(mDir, "disk");
             Directory.CreateDirectory(target);
-            mConsole.Run(() => Logic(results).RestoreFile(results, 0), Backup(true), AdminConsole.Folder(target), Started);
+            mConsole.Run(() => Logic(results).RestoreFile(results, 0), Backup(true), AdminConsole.Folder(target), AdminConsole.Started);
             Assert.Equal("full", File.ReadAllText(Path.Combine(target, "MSSQL_MSSQLSERVER_sales_full.bak")));
         }
     }

@@ -117,60 +117,9 @@ namespace Dratavo.Tests
 
         private static string Src { get { return Path.Combine(sDir, "src"); } }
 
-        // Runs act on the UI thread. Each modal window it opens goes, in turn, to the next answer,
-        // which fills it in and says how to close it (None: ask again later). Returns the texts
-        // of the windows answered (a message box's message, else the title).
-        private static List<string> Do(Action act, params Func<Form, DialogResult>[] answers)
-        {
-            List<string> texts = new List<string>();
-            sForm.Invoke((MethodInvoker)delegate
-            {
-                List<Form> seen = new List<Form>();
-                Dictionary<Form, DateTime> since = new Dictionary<Form, DateTime>();
-                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-                timer.Interval = 100;
-                timer.Tick += delegate
-                {
-                    Form f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Modal && x.Visible && !seen.Contains(x));
-                    if (f == null)
-                        return;
-                    // A window past the answers is closed after 5 s, so that the test fails
-                    // rather than hangs.
-                    if (!since.ContainsKey(f))
-                        since[f] = DateTime.Now;
-                    DialogResult r = texts.Count < answers.Length ? answers[texts.Count](f) :
-                        DateTime.Now > since[f].AddSeconds(5) ? DialogResult.Cancel : DialogResult.None;
-                    if (r == DialogResult.None)
-                        return;
-                    seen.Add(f);
-                    FieldInfo msg = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-                    texts.Add(msg != null ? (string)msg.GetValue(f) : f.Text);
-                    f.DialogResult = r;
-                    f.Close();
-                };
-                timer.Start();
-                try { act(); }
-                finally { timer.Dispose(); }
-            });
-            return texts;
-        }
-
         private static Func<Form, DialogResult> Answer(DialogResult aResult)
         {
             return f => aResult;
-        }
-
-        // A progress window (DialogController) starts its work when first activated (raised here
-        // as no window manager does) and closes itself when done; the next window gets aThen.
-        private static Func<Form, DialogResult> Started(DialogResult aThen)
-        {
-            return f =>
-            {
-                if (!(f is ComplexDialog))
-                    return aThen;
-                typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { EventArgs.Empty });
-                return DialogResult.None;
-            };
         }
 
         // Clicks the named button of a window that stays open (once, after this answer), so that
@@ -230,7 +179,7 @@ namespace Dratavo.Tests
         private static List<string> Command(string anItem, string aCommand, params Func<Form, DialogResult>[] answers)
         {
             List(n => anItem == null || n.Contains(anItem));
-            return Do(() =>
+            return AdminConsole.Run(sForm, () =>
             {
                 ListView list = sForm.Controls.Find("mExplorerListView", true).Cast<ListView>().First(l => l.Visible);
                 list.SelectedItems.Clear();
@@ -262,7 +211,7 @@ namespace Dratavo.Tests
         private static void Folders()
         {
             Menu("View", "Folders");
-            Do(() => FolderBackupCommand.addNewDirectory(), AdminConsole.Folder(Src));
+            AdminConsole.Run(sForm, () => FolderBackupCommand.addNewDirectory(), AdminConsole.Folder(Src));
         }
 
         [Fact]
@@ -348,15 +297,15 @@ namespace Dratavo.Tests
                 l.Items[versions - 1].Selected = l.Items[versions - 1].Focused = true;
                 return DialogResult.OK;
             };
-            Command("a", "Restore File Version", oldest, AdminConsole.Folder(target), Started(DialogResult.OK));
+            Command("a", "Restore File Version", oldest, AdminConsole.Folder(target), AdminConsole.Started);
             Assert.Equal(2, versions);
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "a.txt")));
 
-            List<string> texts = Command("a", "Restore File Version", oldest, AdminConsole.Folder(Path.Combine(a, "x")), Started(DialogResult.OK));
+            List<string> texts = Command("a", "Restore File Version", oldest, AdminConsole.Folder(Path.Combine(a, "x")), AdminConsole.Started);
             Assert.Equal("Either drive is read-only or you don't have permission to write data. Restore failed", texts[2]);
 
             File.Delete(a);
-            Command("a", "Restore Deleted File", Started(DialogResult.OK));
+            Command("a", "Restore Deleted File", AdminConsole.Started);
             Assert.Equal("one-two", File.ReadAllText(a));
         }
 
@@ -390,7 +339,7 @@ namespace Dratavo.Tests
         private static void Remove()
         {
             Folders();
-            Command(Src, "Remove Folder", Answer(DialogResult.Yes), Started(DialogResult.OK));
+            Command(Src, "Remove Folder", Answer(DialogResult.Yes), AdminConsole.Started);
             Assert.DoesNotContain(Src, List(n => !n.Contains(Src)));
         }
 
@@ -443,7 +392,7 @@ namespace Dratavo.Tests
             File.Delete(a);
             sConn.GetFiles(sConn.GetClientName(), Src);
             Menu("View", "Folders");
-            Command(Src, "Remove Deleted Items", Answer(DialogResult.Yes), Started(DialogResult.OK));
+            Command(Src, "Remove Deleted Items", Answer(DialogResult.Yes), AdminConsole.Started);
             Assert.Empty(FolderBackupCommand.getRevisions(sConn.GetClientName(), a));
         }
 
@@ -459,7 +408,7 @@ namespace Dratavo.Tests
             Folders();
             Directory.Delete(Path.Combine(Src, "sub"), true);
             Open(Src);
-            Command("sub", "Restore Deleted Folder", Started(DialogResult.OK));
+            Command("sub", "Restore Deleted Folder", AdminConsole.Started);
             Assert.Equal("bee", File.ReadAllText(Path.Combine(Src, "sub", "b.txt")));
         }
         // A folder saved to another location with all versions of its files.
@@ -490,7 +439,7 @@ namespace Dratavo.Tests
                     return DialogResult.None;
                 ((CheckBox)f.Controls.Find("mRestoreAllVersionsCheckBox", true)[0]).Checked = true;
                 return ((Button)f.Controls.Find("mRestoreButton", true)[0]).Enabled ? DialogResult.OK : DialogResult.Cancel;
-            }, Started(DialogResult.OK));
+            }, AdminConsole.Started);
             // The older version of a.txt is saved beside it, named with its time.
             string[] saved = Directory.GetFiles(Path.Combine(target, "src"), "a_*.txt");
             Assert.Equal("one", File.ReadAllText(Assert.Single(saved)));
@@ -510,10 +459,10 @@ namespace Dratavo.Tests
             Folders();
             Directory.Delete(Src, true);
             bool clicked = false;
-            Do(() => Menu("Tools", "Restore Agent"), f =>
+            AdminConsole.Run(sForm, () => Menu("Tools", "Restore Agent"), f =>
             {
                 if (!(f is RestoreAgentDialog))
-                    return Started(DialogResult.OK)(f);
+                    return AdminConsole.Started(f);
                 return ClickOnce(f, "mRestoreButton", ref clicked);
             });
             Assert.Equal("one", File.ReadAllText(Path.Combine(Src, "a.txt")));

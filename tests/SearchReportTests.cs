@@ -132,11 +132,7 @@ namespace Dratavo.Tests
             // Restore offers the two versions of the result; the older goes to the folder picked.
             // The restore window starts on its first activation (a window manager's; none here).
             string target = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), agent + "-restored")).FullName;
-            List<string> texts = mConsole.Run(() => logic.RestoreFile(mConsole.Form, 0), f => Versions(f, versions), AdminConsole.Folder(target), f =>
-            {
-                typeof(Form).GetMethod("OnActivated", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(f, new object[] { EventArgs.Empty });
-                return DialogResult.Cancel;
-            }, f => DialogResult.OK);
+            List<string> texts = mConsole.Run(() => logic.RestoreFile(mConsole.Form, 0), f => Versions(f, versions), AdminConsole.Folder(target), AdminConsole.Done, f => DialogResult.OK);
             Assert.Equal(new List<int> { 2 }, versions);
             Assert.Null(texts[3]); // no error message
             Assert.Equal(new string('a', 3000), File.ReadAllText(Path.Combine(target, "alpha.txt")));
