@@ -339,10 +339,13 @@ void AddAppBackupEntries(void* h, const uint8_t* apps, int32_t appsSize, void** 
         bool ol = strcasecmp(id.c_str(), "MSOutlook") == 0, oe = strcasecmp(id.c_str(), "MSOutlookExpress") == 0;
         std::vector<std::pair<std::string, uint64_t>> items;   // path (folder/pattern), data type
         for (const User& u : Users(false)) {
-            for (auto& f : ol ? Files(OutlookDir(u), ".pst") : std::vector<std::string>()) items.push_back({f, 0});
-            for (auto& f : ol ? Files(OutlookDir(u), ".pab") : std::vector<std::string>()) items.push_back({f, 0});
-            if (oe && !AddressBook(u).empty()) items.push_back({AddressBook(u), 0});
-            for (auto& d : oe ? Identities(u) : std::vector<std::pair<std::string, std::string>>()) items.push_back({d.second + "/*.dbx", 1});
+            if (ol)
+                for (const char* ext : {".pst", ".pab"})
+                    for (auto& f : Files(OutlookDir(u), ext)) items.push_back({f, 0});
+            if (!oe) continue;
+            std::string book = AddressBook(u);
+            if (!book.empty()) items.push_back({book, 0});
+            for (auto& d : Identities(u)) items.push_back({d.second + "/*.dbx", 1});
         }
         for (auto& it : items) {
             size_t k = it.first.rfind('/');
