@@ -74,27 +74,11 @@ namespace Dratavo.Tests
             // returns the message shown then.
             public string LostPassword()
             {
-                string text = null;
-                mForm.Invoke((MethodInvoker)delegate
+                return AdminConsole.Run(mForm, delegate
                 {
-                    using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer())
-                    {
-                        timer.Interval = 100;
-                        timer.Tick += delegate
-                        {
-                            Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
-                            if (box == null)
-                                return;
-                            text = (string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box);
-                            box.DialogResult = DialogResult.Yes;
-                            box.Close();
-                        };
-                        timer.Start();
-                        LinkLabel link = (LinkLabel)mForm.Controls.Find("mLostPasswordLinkLabel", true)[0];
-                        typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
-                    }
-                });
-                return text;
+                    LinkLabel link = (LinkLabel)mForm.Controls.Find("mLostPasswordLinkLabel", true)[0];
+                    typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+                }, f => DialogResult.Yes, f => DialogResult.OK)[1];
             }
 
             // The text of the named control on show, once it equals anExpected (at once for null) or
