@@ -160,6 +160,17 @@ namespace Dratavo.Tests
             return DialogResult.Cancel;
         };
 
+        // The file version window (FileVersionDialog): notes how many versions it offers and picks
+        // the oldest (listed last).
+        public static DialogResult Versions(Form f, List<int> versions)
+        {
+            ListView list = Find<ListView>(f, "mVersionListView");
+            versions.Add(list.Items.Count);
+            list.Items[list.Items.Count - 1].Focused = true;
+            list.Items[list.Items.Count - 1].Selected = true;
+            return DialogResult.OK;
+        }
+
         public static Func<Form, DialogResult> Enter(string text)
         {
             return f => { Find<TextBox>(f, "mEditBox").Text = text; return DialogResult.OK; };

@@ -289,16 +289,10 @@ namespace Dratavo.Tests
             string a = Path.Combine(Src, "a.txt"), target = Path.Combine(sDir, "out");
             File.WriteAllText(a, "one-two");
             sConn.GetFiles(sConn.GetClientName(), Src);
-            int versions = 0;
-            Func<Form, DialogResult> oldest = f =>
-            {
-                ListView l = (ListView)f.Controls.Find("mVersionListView", true)[0];
-                versions = l.Items.Count;
-                l.Items[versions - 1].Selected = l.Items[versions - 1].Focused = true;
-                return DialogResult.OK;
-            };
+            List<int> versions = new List<int>();
+            Func<Form, DialogResult> oldest = f => AdminConsole.Versions(f, versions);
             Command("a", "Restore File Version", oldest, AdminConsole.Folder(target), AdminConsole.Started);
-            Assert.Equal(2, versions);
+            Assert.Equal(new List<int> { 2 }, versions);
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "a.txt")));
 
             List<string> texts = Command("a", "Restore File Version", oldest, AdminConsole.Folder(Path.Combine(a, "x")), AdminConsole.Started);

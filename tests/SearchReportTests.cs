@@ -108,16 +108,6 @@ namespace Dratavo.Tests
             Assert.Equal("", Names(Search(c)));
         }
 
-        // Notes how many versions the version dialog offers and picks the oldest (listed last).
-        private static DialogResult Versions(Form f, List<int> versions)
-        {
-            ListView list = ((FileVersionDialog)f).mVersionListView;
-            versions.Add(list.Items.Count);
-            list.Items[list.Items.Count - 1].Focused = true;
-            list.Items[list.Items.Count - 1].Selected = true;
-            return DialogResult.OK;
-        }
-
         [Fact]
         public void ResultOffersItsVersionsAndLosesTheOldOnes()
         {
@@ -132,7 +122,7 @@ namespace Dratavo.Tests
             // Restore offers the two versions of the result; the older goes to the folder picked.
             // The restore window starts on its first activation (a window manager's; none here).
             string target = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), agent + "-restored")).FullName;
-            List<string> texts = mConsole.Run(() => logic.RestoreFile(mConsole.Form, 0), f => Versions(f, versions), AdminConsole.Folder(target), AdminConsole.Done, f => DialogResult.OK);
+            List<string> texts = mConsole.Run(() => logic.RestoreFile(mConsole.Form, 0), f => AdminConsole.Versions(f, versions), AdminConsole.Folder(target), AdminConsole.Done, f => DialogResult.OK);
             Assert.Equal(new List<int> { 2 }, versions);
             Assert.Null(texts[3]); // no error message
             Assert.Equal(new string('a', 3000), File.ReadAllText(Path.Combine(target, "alpha.txt")));
