@@ -125,6 +125,13 @@ namespace Dratavo.Tests
             return File.ReadAllText(Viewed).Trim();
         }
 
+        // The item anItem of the menu aMenu of aForm's menu bar
+        public static MenuItem Item(Form aForm, string aMenu, string anItem)
+        {
+            MenuItem menu = aForm.Menu.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == aMenu);
+            return menu.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == anItem);
+        }
+
         public static T Find<T>(Control c, string name) where T : Control
         {
             return (T)c.Controls.Find(name, true).First();
@@ -203,8 +210,7 @@ namespace Dratavo.Tests
 
         private MenuItem Item(string aMenu, string anItem)
         {
-            MenuItem menu = mConsole.Form.Menu.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == aMenu);
-            return menu.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == anItem);
+            return AdminConsole.Item(mConsole.Form, aMenu, anItem);
         }
 
         // A click on a tool bar button of the shown control of type T
@@ -423,7 +429,7 @@ namespace Dratavo.Tests
                 AdminConsole.Find<CheckBox>(f, "mOffsiteBackupCheckBox").Checked = true;
                 foreach (string b in new[] { "mManageFoldersButton", "mManageCommonFoldersButton", "mManageFiltersButton", "mManageApplicationsButton" })
                     AdminConsole.Find<Button>(f, b).PerformClick();
-            }), Click("mAddButton"), f => { AdminConsole.Find<TextBox>(f, "mEditBox").Text = folder; return DialogResult.OK; },
+            }), Click("mAddButton"), AdminConsole.Enter(folder),
                 Click("mAddButton"), Pick("mCommonFolderListView", "mAddAppButton"),
                 Click("mAddButton"), AdminConsole.Enter("tmp"),
                 Click("mAddButton"), Pick("mAppListView", "mAddAppButton"));

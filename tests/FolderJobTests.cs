@@ -166,11 +166,7 @@ namespace Dratavo.Tests
 
         private static void Menu(string aMenu, string anItem)
         {
-            sForm.Invoke((MethodInvoker)delegate
-            {
-                MenuItem menu = sForm.Menu.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == aMenu);
-                menu.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == anItem).PerformClick();
-            });
+            sForm.Invoke((MethodInvoker)delegate { AdminConsole.Item(sForm, aMenu, anItem).PerformClick(); });
         }
 
         // Selects anItem in the list shown (null: none) and, with aCommand, clicks that command

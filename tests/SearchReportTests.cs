@@ -223,8 +223,7 @@ namespace Dratavo.Tests
             string shown = null;
             List<string> texts = mConsole.Run(() =>
             {
-                MenuItem view = mConsole.Form.Menu.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == "View");
-                view.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == "Reports").PerformClick();
+                AdminConsole.Item(mConsole.Form, "View", "Reports").PerformClick();
                 viewer = AdminConsole.Find<ReportViewer>(mConsole.Form, "ReportViewer");
                 ListView list = AdminConsole.Find<ListView>(viewer, "lvReports");
                 list.Items.Cast<ListViewItem>().First(i => i.Text == name).Selected = true;
