@@ -132,6 +132,13 @@ namespace Dratavo.Tests
             return menu.MenuItems.Cast<MenuItem>().First(m => m.Text.Replace("&", "") == anItem);
         }
 
+        // A click on the button aButton of aBar
+        public static void Press(ToolBar aBar, int aButton)
+        {
+            typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(aBar, new object[] { new ToolBarButtonClickEventArgs(aBar.Buttons[aButton]) });
+        }
+
         public static T Find<T>(Control c, string name) where T : Control
         {
             return (T)c.Controls.Find(name, true).First();
@@ -216,9 +223,7 @@ namespace Dratavo.Tests
         // A click on a tool bar button of the shown control of type T
         private static void Press<T>(Control aParent, int aButton, string aBar = "mToolBar") where T : Control
         {
-            ToolBar bar = Owned<T, ToolBar>(aParent, aBar);
-            typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(bar.Buttons[aButton]) });
+            AdminConsole.Press(Owned<T, ToolBar>(aParent, aBar), aButton);
         }
 
         // The control named aName whose nearest user control is a T

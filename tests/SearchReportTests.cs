@@ -138,14 +138,6 @@ namespace Dratavo.Tests
             return f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance) != null ? DialogResult.OK : DialogResult.None;
         }
 
-        // A click on button aButton of the tool bar aName in aParent
-        private static void Press(Control aParent, string aName, int aButton)
-        {
-            ToolBar bar = AdminConsole.Find<ToolBar>(aParent, aName);
-            typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(bar, new object[] { new ToolBarButtonClickEventArgs(bar.Buttons[aButton]) });
-        }
-
         [Fact]
         public void AllResultsLoseTheirOldVersions()
         {
@@ -165,7 +157,7 @@ namespace Dratavo.Tests
             }, Message);
             Assert.DoesNotContain("An error occurred while searching.", texts);
             // Only alpha.txt has old versions; the progress dialog trims it and closes itself.
-            texts = mConsole.Run(() => Press(viewer, "tbResults", 0), f => DialogResult.Yes);
+            texts = mConsole.Run(() => AdminConsole.Press(AdminConsole.Find<ToolBar>(viewer, "tbResults"), 0), f => DialogResult.Yes);
             Assert.Equal(new List<string> { "Trim Revisions for the following number of files: 1 ?" }, texts);
             Assert.Equal(new long[] { 1, 1, 1 }, Search(c).Results.Cast<SearchLogicFile.File>().Select(f => f.Revisions));
         }
@@ -236,7 +228,7 @@ namespace Dratavo.Tests
             Assert.Contains(agent + "\t9.77 KB\t12.70 KB\t0.00 KB\tDefault Policy", shown);
 
             // Save: the file name typed in Mono's dialog, then its save button (which closes it).
-            mConsole.Run(() => Press(viewer, "tbReport", 0), f =>
+            mConsole.Run(() => AdminConsole.Press(AdminConsole.Find<ToolBar>(viewer, "tbReport"), 0), f =>
             {
                 f.Controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = saved;
                 ((Button)f.AcceptButton).PerformClick();
@@ -247,7 +239,7 @@ namespace Dratavo.Tests
 
             // Browser: the report handed to the web browser
             File.Delete(mConsole.Viewed);
-            mConsole.Run(() => Press(viewer, "tbReport", 1));
+            mConsole.Run(() => AdminConsole.Press(AdminConsole.Find<ToolBar>(viewer, "tbReport"), 1));
             Assert.Contains(agent, File.ReadAllText(mConsole.ViewedFile()));
         }
 
