@@ -185,6 +185,11 @@ namespace Dratavo.Tests
             return DialogResult.OK;
         }
 
+        public static Func<Form, DialogResult> Answer(DialogResult aResult)
+        {
+            return f => aResult;
+        }
+
         public static Func<Form, DialogResult> Enter(string text)
         {
             return f => { Find<TextBox>(f, "mEditBox").Text = text; return DialogResult.OK; };
@@ -251,11 +256,6 @@ namespace Dratavo.Tests
             return list.Items.Cast<ListViewItem>().Select(i => i.Text).ToArray();
         }
 
-        private static Func<Form, DialogResult> Answer(DialogResult aResult)
-        {
-            return f => aResult;
-        }
-
         [Fact]
         public void AgentsAreAddedRenamedMovedResetAndRemoved()
         {
@@ -264,7 +264,7 @@ namespace Dratavo.Tests
             policy.Name = Unique("policy");
             mConsole.Connection.AddPolicy(policy, true, null);
             mConsole.Run(() => ClientCommand.addClient(), AdminConsole.Enter(name));
-            List<string> texts = mConsole.Run(() => ClientCommand.addClient(), AdminConsole.Enter(name), Answer(DialogResult.OK), Answer(DialogResult.Cancel));
+            List<string> texts = mConsole.Run(() => ClientCommand.addClient(), AdminConsole.Enter(name), AdminConsole.Answer(DialogResult.OK), AdminConsole.Answer(DialogResult.Cancel));
             Assert.Contains("already exists", texts[1]);
             mConsole.Run(() => ClientCommand.updateClientPolicy(name), f =>
             {
@@ -281,8 +281,8 @@ namespace Dratavo.Tests
             });
             mConsole.Run(() => Press<ClientControl>(mConsole.Form, 0), AdminConsole.Enter(renamed));
             mConsole.Run(() => Assert.Contains(renamed, List<ClientsControl>(renamed)));
-            mConsole.Run(() => Press<ClientControl>(mConsole.Form, 2), Answer(DialogResult.OK), Answer(DialogResult.OK));
-            mConsole.Run(() => Press<ClientControl>(mConsole.Form, 3), Answer(DialogResult.Yes), AdminConsole.Done);
+            mConsole.Run(() => Press<ClientControl>(mConsole.Form, 2), AdminConsole.Answer(DialogResult.OK), AdminConsole.Answer(DialogResult.OK));
+            mConsole.Run(() => Press<ClientControl>(mConsole.Form, 3), AdminConsole.Answer(DialogResult.Yes), AdminConsole.Done);
             mConsole.Run(() => Assert.DoesNotContain(renamed, List<ClientsControl>(null)));
         }
 
@@ -323,7 +323,7 @@ namespace Dratavo.Tests
                 AdminConsole.Find<Button>(f, "mSaveButton").PerformClick();
                 AdminConsole.Find<Button>(f, "mSendTestEmailButton").PerformClick();
                 return DialogResult.Cancel;
-            }, Answer(DialogResult.OK), Answer(DialogResult.OK));
+            }, AdminConsole.Answer(DialogResult.OK), AdminConsole.Answer(DialogResult.OK));
             Assert.Equal("Mail server is required.", empty);
             Assert.Equal(new[] { "Mail settings saved.", "Test email sent." }, texts.Skip(1));
             Assert.Equal("admin@example.com", mConsole.Connection.GetMailConfiguration().ToEmail);
@@ -347,7 +347,7 @@ namespace Dratavo.Tests
                 AdminConsole.Find<Button>(f, "mPrintableKey").PerformClick();
                 AdminConsole.Find<Button>(f, "mCopyToClipboardButton").PerformClick();
                 return DialogResult.OK;
-            }, Answer(DialogResult.OK));
+            }, AdminConsole.Answer(DialogResult.OK));
             Assert.Equal(mConsole.Connection.GetEncryptionKey(), key);
             Assert.Contains("copied", texts[1]);
             // read on the window's thread: Mono's X11 clipboard read from another thread can wait
@@ -357,7 +357,7 @@ namespace Dratavo.Tests
             Assert.Equal(Path.Combine(Path.GetTempPath(), "swcdp.htm"), mConsole.ViewedFile());
             Assert.Contains(key, File.ReadAllText(Path.Combine(Path.GetTempPath(), "swcdp.htm")));
 
-            texts = mConsole.Run(() => Item("Tools", "Check for Updates").PerformClick(), Answer(DialogResult.No));
+            texts = mConsole.Run(() => Item("Tools", "Check for Updates").PerformClick(), AdminConsole.Answer(DialogResult.No));
             Assert.Contains("(" + mConsole.Connection.GetServerVersion() + ")", texts[0]);
             // Administrative settings show the appliance's; saving them takes the licence key of a
             // registered appliance, which this one never is.
@@ -378,7 +378,7 @@ namespace Dratavo.Tests
                 mConsole.Run(() => Item("Help", item).PerformClick());
                 Assert.Equal("http://software.vendor.example/applications/dataprotect/", mConsole.ViewedFile());
             }
-            texts = mConsole.Run(() => Item("Help", "About").PerformClick(), Answer(DialogResult.OK));
+            texts = mConsole.Run(() => Item("Help", "About").PerformClick(), AdminConsole.Answer(DialogResult.OK));
             Assert.Contains("About", texts[0]);
             mConsole.Run(() =>
             {
@@ -424,7 +424,7 @@ namespace Dratavo.Tests
             {
                 Item("View", "Policies").PerformClick();
                 Press<PoliciesControl>(mConsole.Form, 0, "mNavBar");
-            }, Save(f => { }), Answer(DialogResult.OK), Save(f =>
+            }, Save(f => { }), AdminConsole.Answer(DialogResult.OK), Save(f =>
             {
                 AdminConsole.Find<TextBox>(f, "mPolicyNameTextBox").Text = name;
                 AdminConsole.Find<NumericUpDown>(f, "mLocalQuota").Value = 7;
@@ -470,7 +470,7 @@ namespace Dratavo.Tests
             {
                 List<PoliciesControl>(name);
                 Press<PolicyControl>(mConsole.Form, 2, "mNavBar");
-            }, Answer(DialogResult.Yes), AdminConsole.Done);
+            }, AdminConsole.Answer(DialogResult.Yes), AdminConsole.Done);
             Assert.Null(mConsole.Connection.GetPolicy(name));
             mConsole.Run(() => Assert.DoesNotContain(name, List<PoliciesControl>(null)));
         }
@@ -502,7 +502,7 @@ namespace Dratavo.Tests
                 Assert.Equal(new[] { agent }, List<PolicyControl>(agent));
                 All(mConsole.Form).OfType<dratavo.client.common.DetailControl>().Single().getContextMenu().MenuItems
                     .Cast<MenuItem>().First(m => m.Text == "Remove From Policy").PerformClick();
-            }, Answer(DialogResult.Yes), AdminConsole.Done);
+            }, AdminConsole.Answer(DialogResult.Yes), AdminConsole.Done);
             Assert.NotEqual(policy.Name, mConsole.Connection.GetClientInfo(agent).PolicyName);
             mConsole.Run(() => Assert.Empty(List<PolicyControl>(null)));
         }

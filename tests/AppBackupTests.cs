@@ -69,11 +69,6 @@ namespace Dratavo.Tests
             };
         }
 
-        private static Func<Form, DialogResult> Answer(DialogResult aResult)
-        {
-            return f => aResult;
-        }
-
         // Outlook with mail.pst stored twice ("one", then "one-two").
         private void AddOutlook()
         {
@@ -146,7 +141,7 @@ namespace Dratavo.Tests
             Assert.Equal(2, mConn.GetRevisions(Pst).Length);
 
             OwnerNode owner = Load()[ApplicationBackupItem.MSOutlook].Owners[mClient];
-            mConsole.Run(() => owner.RemoveNode(null, EventArgs.Empty), Answer(DialogResult.Yes), AdminConsole.Started);
+            mConsole.Run(() => owner.RemoveNode(null, EventArgs.Empty), AdminConsole.Answer(DialogResult.Yes), AdminConsole.Started);
             Assert.DoesNotContain(ApplicationBackupItem.MSOutlook, mConn.GetClientApplications().Select(a => a.Id));
             Assert.Empty(mConn.GetRevisions(Pst));
         }
@@ -187,7 +182,7 @@ namespace Dratavo.Tests
             mConsole.Run(() => mail.RestoreClientFile(null, EventArgs.Empty), Oldest, AdminConsole.Folder(target), AdminConsole.Started);
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "mail.pst")));
 
-            mConsole.Run(() => mail.TrimRevisions(null, EventArgs.Empty), Answer(DialogResult.Yes));
+            mConsole.Run(() => mail.TrimRevisions(null, EventArgs.Empty), AdminConsole.Answer(DialogResult.Yes));
             Assert.Single(mConn.GetRevisions(Pst));
         }
 
@@ -208,7 +203,7 @@ namespace Dratavo.Tests
                 AdminConsole.Find<ListView>(f, "mVersionListView").Items[Array.IndexOf(dates, dates.Min())].Selected = true;
                 AdminConsole.Find<Button>(f, "mRestoreButton").PerformClick();
                 return DialogResult.OK;
-            }, AdminConsole.Folder(target), Answer(DialogResult.None));
+            }, AdminConsole.Folder(target), AdminConsole.Answer(DialogResult.None));
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "Inbox.dbx")));
         }
 
@@ -267,11 +262,11 @@ namespace Dratavo.Tests
             Assert.NotEqual(0u, saved.Objects[0].Schedule.FullBackupInterval);
             Assert.True(app.IsOffsite);
 
-            mConsole.Run(() => Object(nodes, ApplicationBackupItem.MSSQL).RemoveNode(null, EventArgs.Empty), Answer(DialogResult.Yes));
+            mConsole.Run(() => Object(nodes, ApplicationBackupItem.MSSQL).RemoveNode(null, EventArgs.Empty), AdminConsole.Answer(DialogResult.Yes));
             Assert.Empty(((ServerBackup)mConn.GetClientApplications().First(a => a.Id == ApplicationBackupItem.MSSQL).ApplicationData).Instances[0].Objects);
             Assert.Empty(mConn.GetServerBackupObjects(ApplicationBackupItem.MSSQL, "MSSQLSERVER"));
             instance = Load()[ApplicationBackupItem.MSSQL].Owners[mClient].Instances["MSSQLSERVER"];
-            mConsole.Run(() => instance.RemoveNode(null, EventArgs.Empty), Answer(DialogResult.Yes));
+            mConsole.Run(() => instance.RemoveNode(null, EventArgs.Empty), AdminConsole.Answer(DialogResult.Yes));
             Assert.Empty(((ServerBackup)mConn.GetClientApplications().First(a => a.Id == ApplicationBackupItem.MSSQL).ApplicationData).Instances);
         }
 

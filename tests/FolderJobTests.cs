@@ -117,11 +117,6 @@ namespace Dratavo.Tests
 
         private static string Src { get { return Path.Combine(sDir, "src"); } }
 
-        private static Func<Form, DialogResult> Answer(DialogResult aResult)
-        {
-            return f => aResult;
-        }
-
         // Clicks the named button of a window that stays open (once, after this answer), so that
         // the windows it opens are answered in turn.
         private static DialogResult ClickOnce(Form f, string aButton, ref bool aClicked)
@@ -242,7 +237,7 @@ namespace Dratavo.Tests
         private static void AddFolders()
         {
             Menu("View", "Folders");
-            List<string> texts = Command(null, "Add Folder", AdminConsole.Folder("/"), Answer(DialogResult.OK), Answer(DialogResult.Cancel));
+            List<string> texts = Command(null, "Add Folder", AdminConsole.Folder("/"), AdminConsole.Answer(DialogResult.OK), AdminConsole.Answer(DialogResult.Cancel));
             Assert.Equal("Root drive letters cannot be selected. Please choose a folder within this drive.", texts[1]);
             Command(null, "Add Folder", AdminConsole.Folder(Src));
             Assert.Contains(Src, List(n => n.Contains(Src)));
@@ -329,7 +324,7 @@ namespace Dratavo.Tests
         private static void Remove()
         {
             Folders();
-            Command(Src, "Remove Folder", Answer(DialogResult.Yes), AdminConsole.Started);
+            Command(Src, "Remove Folder", AdminConsole.Answer(DialogResult.Yes), AdminConsole.Started);
             Assert.DoesNotContain(Src, List(n => !n.Contains(Src)));
         }
 
@@ -372,17 +367,17 @@ namespace Dratavo.Tests
             Folders();
             string a = Path.Combine(Src, "a.txt");
             Assert.Equal(2, Versions(a));
-            Command(null, "Remove Old Versions", Answer(DialogResult.Yes));
+            Command(null, "Remove Old Versions", AdminConsole.Answer(DialogResult.Yes));
             Assert.Equal(2, Versions(a));
-            Command(Src, "Remove Old Versions", Answer(DialogResult.Yes));
+            Command(Src, "Remove Old Versions", AdminConsole.Answer(DialogResult.Yes));
             Assert.Equal(2, Versions(a));
             Open(Src);
-            Command("a", "Remove Old Versions", Answer(DialogResult.Yes));
+            Command("a", "Remove Old Versions", AdminConsole.Answer(DialogResult.Yes));
             Assert.Single(FolderBackupCommand.getRevisions(sConn.GetClientName(), a));
             File.Delete(a);
             sConn.GetFiles(sConn.GetClientName(), Src);
             Menu("View", "Folders");
-            Command(Src, "Remove Deleted Items", Answer(DialogResult.Yes), AdminConsole.Started);
+            Command(Src, "Remove Deleted Items", AdminConsole.Answer(DialogResult.Yes), AdminConsole.Started);
             Assert.Empty(FolderBackupCommand.getRevisions(sConn.GetClientName(), a));
         }
 
