@@ -17,7 +17,8 @@ namespace Dratavo.Tests
 {
     // The admin console on its own UI thread, logged in to the stand-in appliance (DRATAVO_DB)
     // behind the registration check: the appliance is never registered, so the connection is
-    // handed over as DratavoConnectionManager.OnTimer does for a registered one.
+    // handed over as DratavoConnectionManager.OnTimer does for a registered one. Its static
+    // members (Run and the answers to windows) serve the client window's tests too.
     public class AdminConsole : IDisposable
     {
         public const string Password = "admin";
