@@ -36,8 +36,7 @@ namespace Dratavo.Tests
             File.WriteAllText(Viewed + ".sh", "#!/bin/sh\necho \"$1\" > " + Viewed + ".new && mv " + Viewed + ".new " + Viewed + "\n");
             System.Diagnostics.Process.Start("chmod", "+x " + Viewed + ".sh").WaitForExit();
             Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", Viewed + ".sh");
-            ManualResetEvent ready = new ManualResetEvent(false);
-            mThread = new Thread(delegate ()
+            mThread = Start(delegate ()
             {
                 Connection = DratavoClientConnection.GetConnection("127.0.0.1", 0, "admin", Password, "");
                 DratavoConnectionManager.Server = "127.0.0.1";
@@ -48,12 +47,26 @@ namespace Dratavo.Tests
                 Form = form;
                 form.run();
                 AppMonitor.getInstance().connectedEvent(DratavoConnectionManager.CONNECTED, Connection);
+                return form;
+            });
+        }
+
+        // Runs the window that aMake builds (and readies) on a UI thread of its own, as
+        // DratavoApp.Main does; returns once aMake has.
+        public static Thread Start(Func<Form> aMake)
+        {
+            ManualResetEvent ready = new ManualResetEvent(false);
+            Thread thread = new Thread(delegate ()
+            {
+                Form form = aMake();
                 ready.Set();
                 Application.Run(form);
             });
-            mThread.SetApartmentState(ApartmentState.STA);
-            mThread.Start();
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
             ready.WaitOne();
+            return thread;
         }
 
         public List<string> Run(Action act, params Func<Form, DialogResult>[] answers)

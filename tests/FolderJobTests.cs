@@ -59,8 +59,7 @@ namespace Dratavo.Tests
             public Remote()
             {
                 Environment.SetEnvironmentVariable("DRATAVO_DB", "dbname=dratavo_test");
-                ManualResetEvent ready = new ManualResetEvent(false);
-                Thread thread = sThread = new Thread(delegate ()
+                sThread = AdminConsole.Start(delegate ()
                 {
                     sConn = DratavoClientConnection.GetConnection("127.0.0.1", 0, "");
                     DratavoConnectionManager.Server = "127.0.0.1";
@@ -69,13 +68,8 @@ namespace Dratavo.Tests
                     sForm = form;
                     form.run();
                     AppMonitor.getInstance().connectedEvent(DratavoConnectionManager.CONNECTED, sConn);
-                    ready.Set();
-                    Application.Run(form);
+                    return form;
                 });
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.IsBackground = true;
-                thread.Start();
-                ready.WaitOne();
             }
 
             public string Run(string aJob)

@@ -23,23 +23,17 @@ namespace Dratavo.Tests
             private Form mForm;
             private Thread mThread;
 
-            // Builds and runs the window on a UI thread of its own, as DratavoApp.Main does.
+            // Builds and runs the window on a UI thread of its own.
             public void Start(bool anAdmin)
             {
                 Environment.SetEnvironmentVariable("DRATAVO_DB", "dbname=dratavo_test");
-                ManualResetEvent ready = new ManualResetEvent(false);
-                Thread thread = mThread = new Thread(delegate ()
+                mThread = AdminConsole.Start(delegate ()
                 {
                     dratavo.application.AppForm form = anAdmin ? (dratavo.application.AppForm)new dratavo.admin.AdminForm() : new ClientForm();
                     mForm = form;
                     form.run();
-                    ready.Set();
-                    Application.Run(form);
+                    return form;
                 });
-                thread.SetApartmentState(ApartmentState.STA);
-                thread.IsBackground = true;
-                thread.Start();
-                ready.WaitOne();
             }
 
             // What the login screen's buttons do: the client resets with no user, the admin
