@@ -92,13 +92,20 @@ namespace Dratavo.Tests
                 }
             }
 
-            // Closing the window would end in Application.Exit; the domain is unloaded instead,
-            // after the connection is closed and the UI thread has ended (a domain unloaded under a
-            // live UI thread aborts it mid-paint and Mono crashes).
+            // Closes the window as its close box does; true once its UI thread has ended.
+            public bool Close()
+            {
+                mForm.Invoke((MethodInvoker)delegate { mForm.Close(); });
+                return mThread.Join(10000);
+            }
+
+            // The domain is unloaded after the connection is closed and the UI thread has ended (a
+            // domain unloaded under a live UI thread aborts it mid-paint and Mono crashes).
             public void Stop()
             {
                 DratavoConnectionManager.Shutdown();
-                mForm.Invoke((MethodInvoker)delegate { Application.ExitThread(); });
+                if (mThread.IsAlive)
+                    mForm.Invoke((MethodInvoker)delegate { Application.ExitThread(); });
                 mThread.Join();
             }
         }
@@ -131,6 +138,17 @@ namespace Dratavo.Tests
                 p.Connect("192.0.2.1", "", "");
                 Assert.Equal("Your network appears to be down. Please verify network connectivity.",
                     p.WaitText("mReasonLabel", "Your network appears to be down. Please verify network connectivity."));
+            });
+        }
+
+        // Closing the window ends the program: under Mono, the Application.Exit of its Closing
+        // handler raised Closing again without end.
+        [Fact]
+        public void ClosingTheWindowEndsTheProgram()
+        {
+            Run(false, delegate (Program p)
+            {
+                Assert.True(p.Close());
             });
         }
 

@@ -237,6 +237,8 @@ namespace dratavo.application {
 		/// cancelled.
 		/// </summary>
 		private void AppForm_Closing(object sender, System.ComponentModel.CancelEventArgs e) {
+			// Under Mono, Application.Exit raises Closing again: the monitor shuts down once.
+			this.Closing -= new System.ComponentModel.CancelEventHandler(this.AppForm_Closing);
 			dratavo.app.ui.AppMonitor loAppMonitor = dratavo.app.ui.AppMonitor.getInstance();
 			loAppMonitor.shutdown();
 		}
