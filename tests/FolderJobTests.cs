@@ -199,6 +199,24 @@ namespace Dratavo.Tests
             AdminConsole.Run(sForm, () => FolderBackupCommand.addNewDirectory(), AdminConsole.Folder(Src));
         }
 
+        // After connecting, View > Shares (hidden by the designer) and Tools > Restore Agent
+        // (offered with /RestoreAgent only) stay hidden as the other items show.
+        [Fact]
+        public void MenusShowOnlyTheItemsOffered()
+        {
+            mWindow.Run(nameof(Menus));
+        }
+
+        private static void Menus()
+        {
+            sForm.Invoke((MethodInvoker)delegate
+            {
+                Assert.True(AdminConsole.Item(sForm, "View", "Folders").Visible);
+                Assert.False(AdminConsole.Item(sForm, "View", "Shares").Visible);
+                Assert.False(AdminConsole.Item(sForm, "Tools", "Restore Agent").Visible);
+            });
+        }
+
         [Fact]
         public void StatusPageShowsCountsDiskPolicyStateAndLog()
         {

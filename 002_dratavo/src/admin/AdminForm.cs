@@ -165,6 +165,9 @@ namespace dratavo.admin
 				MenuItem menu = mMainMenu.MenuItems[ i ];
 				menu.Visible = aVisibleState;
 			}
+			// Under Mono a menu's Visible is passed on to its items: the one the constructor
+			// hides is hidden again.
+			mOffsiteConnectionMenuItem.Visible = dratavo.app.ui.AppMonitor.IsShowPortMode();
 		}
 		#endregion
 

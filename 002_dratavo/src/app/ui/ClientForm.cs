@@ -164,6 +164,10 @@ namespace dratavo.app.ui
 				MenuItem mi = mMainMenu.MenuItems[ii];
 				mi.Visible = aVisibleState;
 			}
+			// Under Mono a menu's Visible is passed on to its items: those hidden by the designer
+			// and the constructor are hidden again.
+			mSharesMenuItem.Visible = false;
+			mRestoreAgentMenuItem.Visible = aVisibleState && AppMonitor.IsRestoreAgentMode() && AppMonitor.getInstance().isLocalManagementEnabled();
 		}
 
 		private void mToolBar_ButtonClick(object sender, System.Windows.Forms.ToolBarButtonClickEventArgs e)
