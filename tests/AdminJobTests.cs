@@ -320,6 +320,26 @@ namespace Dratavo.Tests
             });
         }
 
+        // The status page shows every column of each agent's row: under Mono a sub-item is drawn
+        // at its bounds, which a cloned item's sub-items take from the item not listed.
+        [Fact]
+        public void StatusPageShowsEachAgentsColumns()
+        {
+            mConsole.Connection.AddClient(Unique("agent"));
+            mConsole.Run(() =>
+            {
+                Item("View", "Status").PerformClick();
+                ListView list = AdminConsole.Find<ListView>(mConsole.Form, "mAgentListView");
+                Until(() => list.Items.Count > 0, 30);
+                foreach (ListViewItem row in list.Items)
+                {
+                    Assert.Equal(4, row.SubItems.Count);
+                    Assert.NotEqual("", row.SubItems[3].Text);
+                    Assert.Equal(row.Bounds.Y, row.SubItems[3].Bounds.Y);
+                }
+            });
+        }
+
         [Fact]
         public void ApplianceSettingsAreKeptAndShown()
         {
@@ -526,10 +546,10 @@ namespace Dratavo.Tests
             return aControl.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
         }
 
-        // Pumps the UI until aDone holds (10 s at most)
-        private static void Until(Func<bool> aDone)
+        // Pumps the UI until aDone holds (10 s, or aSeconds, at most)
+        private static void Until(Func<bool> aDone, int aSeconds = 10)
         {
-            for (int i = 0; i < 200 && !aDone(); i++)
+            for (int i = 0; i < aSeconds * 20 && !aDone(); i++)
             {
                 Application.DoEvents();
                 Thread.Sleep(50);

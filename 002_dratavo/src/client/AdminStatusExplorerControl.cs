@@ -135,9 +135,15 @@ namespace dratavo.client
 				mAgentRows = lRows;
 				mAgentListView.BeginUpdate();
 				mAgentListView.Items.Clear();
+				// Each row is made anew from the item's texts: Mono draws no sub-item of a cloned item.
 				foreach (ListViewItem lItem in lClients.Clients)
 				{
-					mAgentListView.Items.Add(lItem);
+					string[] lTexts = new string[lItem.SubItems.Count];
+					for (int i = 0; i < lTexts.Length; i++)
+					{
+						lTexts[i] = lItem.SubItems[i].Text;
+					}
+					mAgentListView.Items.Add(new ListViewItem(lTexts, lItem.ImageIndex));
 				}
 				mAgentListView.EndUpdate();
 			}
