@@ -353,7 +353,7 @@ namespace dratavo.admin.ui
             this.mMessageLabel.ForeColor = System.Drawing.Color.Red;
             this.mMessageLabel.Location = new System.Drawing.Point(160, 296);
             this.mMessageLabel.Name = "mMessageLabel";
-            this.mMessageLabel.Size = new System.Drawing.Size(536, 72);
+            this.mMessageLabel.Size = new System.Drawing.Size(536, 48);
             this.mMessageLabel.TabIndex = 15;
             // 
             // mRegisterButton
