@@ -235,6 +235,10 @@ namespace Dratavo.Tests
             AppNodeCollection nodes = Load();
             OwnerNode owner = nodes[ApplicationBackupItem.MSSQL].Owners[mClient];
             InstanceNode instance = owner.Instances["MSSQLSERVER"];
+            // The shared connection left on another agent: each setting is saved as the node's own.
+            string other = "agent " + Path.GetRandomFileName();
+            mConn.AddClient(other);
+            mConn.ImpersonateClient(other);
             mConsole.Run(() => instance.ConfigServerAuth(null, EventArgs.Empty), f =>
             {
                 AdminConsole.Find<CheckBox>(f, "mTrustedConnectionCheckBox").Checked = false;
@@ -242,6 +246,7 @@ namespace Dratavo.Tests
                 AdminConsole.Find<Button>(f, "mApplyButton").PerformClick();
                 return DialogResult.OK;
             });
+            mConn.ImpersonateClient(other);
             mConsole.Run(() => Object(nodes, ApplicationBackupItem.MSSQL).SetServerBackupInterval(null, EventArgs.Empty), f =>
             {
                 ComboBox full = AdminConsole.Find<ComboBox>(f, "mFullBackupCombo");
@@ -249,12 +254,14 @@ namespace Dratavo.Tests
                 AdminConsole.Find<Button>(f, "mSaveButton").PerformClick();
                 return DialogResult.OK;
             });
+            mConn.ImpersonateClient(other);
             mConsole.Run(() => owner.SetOffsiteBackup(null, EventArgs.Empty), f =>
             {
                 AdminConsole.Find<CheckBox>(f, "mCheckBox").Checked = true;
                 AdminConsole.Find<Button>(f, "mAcceptButton").PerformClick();
                 return DialogResult.OK;
             });
+            mConn.ImpersonateClient(mClient);
             ApplicationBackupItem app = mConn.GetClientApplications().First(a => a.Id == ApplicationBackupItem.MSSQL);
             BackupInstance saved = ((ServerBackup)app.ApplicationData).Instances[0];
             Assert.Equal(AuthenticationType.UserNamePassword, saved.Authentication.Type);

@@ -316,6 +316,8 @@ namespace dratavo.apps.enterprise.appbackup
 			// The result is discarded, so this call has no effect here unless getAgentSettings has
 			// side effects.
 			dratavo.app.ui.AppBackupCommand.getAgentSettings(this.OwnerNode.AppBackupItem);
+			// The settings are saved as the node's own agent.
+			dratavo.app.connection.manager.DratavoConnectionManager.GetConnection().ImpersonateClient(this.OwnerNode.Name);
 			if (dratavo.app.ui.AppBackupCommand.addObjects(this.OwnerNode.AppBackupItem, _backupInstance))
 			{
 				// The tree is refreshed only when objects were actually added.
@@ -325,6 +327,7 @@ namespace dratavo.apps.enterprise.appbackup
 
 		public void ConfigServerAuth(object sender, System.EventArgs e)
 		{
+			dratavo.app.connection.manager.DratavoConnectionManager.GetConnection().ImpersonateClient(this.OwnerNode.Name);
 			dratavo.app.ui.AppBackupCommand.configAuth(this.OwnerNode.AppBackupItem, _backupInstance);
 		}
 
@@ -351,6 +354,7 @@ namespace dratavo.apps.enterprise.appbackup
 
 		public void SetServerBackupInterval(object sender, System.EventArgs e)
 		{
+			dratavo.app.connection.manager.DratavoConnectionManager.GetConnection().ImpersonateClient(this.OwnerNode.Name);
 			dratavo.app.ui.AppBackupCommand.configSchedule(this.OwnerNode.AppBackupItem, _backupInstance, null);
 		}
 

@@ -482,6 +482,8 @@ namespace dratavo.apps.enterprise.appbackup
 
 		public void SetServerBackupInterval(object sender, EventArgs e)
 		{
+			// The settings are saved as the node's own agent.
+			DratavoConnectionManager.GetConnection().ImpersonateClient(this.OwnerNode.Name);
 			AppBackupCommand.configSchedule(this.OwnerNode.AppBackupItem, this.InstanceNode.BackupInstance, this.BackupObject);
 		}
 

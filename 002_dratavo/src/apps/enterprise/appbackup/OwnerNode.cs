@@ -299,6 +299,8 @@ namespace dratavo.apps.enterprise.appbackup
 		/// </summary>
 		public void AddServerChildNode(object sender, EventArgs e)
 		{
+			// The settings are saved as the node's own agent.
+			DratavoConnectionManager.GetConnection().ImpersonateClient(this.Name);
 			if(this.AppNode.Id == Dratavo.CDPClientCore.ApplicationBackupItem.MSExchange)
 			{
 				AppBackupCommand.getAgentSettings(this.AppBackupItem);
@@ -336,11 +338,13 @@ namespace dratavo.apps.enterprise.appbackup
 
 		public void SetOffsiteBackup(object sender, EventArgs e)
 		{
+			DratavoConnectionManager.GetConnection().ImpersonateClient(this.Name);
 			AppBackupCommand.offsiteBackupSetting(this.AppBackupItem);
 		}
 
 		public void SetServerBackupInterval(object sender, EventArgs e)
 		{
+			DratavoConnectionManager.GetConnection().ImpersonateClient(this.Name);
 			AppBackupCommand.configSchedule(this.AppBackupItem, null, null);
 		}
 
