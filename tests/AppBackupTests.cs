@@ -369,6 +369,7 @@ namespace Dratavo.Tests
             AddOutlook();
             ResultsViewer results = SearchApps(r => new CriteriaViewerClientApp(r), ApplicationBackupItem.MSOutlook);
             Assert.StartsWith(mClient + "|MSOutlook|mail.pst|", Assert.Single(Found(results)));
+            Assert.Equal("Agent [" + mClient + "] 1 Object 0.01 KB", AdminConsole.Find<Label>(results, "lblTitle").Text);
             string target = Path.Combine(mDir, "restored");
             Directory.CreateDirectory(target);
             mConsole.Run(() => Logic(results).RestoreFile(results, 0), Oldest, AdminConsole.Folder(target), AdminConsole.Started);

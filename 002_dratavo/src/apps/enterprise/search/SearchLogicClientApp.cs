@@ -245,6 +245,7 @@ namespace dratavo.apps.enterprise.search
                         backup.Name = ObjectNode.MSOutlookExpressPathToName(backup.Path);
                     }
 
+                    _totSize += backup.FileSize;
                     AddBackup(backup);
                 }
             }
