@@ -420,6 +420,43 @@ namespace Dratavo.Tests
             Folders();
             File.WriteAllText(Path.Combine(Src, "a.txt"), "one-two");
             sConn.GetFiles(sConn.GetClientName(), Src);
+            string target = SaveTo(true, AdminConsole.Started);
+            // The older version of a.txt is saved beside it, named with its time.
+            string[] saved = Directory.GetFiles(Path.Combine(target, "src"), "a_*.txt");
+            Assert.Equal("one", File.ReadAllText(Assert.Single(saved)));
+            Assert.Equal("one-two", File.ReadAllText(Path.Combine(target, "src", "a.txt")));
+            Assert.Equal("bee", File.ReadAllText(Path.Combine(target, "src", "sub", "b.txt")));
+        }
+
+        // A backed-up folder that holds no stored files: the restore window ends.
+        [Fact]
+        public void SaveEmptyFolderToLocation()
+        {
+            mWindow.Run(nameof(SaveEmptyToLocation));
+        }
+
+        private static void SaveEmptyToLocation()
+        {
+            Directory.Delete(Src, true);
+            Directory.CreateDirectory(Src);
+            Folders();
+            // A restore window still open after 20 s is closed, and the test fails.
+            DateTime end = DateTime.Now.AddSeconds(20);
+            bool closed = false;
+            SaveTo(false, f =>
+            {
+                if (DateTime.Now < end)
+                    return AdminConsole.Started(f);
+                closed = true;
+                return DialogResult.Cancel;
+            });
+            Assert.False(closed);
+        }
+
+        // Save To Location of Src (with all versions or not) into a new folder, which it returns;
+        // the windows after the dialog go to anAfter.
+        private static string SaveTo(bool anAllVersions, Func<Form, DialogResult> anAfter)
+        {
             string target = Path.Combine(sDir, "out");
             Directory.CreateDirectory(target);
             // Browse is clicked once the dialog shows; the folder picker it opens gets the target.
@@ -434,14 +471,10 @@ namespace Dratavo.Tests
                 // Browsing pumps messages while the free space is found: wait until it is shown.
                 if (!Regex.IsMatch(f.Controls.Find("mFreeSpaceLabel", true)[0].Text, "[0-9]"))
                     return DialogResult.None;
-                ((CheckBox)f.Controls.Find("mRestoreAllVersionsCheckBox", true)[0]).Checked = true;
+                ((CheckBox)f.Controls.Find("mRestoreAllVersionsCheckBox", true)[0]).Checked = anAllVersions;
                 return ((Button)f.Controls.Find("mRestoreButton", true)[0]).Enabled ? DialogResult.OK : DialogResult.Cancel;
-            }, AdminConsole.Started);
-            // The older version of a.txt is saved beside it, named with its time.
-            string[] saved = Directory.GetFiles(Path.Combine(target, "src"), "a_*.txt");
-            Assert.Equal("one", File.ReadAllText(Assert.Single(saved)));
-            Assert.Equal("one-two", File.ReadAllText(Path.Combine(target, "src", "a.txt")));
-            Assert.Equal("bee", File.ReadAllText(Path.Combine(target, "src", "sub", "b.txt")));
+            }, anAfter);
+            return target;
         }
 
         // Restore Agent (Tools menu, offered with /RestoreAgent) brings back this machine's folders.

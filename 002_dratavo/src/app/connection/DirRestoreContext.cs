@@ -36,13 +36,13 @@ namespace dratavo.app.connection
         private sealed class Folder
         {
             /// <summary>
-            /// Single empty folder
-            /// </summary>
-            public static readonly Folder m_Empty = new Folder( null, null, null );
-            /// <summary>
             /// Empty folder array
             /// </summary>
             public static readonly Folder[] m_EmptySet = new Folder[0];
+            /// <summary>
+            /// Single empty folder
+            /// </summary>
+            public static readonly Folder m_Empty = new Folder( null, null, null );
 
             /// <summary>
             /// Folder name.
