@@ -121,7 +121,16 @@ namespace Microsoft.Win32.Security
 		/// <summary>Reads the path's owner, group and mode; a missing path throws FileNotFoundException.</summary>
 		public static SecurityDescriptor GetFileSecurity(string path, SECURITY_INFORMATION what)
 		{
-			UnixFileSystemInfo info = UnixFileSystemInfo.GetFileSystemEntry(path);
+			UnixFileSystemInfo info;
+			try
+			{
+				info = UnixFileSystemInfo.GetFileSystemEntry(path);
+			}
+			catch(DirectoryNotFoundException)
+			{
+				// a path through a file (ENOTDIR) is missing too
+				throw new FileNotFoundException(path);
+			}
 			if(!info.Exists)
 			{
 				throw new FileNotFoundException(path);
