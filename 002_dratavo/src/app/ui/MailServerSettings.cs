@@ -403,8 +403,7 @@ namespace dratavo.app.ui
 						String userName = mUserNameTextBox.Text.Trim();
 						String password = mPasswordTextBox.Text.Trim();
 
-						if ( !connection.SetMailConfiguration( toEmail, fromEmail, fromDomain, mailServer, userName, password ) )
-							throw new InvalidOperationException();
+						connection.SetMailConfiguration( toEmail, fromEmail, fromDomain, mailServer, userName, password );
 
 						MessageBox.Show( this, CDPLang.GetCDPLang().GetString("T1662","Mail settings saved."), Application.CompanyName, MessageBoxButtons.OK, MessageBoxIcon.Information );
 
@@ -435,8 +434,7 @@ namespace dratavo.app.ui
 
 					// No field values are passed; the test relies solely on the configuration
 					// already saved.
-					if ( !connection.TestMailConfiguration() )
-						throw new InvalidOperationException();
+					connection.TestMailConfiguration();
 
 					MessageBox.Show( this, CDPLang.GetCDPLang().GetString("T1664","Test email sent."), Application.CompanyName, MessageBoxButtons.OK, MessageBoxIcon.Information );
 				}
