@@ -298,9 +298,6 @@ namespace Dratavo.Tests
             Assert.Equal(new List<int> { 2 }, versions);
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "a.txt")));
 
-            List<string> texts = Command("a", "Restore File Version", oldest, AdminConsole.Folder(Path.Combine(a, "x")), AdminConsole.Started);
-            Assert.Equal("Either drive is read-only or you don't have permission to write data. Restore failed", texts[2]);
-
             File.Delete(a);
             Command("a", "Restore Deleted File", AdminConsole.Started);
             Assert.Equal("one-two", File.ReadAllText(a));

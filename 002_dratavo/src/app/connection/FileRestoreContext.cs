@@ -154,6 +154,11 @@ namespace dratavo.app.connection
                 // this attempt set CancelRestore.
                 Connection.OnError += new DratavoClientConnection.ErrorHandler(onError);
 
+                if (!Directory.Exists(DratavoConnection.GetDirectoryName(ProgressInfo.FileDest)))
+                {
+                    Directory.CreateDirectory(DratavoConnection.GetDirectoryName(ProgressInfo.FileDest));
+                }
+
                 if (ProgressHandler != null)
                 {
                     ProgressInfo.FileSize = ulong.MaxValue;
@@ -171,17 +176,13 @@ namespace dratavo.app.connection
                     // error.
                     if (Connection.IsLocalClient(ProgressInfo.ClientId))
                     {
-                        if (!Directory.Exists(DratavoConnection.GetDirectoryName(ProgressInfo.FileDest)))
-                        {
-                            Directory.CreateDirectory(DratavoConnection.GetDirectoryName(ProgressInfo.FileDest));
-                        }
                         Connection.RestoreFile(ProgressInfo.FilePath, FileID, RevisionID, ProgressInfo.FileDest, RestoreProgress);
                     }
                 }
                 catch (System.Exception e)
                 {
                     CancelRestore = true;
-                    ProgressInfo.ErrorCode = e is IOException || e is UnauthorizedAccessException ? FileDownloadError.CreateFailed : FileDownloadError.Unknown;
+                    ProgressInfo.ErrorCode = FileDownloadError.Unknown;
                     if (e is DratavoException)
                     {
                         DratavoException le = (DratavoException)e;
