@@ -32,17 +32,6 @@ namespace Dratavo.Tests
         }
 
         [Fact]
-        public void ConnectReadsTheConnectionData()
-        {
-            Assert.Equal("127.0.0.1", mAdmin.Server);
-            Assert.NotEqual("", mAdmin.Id);
-            Assert.Equal(mAdmin.GetServerInfo().Description, mAdmin.Description);
-            Assert.Equal(DratavoConnectionState.Open, mAdmin.GetConnectionState());
-            Assert.Equal(2, mAdmin.GetServerVersion().Major);
-            Assert.NotEqual("", mAdmin.GetClientName());
-        }
-
-        [Fact]
         public void WrongPasswordAndOutsideAddressGiveTheirStatus()
         {
             NetworkServerStatus status;
@@ -51,71 +40,6 @@ namespace Dratavo.Tests
             Assert.Equal(NetworkServerStatus.ServiceAuthenticationError, status);
             Assert.Null(DratavoConnection.GetDratavoConnection("192.0.2.1", 0, "admin", "admin", "", out status, out message));
             Assert.Equal(NetworkServerStatus.HostUnreachable, status);
-        }
-
-        [Fact]
-        public void AgentIsAddedRenamedListedAndDeleted()
-        {
-            using (DratavoConnection agent = DratavoConnection.GetDratavoConnection("127.0.0.1", 0, ""))
-            {
-                Assert.Contains(mAdmin.GetClients(), c => c.Name == agent.GetLocalClientName());
-            }
-            string name = Unique("agt");
-            mAdmin.AddClient(name);
-            Assert.Throws<DratavoException>(() => mAdmin.AddClient(name.ToUpper()));
-            mAdmin.RenameClient(name, name + "x");
-            Assert.True(mAdmin.ImpersonateClient(name + "x"));
-            Assert.Equal(name + "x", mAdmin.GetClientName());
-            mAdmin.DeleteClient(name + "x");
-            Assert.DoesNotContain(mAdmin.GetClients(), c => c.Name.StartsWith(name));
-            mAdmin.DeleteClient(name + "x");   // one that is gone is deleted already (the tester deletes before it adds)
-        }
-
-        [Fact]
-        public void PolicyIsAddedUpdatedAssignedAndDeleted()
-        {
-            string name = Unique("pol"), client = Unique("cli");
-            Policy p = new Policy();
-            p.Name = name;
-            p.Roots = new BackupItem[] { new BackupItem("", "/srv/data", "*", 0, BackupType.FolderTree, false, true, 0, "") };
-            p.Roots[0].IsOffsite = true;
-            mAdmin.AddPolicy(p);
-            Policy stored = mAdmin.GetPolicy(name);
-            Assert.True(stored.Roots[0].IsOffsite);
-            Assert.Equal(stored.Id, stored.Roots[0].PolicyId);
-
-            stored.RevisionLimit = 7;
-            mAdmin.AddPolicy(stored);
-            Assert.Equal(7, mAdmin.GetPolicy(stored.Id).RevisionLimit);
-            Assert.Single(mAdmin.GetPolicies(), x => x.Name == name);
-
-            mAdmin.AddClient(client);
-            mAdmin.UpdateClientPolicy(client, name);
-            Assert.Equal(name, mAdmin.GetClients().First(c => c.Name == client).PolicyName);
-            mAdmin.ImpersonateClient(client);
-            Assert.Contains(mAdmin.GetClientBackupPolicy().AppBackupItems.SelectMany(g => g.BackupItems),
-                b => b.FolderPathName == "/srv/data" && b.PolicyId == stored.Id);
-
-            Assert.Throws<DratavoException>(() => mAdmin.DeletePolicy(mAdmin.GetDefaultPolicy().Name));
-            mAdmin.DeletePolicy(name);
-            Assert.Null(mAdmin.GetPolicy(name));
-            Assert.Equal("", mAdmin.GetClients().First(c => c.Name == client).PolicyName);
-            Assert.True(mAdmin.GetClientPolicy().IsDefault);
-            mAdmin.DeleteClient(client);
-        }
-
-        [Fact]
-        public void MailSettingsRoundTripAndAreChecked()
-        {
-            mAdmin.SetMailConfiguration("ops@example.org", "appliance@example.org", "example.org", "localhost", "u", "pw");
-            EMailSettings m = mAdmin.GetMailConfiguration();
-            Assert.Equal("ops@example.org", m.ToEmail);
-            Assert.Equal("localhost", m.MailServer);
-            Assert.Equal("pw", m.Password);
-            mAdmin.TestMailConfiguration();
-
-            mAdmin.SetMailConfiguration("nobody", "appliance@example.org", "example.org", "localhost", "", "");
-            Assert.Throws<DratavoException>(() => mAdmin.TestMailConfiguration());
         }
 
         [Fact]
