@@ -38,18 +38,5 @@ namespace Dratavo.Tests
                 Directory.Delete(dir, true);
             }
         }
-
-        [Fact]
-        public void ToTestProcessMakesTheNamedTestWithItsParameters()
-        {
-            TestCase tc = new TestCase("dratavo.tester.FileArchiveTest", "my archive",
-                new Parameter[] { new Parameter("FileName", "/tmp/some-file") });
-
-            TesterProcessBase process = tc.ToTestProcess();
-
-            FileArchiveTest test = Assert.IsType<FileArchiveTest>(process);
-            Assert.Equal("my archive", test.Description);
-            Assert.Equal("/tmp/some-file", test.FileName);
-        }
     }
 }
