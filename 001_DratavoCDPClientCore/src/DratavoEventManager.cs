@@ -12,11 +12,11 @@ namespace Dratavo.CDPClientCore
     /// </summary>
     public sealed class DratavoEventManager
     {
-        private static readonly object mLock = new object();
-        private static DratavoEventManager mEventManager;
+        private static readonly object s_Lock = new object();
+        private static DratavoEventManager s_EventManager;
 
         // Past the newest log, so that reading starts with the logs written from now on.
-        private ulong mLastLogId = ulong.MaxValue;
+        private ulong LastLogId = ulong.MaxValue;
 
         public event LogHandler OnNewLog;
         public event BackupRootEventHandler RootEntryChanged;
@@ -30,17 +30,17 @@ namespace Dratavo.CDPClientCore
         {
             get
             {
-                lock (mLock)
+                lock (s_Lock)
                 {
-                    if (mEventManager == null)
+                    if (s_EventManager == null)
                     {
-                        mEventManager = new DratavoEventManager();
-                        Thread reader = new Thread(new ThreadStart(mEventManager.ReadLogs));
+                        s_EventManager = new DratavoEventManager();
+                        Thread reader = new Thread(new ThreadStart(s_EventManager.ReadLogs));
                         reader.IsBackground = true;
                         reader.Name = "DratavoEventManager";
                         reader.Start();
                     }
-                    return mEventManager;
+                    return s_EventManager;
                 }
             }
         }
@@ -62,10 +62,10 @@ namespace Dratavo.CDPClientCore
                     byte op = 0;
                     StringBuilder serverIp = new StringBuilder(64);
                     StringBuilder path = new StringBuilder(1024);
-                    int result = LibraryWrap.ReadNextLogW_(ref mLastLogId, ref ticks, serverIp, ref objectType, ref op, path);
+                    int result = LibraryWrap.ReadNextLogW_(ref LastLogId, ref ticks, serverIp, ref objectType, ref op, path);
                     if (result == 1)
                     {
-                        Raise(new DratavoEventLog(mLastLogId, new DateTime((long)ticks), serverIp.ToString(), (LogObject)objectType, (LogOp)op, path.ToString()));
+                        Raise(new DratavoEventLog(LastLogId, new DateTime((long)ticks), serverIp.ToString(), (LogObject)objectType, (LogOp)op, path.ToString()));
                         continue;
                     }
                     if (result == -1)
