@@ -10,9 +10,15 @@ namespace Dratavo.CDPClientCore
     [Serializable]
     public class DratavoException : Exception
     {
-        private readonly string mClass;
-        private readonly DratavoErrorCode mErrorCode;
-        private readonly string mFunctionTrace;
+        /// <summary>
+        /// The class path of the native exception, such as "std::logic_error.dratavo_error".
+        /// </summary>
+        public readonly string Class;
+        /// <summary>
+        /// The error code of the native library.
+        /// </summary>
+        public readonly DratavoErrorCode ErrorCode;
+        public readonly string FunctionTrace;
 
         public DratavoException() : this("", null, "", DratavoErrorCode.ERR_EXC_DRATAVO, "")
         {
@@ -25,22 +31,10 @@ namespace Dratavo.CDPClientCore
         public DratavoException(string _message, Exception _inner, string _class, DratavoErrorCode _errorCode, string _functionTrace)
             : base(_message, _inner)
         {
-            mClass = _class;
-            mErrorCode = _errorCode;
-            mFunctionTrace = _functionTrace;
+            Class = _class;
+            ErrorCode = _errorCode;
+            FunctionTrace = _functionTrace;
         }
-
-        /// <summary>
-        /// The error code of the native library.
-        /// </summary>
-        public DratavoErrorCode ErrorCode { get { return mErrorCode; } }
-
-        /// <summary>
-        /// The class path of the native exception, such as "std::logic_error.dratavo_error".
-        /// </summary>
-        public string Class { get { return mClass; } }
-
-        public string FunctionTrace { get { return mFunctionTrace; } }
 
         internal static DratavoException Read(IntPtr ptr)
         {
