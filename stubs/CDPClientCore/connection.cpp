@@ -304,7 +304,9 @@ CDP_API int32_t ImpersonateClientW_(void* h, const char16_t* clientName, void** 
     }
     Res r = Q(C, ex, "select ownerId, name from owner where lower(name) = lower($1)", {name});
     if (!r) return 0;
-    if (!r.rows()) { SetEx(ex, ERR_OWNERNOTFOUND, "Client " + name + " not found."); return 0; }
+    // a client that is gone (002 switches back to the client it had, which DeleteClient may have
+    // deleted since): back to the connection's own identity
+    if (!r.rows()) return ImpersonateClientW_(h, nullptr, ex);
     C->ownerId = r.i64(0, 0);
     C->ownerName = r.s(0, 1);
     return 1;
