@@ -214,7 +214,8 @@ CDP_API uint8_t* GetClientPolicy_(void* h, void** ex) {
     return *ex ? nullptr : Policies(C, ex, "policyId = $1", id);
 }
 
-// Creates the policy, or updates it when id (else the name) names an existing one.
+// Creates the policy (id 0: 002 adds so), or updates the one id names (002 edits the policy it read).
+// An add under a name in use is refused and leaves that policy as it is.
 CDP_API void AddPolicyW_(void* h, uint64_t id, const char16_t* name, const char16_t* description,
     int32_t remoteAccessEnabled, int32_t remoteShareEnabled, int32_t offsiteStorageEnabled, int32_t isDefault,
     int32_t localManagementEnabled, uint64_t localQuota, uint64_t offsiteQuota, int32_t revisionLimit,
@@ -228,6 +229,7 @@ CDP_API void AddPolicyW_(void* h, uint64_t id, const char16_t* name, const char1
                : Q(C, ex, "select policyId from policy where lower(name) = lower($1)", {n});
     if (!f) return;
     if (id && !f.rows()) { SetEx(ex, ERR_RECORDNOTFOUND, "Policy " + std::to_string(id) + " not found."); return; }
+    if (!id && f.rows()) { SetEx(ex, ERR_EXC_INVALIDOPERATION, "Policy " + n + " already exists."); return; }
     std::vector<Param> v = {n, U8(description), remoteAccessEnabled != 0, remoteShareEnabled != 0, offsiteStorageEnabled != 0,
         isDefault != 0, localManagementEnabled != 0, localQuota, offsiteQuota, revisionLimit, priority, U8(backupExclusionFilter)};
     Res r;
