@@ -1762,7 +1762,8 @@ namespace dratavo.app.connection
 
 				// Clients on this policy, and for the default policy also clients with no policy,
 				// have their backup entries reconciled before the policy itself is saved.
-				string [] clients = this.GetClientsForPolicy(_policy.Name);
+				// A new policy (Id 0) has none: the clients of another policy of its name are not its own.
+				string [] clients = (_policy.Id == 0) ? new string[0] : this.GetClientsForPolicy(_policy.Name);
 				if (clients.Length > 0)
 				{
 					this.RefreshPolicyModification (clients, policy, _delete, _eventHandler);
