@@ -541,6 +541,51 @@ namespace Dratavo.Tests
             mConsole.Run(() => Assert.Empty(List<PolicyControl>(null)));
         }
 
+        // After an agent is removed the console goes on with the other agents and policies: a
+        // policy with a member is removed; an add under a name in use leaves that policy and its
+        // member's folders as they were.
+        [Fact]
+        public void PoliciesAreRemovedAndAddedAfterAnAgentIsRemoved()
+        {
+            string gone = Unique("agent"), member = Unique("agent"), folder = "/srv/" + Path.GetRandomFileName();
+            Policy policy = new Policy(true);
+            policy.Name = Unique("policy");
+            policy.Roots = new[] { new BackupItem("", folder, "", 0, BackupType.Folder, false, true, 0, "") };
+            mConsole.Connection.AddPolicy(policy, true, null);
+            mConsole.Connection.AddClient(gone);
+            mConsole.Connection.AddClient(member);
+            mConsole.Connection.UpdateClientPolicy(member, policy.Name, true, null);
+            mConsole.Run(() =>
+            {
+                Item("View", "Agents").PerformClick();
+                List<ClientsControl>(gone);
+                Press<ClientControl>(mConsole.Form, 3);
+            }, AdminConsole.Answer(DialogResult.Yes), AdminConsole.Done);
+            mConsole.Run(() =>
+            {
+                Item("View", "Policies").PerformClick();
+                List<PoliciesControl>(policy.Name);
+                Press<PolicyControl>(mConsole.Form, 2, "mNavBar");
+            }, AdminConsole.Answer(DialogResult.Yes), AdminConsole.Done);
+            Assert.Null(mConsole.Connection.GetPolicy(policy.Name));
+
+            mConsole.Connection.AddPolicy(policy, true, null);
+            mConsole.Connection.UpdateClientPolicy(member, policy.Name, true, null);
+            mConsole.Run(() =>
+            {
+                Item("View", "Policies").PerformClick();
+                Press<PoliciesControl>(mConsole.Form, 0, "mNavBar");
+            }, Save(f =>
+            {
+                AdminConsole.Find<TextBox>(f, "mPolicyNameTextBox").Text = policy.Name;
+                AdminConsole.Find<NumericUpDown>(f, "mRevisionLimit").Value = 9;
+            }));
+            Assert.Equal(policy.RevisionLimit, mConsole.Connection.GetPolicy(policy.Name).RevisionLimit);
+            Assert.Equal(folder, mConsole.Connection.GetPolicy(policy.Name).Roots.Single().FolderPathName);
+            mConsole.Connection.ImpersonateClient(member);
+            Assert.Contains(mConsole.Connection.GetRootDirectories(), d => d.Path == folder);
+        }
+
         private static IEnumerable<Control> All(Control aControl)
         {
             return aControl.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
