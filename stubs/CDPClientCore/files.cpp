@@ -314,9 +314,16 @@ bool Sync(Conn* C, void** ex, const std::vector<Entry>& es, const Comps& dir, bo
             if (gone) Log(C, OBJ_FILE, OP_LOCALDELETE, Join(Plus(dir, n)));
         }
     }
+    // the policy's file filters: the extensions (as "bak;tmp") whose files are not backed up
+    Res p = Q(C, ex, "select ';' || lower(backupExclusionFilter) || ';' from policy where policyId = $1",
+              {OwnerPolicyId(C, ex, C->ownerId)});
+    if (!p) return false;
     for (auto& f : files) {
         std::vector<uint8_t> data;
-        if (same.count(f.first) || !Included(es, dir, f.first) || !ReadAll(Local(Plus(dir, f.first)), data)) continue;
+        size_t dot = f.first.rfind('.');
+        if (same.count(f.first) || !Included(es, dir, f.first) || (dot != std::string::npos && p.rows() &&
+                p.s(0, 0).find(";" + Lower(f.first.substr(dot + 1)) + ";") != std::string::npos) ||
+            !ReadAll(Local(Plus(dir, f.first)), data)) continue;
         if (!Store(C, ex, Plus(dir, f.first), data, f.second)) return false;
     }
     for (const std::string& s : subs) {
