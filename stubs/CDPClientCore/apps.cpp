@@ -354,3 +354,18 @@ void AddAppBackupEntries(void* h, const uint8_t* apps, int32_t appsSize, void** 
         }
     }
 }
+
+// The folders on this machine of a policy's common folder appId (WindowsDesktop, WindowsFavorites,
+// WindowsPersonal: those of the user profiles above, one per user who has it); none for any other.
+std::vector<std::string> CommonFolders(const std::string& appId)
+{
+    static const char* const dirs[][3] = {{"WindowsDesktop", "XDG_DESKTOP_DIR", "Desktop"},
+        {"WindowsFavorites", nullptr, "Favorites"}, {"WindowsPersonal", "XDG_DOCUMENTS_DIR", "Documents"}};
+    std::vector<std::string> v;
+    for (auto& d : dirs)
+        for (const User& u : strcasecmp(appId.c_str(), d[0]) == 0 ? Users(false) : std::vector<User>()) {
+            std::string p = UserDir(u, d[1], d[2]);
+            if (!p.empty()) v.push_back(p);
+        }
+    return v;
+}

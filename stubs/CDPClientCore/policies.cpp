@@ -13,18 +13,34 @@ static bool NeedOwner(Conn* C, void** ex) {
     return false;
 }
 
+std::vector<std::string> CommonFolders(const std::string& appId);   // apps.cpp
+
 // Re-creates the policy-based backup entries (policyId > 0) of one owner (0 = every owner) from
-// the roots of its effective policy; client entries for the same path and pattern win.
+// the roots of its effective policy, and for this machine's agent from the policy's common folders
+// (their folders on this machine, My Documents with its subfolders); client entries for the same path and pattern win.
 static bool Materialise(Conn* C, void** ex, int64_t ownerId) {
     BumpRootChangeCount();
-    return Q(C, ex, "delete from backup_entry where policyId <> 0 and ($1::bigint = 0 or ownerId = $1)", {ownerId}) &&
-        Q(C, ex, "insert into backup_entry(ownerId, folderPathName, fileNamePattern, dataType, backupType, isExclusion, "
+    if (!Q(C, ex, "delete from backup_entry where policyId <> 0 and ($1::bigint = 0 or ownerId = $1)", {ownerId}) ||
+        !Q(C, ex, "insert into backup_entry(ownerId, folderPathName, fileNamePattern, dataType, backupType, isExclusion, "
                  "isActive, policyId, application) select o.ownerId, r.folderPathName, r.fileNamePattern, r.dataType, "
                  "r.backupType, r.isExclusion, r.isActive, r.policyId, coalesce(r.application, '') from owner o "
                  "join policy_root r on r.policyId = coalesce(o.policyId, (select min(policyId) from policy where isDefault)) "
                  "where ($1::bigint = 0 or o.ownerId = $1) and not exists (select 1 from backup_entry b where b.ownerId = o.ownerId "
                  "and b.policyId = 0 and b.folderPathName = r.folderPathName and b.fileNamePattern = r.fileNamePattern "
-                 "and b.application = coalesce(r.application, '')) order by o.ownerId, r.seq", {ownerId});
+                 "and b.application = coalesce(r.application, '')) order by o.ownerId, r.seq", {ownerId}))
+        return false;
+    Res a = Q(C, ex, "select o.ownerId, a.policyId, a.appId from owner o join policy_application a on a.policyId = "
+                     "coalesce(o.policyId, (select min(policyId) from policy where isDefault)) "
+                     "where ($1::bigint = 0 or o.ownerId = $1) and lower(o.name) = lower($2) order by a.seq", {ownerId, C->localOwner});
+    for (int i = 0; a && i < a.rows(); ++i)
+        for (const std::string& f : CommonFolders(a.s(i, 2)))
+            if (!Q(C, ex, "insert into backup_entry(ownerId, folderPathName, fileNamePattern, dataType, backupType, isExclusion, "
+                          "isActive, policyId, application) select $1, $2, '', 0, $3, false, true, $4, $5 where not exists "
+                          "(select 1 from backup_entry where ownerId = $1 and policyId = 0 and folderPathName = $2 "
+                          "and fileNamePattern = '')", {a.i64(i, 0), f, Lower(a.s(i, 2)) == "windowspersonal" ? 1 : 2,
+                                                        a.i64(i, 1), a.s(i, 2)}))
+                return false;
+    return (bool)a;
 }
 
 // ---- clients --------------------------------------------------------------------------------
