@@ -278,6 +278,46 @@ namespace Dratavo.Tests
             }
         }
 
+        // The agent's policy reaches its client window: the policy's common folder (Favorites) is
+        // shown and backed up, but for the files of a filtered extension.
+        [Fact]
+        public void PolicyCommonFolderAndFiltersReachTheAgent()
+        {
+            mWindow.Run(nameof(PolicyFolders));
+        }
+
+        private static void PolicyFolders()
+        {
+            string favorites = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "Favorites");
+            bool made = !Directory.Exists(favorites);
+            Directory.CreateDirectory(favorites);
+            string[] files = { Path.Combine(favorites, "kept.url"), Path.Combine(favorites, "left.bak") };
+            foreach (string f in files)
+                File.WriteAllText(f, "x");
+            Policy policy = new Policy(true);
+            policy.Name = "policy " + Path.GetRandomFileName();
+            policy.BackupExclusionFilter = "bak;tmp";
+            policy.Applications = new[] { ApplicationBackupItem.getApplicationBackupItem(ApplicationBackupItem.WindowsFavorites) };
+            sConn.AddPolicy(policy, true, null);
+            try
+            {
+                sConn.UpdateClientPolicy(sConn.GetClientName(), policy.Name, true, null);
+                Menu("View", "Folders");
+                Assert.Contains(favorites, List(n => n.Contains(favorites)));
+                Open(favorites);
+                Assert.Equal(new[] { "kept" }, List(n => n.Length > 0));
+            }
+            finally
+            {
+                sConn.UpdateClientPolicy(sConn.GetClientName(), "", true, null);
+                sConn.DeletePolicy(policy.Name, true, null);
+                foreach (string f in files)
+                    File.Delete(f);
+                if (made)
+                    Directory.Delete(favorites);
+            }
+        }
+
         [Fact]
         public void FileVersionsRestoreAndDeletedFile()
         {
