@@ -277,6 +277,20 @@ namespace Dratavo.Tests
             Assert.Empty(((ServerBackup)mConn.GetClientApplications().First(a => a.Id == ApplicationBackupItem.MSSQL).ApplicationData).Instances);
         }
 
+        // Remove Application on Active Directory: SQL Server's instance folder (its object removed)
+        // stays under the application root.
+        [Fact]
+        public void ServerApplicationRemovedWhileAnotherOnesFoldersRemain()
+        {
+            ServerApp(ApplicationBackupItem.MSSQL, "MSSQLSERVER", "sales");
+            ServerApp(ApplicationBackupItem.MSADS, Environment.MachineName, "Windows Active Directory Services");
+            AppNodeCollection nodes = Load();
+            mConsole.Run(() => Object(nodes, ApplicationBackupItem.MSSQL).RemoveNode(null, EventArgs.Empty), AdminConsole.Answer(DialogResult.Yes));
+            OwnerNode owner = nodes[ApplicationBackupItem.MSADS].Owners[mClient];
+            mConsole.Run(() => owner.RemoveNode(null, EventArgs.Empty), AdminConsole.Answer(DialogResult.Yes), AdminConsole.Started);
+            Assert.Equal(new[] { ApplicationBackupItem.MSSQL }, mConn.GetClientApplications().Select(a => a.Id));
+        }
+
         [Fact]
         public void SqlServerBackupBrowsedRestoredToDiskAndIntoSqlServer()
         {

@@ -901,6 +901,8 @@ CDP_API uint8_t* GetDanglingPathsA_(void* h, const uint8_t* data, int32_t dataLe
             return Under(r.first, d.first); });
         if (!keep.count(d.second) && !leads && !covered(d.first, nullptr) && (touched(d.first, nullptr) || nearRoot))
             folders.push_back(Join(d.first));
+        else
+            keep.insert(t.dirs.at(d.second).parent);   // a folder that stays keeps its parent
     }
     for (size_t i = 0; i < marks.size(); ++i)
         if (touched(marks[i], nullptr) && !covered(marks[i], nullptr)) offs.push_back(raw[i]);
