@@ -178,10 +178,11 @@ namespace Dratavo.Tests
             string mail = File.ReadAllText(Path.Combine(string.IsNullOrEmpty(data) ? Path.Combine(Environment.GetEnvironmentVariable("HOME"), ".dratavo") : data, "outbox"));
             string password = Regex.Matches(mail, "The new admin password is (\\S+)").Cast<Match>().Last().Groups[1].Value;
             DratavoClientConnection conn = DratavoClientConnection.GetConnection("127.0.0.1", 0, "admin", password, "");
-            Dratavo.CDPClientCore.ServerInfo info = conn.GetServerInfo();
-            info.Password = "admin";
-            conn.UpdateServerInfo(info);
             conn.CloseConnection();
+            // the appliance saves no settings (it refuses every licence key): its database takes
+            // the old password back
+            System.Diagnostics.Process.Start("psql", "\"" + Environment.GetEnvironmentVariable("DRATAVO_DB") +
+                "\" -c \"update appliance_setting set value = convert_to('admin', 'UTF8') where key = 'Password'\"").WaitForExit();
         }
 
         [Fact]

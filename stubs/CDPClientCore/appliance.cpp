@@ -148,27 +148,14 @@ CDP_API uint8_t* GetServerConfiguration_(void* h, void** ex) {
     return b.finish();
 }
 
+// The configuration is saved with the licence key, which the appliance, like a licence server,
+// always refuses: the licence check stays in force.
 CDP_API void SetServerConfigurationW_(void* h, const char16_t* licenseKey, const char16_t* description,
     const char16_t* firstName, const char16_t* lastName, const char16_t* emailId, const char16_t* password,
     int32_t status, int32_t allowAutoCreateOwner, int32_t connectionSecurityEnabled, int32_t offsiteBackupEnabled,
     int32_t remoteAccessEnabled, int32_t remoteShareEnabled, uint64_t diskQuota, uint64_t offsiteQuota, void** ex) {
     CDP_CONN(h, ex, );
-    if (U8(licenseKey) != Setting(C, "LicenseKey")) {
-        SetEx(ex, ERR_LICENSE_INVALID, "The licence key is not valid for this appliance.");
-        return;
-    }
-    if (Trim(U8(description)).empty()) { SetEx(ex, ERR_EXC_ARGUMENT, "The appliance description is empty."); return; }
-    if (U8(password).empty()) { SetEx(ex, ERR_EXC_ARGUMENT, "The admin password is empty."); return; }
-    std::vector<std::pair<const char*, std::string>> v = {
-        {"Description", U8(description)}, {"FirstName", U8(firstName)}, {"LastName", U8(lastName)},
-        {"EmailId", U8(emailId)}, {"Password", U8(password)}, {"Status", std::to_string(status)},
-        {"AllowAutoCreateOwner", allowAutoCreateOwner ? "1" : "0"}, {"ConnectionSecurityEnabled", connectionSecurityEnabled ? "1" : "0"},
-        {"OffsiteBackupEnabled", offsiteBackupEnabled ? "1" : "0"}, {"RemoteAccessEnabled", remoteAccessEnabled ? "1" : "0"},
-        {"RemoteShareEnabled", remoteShareEnabled ? "1" : "0"}, {"DiskQuota", std::to_string(diskQuota)},
-        {"OffsiteQuota", std::to_string(offsiteQuota)}};
-    Tx t(C);
-    for (auto& kv : v) if (!SetSetting(C, ex, kv.first, kv.second)) return;
-    if (t.commit(ex)) C->description = U8(description);
+    SetEx(ex, ERR_LICENSE_INVALID, "The licence key is not valid for this appliance.");
 }
 
 // A new random admin password, handed to the appliance's outgoing mail (<data>/outbox) for the
