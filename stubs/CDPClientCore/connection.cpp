@@ -237,21 +237,19 @@ CDP_API void* GetCDPConnectionW_(const char16_t* ip, uint16_t port, const char16
             ok = false;
         }
         c->isAdmin = true;
-        c->localOwnerId = OwnerId(c, nullptr, c->localOwner);
-    } else {
-        c->localOwnerId = OwnerId(c, ex, c->localOwner);
-        if (!c->localOwnerId && ok && !*ex) {
-            if (Setting(c, "AllowAutoCreateOwner", "0") != "1") {
-                SetEx(ex, ERR_OWNERNOTFOUND, "Client " + c->localOwner + " is not known to the appliance.");
-                ok = false;
-            } else {
-                Res r = Q(c, ex, "insert into owner(name, description) values ($1, $1) returning ownerId", {c->localOwner});
-                ok = (bool)r;
-                if (ok) c->localOwnerId = r.i64(0, 0);
-            }
-        }
-        if (*ex) ok = false;
     }
+    c->localOwnerId = OwnerId(c, ex, c->localOwner);
+    if (!c->localOwnerId && ok && !*ex) {
+        if (Setting(c, "AllowAutoCreateOwner", "0") != "1") {
+            SetEx(ex, ERR_OWNERNOTFOUND, "Client " + c->localOwner + " is not known to the appliance.");
+            ok = false;
+        } else {
+            Res r = Q(c, ex, "insert into owner(name, description) values ($1, $1) returning ownerId", {c->localOwner});
+            ok = (bool)r;
+            if (ok) c->localOwnerId = r.i64(0, 0);
+        }
+    }
+    if (*ex) ok = false;
     if (!ok) {
         PQfinish(pg);
         c->magic = 0;
