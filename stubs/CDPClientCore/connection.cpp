@@ -244,9 +244,9 @@ CDP_API void* GetCDPConnectionW_(const char16_t* ip, uint16_t port, const char16
             SetEx(ex, ERR_OWNERNOTFOUND, "Client " + c->localOwner + " is not known to the appliance.");
             ok = false;
         } else {
-            Res r = Q(c, ex, "insert into owner(name, description) values ($1, $1) returning ownerId", {c->localOwner});
+            Res r = Q(c, ex, "insert into owner(name, description) values ($1, $1) on conflict do nothing returning ownerId", {c->localOwner});
             ok = (bool)r;
-            if (ok) c->localOwnerId = r.i64(0, 0);
+            if (ok) c->localOwnerId = r.rows() ? r.i64(0, 0) : OwnerId(c, ex, c->localOwner);   // or made at once by another
         }
     }
     if (*ex) ok = false;
