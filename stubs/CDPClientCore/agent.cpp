@@ -4,7 +4,6 @@
 #include "cdp.h"
 #include <cstdlib>
 #include <fstream>
-#include <sstream>
 
 using namespace cdp;
 
@@ -56,11 +55,7 @@ CDP_API uint64_t GetRootChangeEventCount() {
 CDP_API uint64_t GetPendingFilesCountW_(const char16_t* serverId) { return 0; }
 
 CDP_API uint8_t* GetCDPAgentStatusA_(void** ex) {
-    std::string v = LocalGet("server.R." + Lower(LocalGet("server.R.default")));
-    std::vector<std::string> f;
-    std::stringstream ss(v);
-    std::string x;
-    while (std::getline(ss, x, '\x1f')) f.push_back(x);
+    std::vector<std::string> f = DefaultServer();
     Block b;
     return b.str(f.size() >= 3 ? f[2] : "").ms1601(UnixMsTo1601(NowUnixMs())).u32(0).u8(4).str("").finish();
 }

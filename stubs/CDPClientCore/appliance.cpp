@@ -13,22 +13,8 @@
 #include <poll.h>
 #include <arpa/inet.h>
 #include <sys/socket.h>
-#include <sys/random.h>
 
 using namespace cdp;
-
-static std::vector<uint8_t> Random(size_t n) {
-    std::vector<uint8_t> r(n);
-    if (getrandom(r.data(), n, 0) != (ssize_t)n) for (auto& x : r) x = (uint8_t)rand();
-    return r;
-}
-
-static std::string Hex(const std::vector<uint8_t>& v) {
-    static const char* h = "0123456789abcdef";
-    std::string s;
-    for (uint8_t x : v) { s += h[x >> 4]; s += h[x & 15]; }
-    return s;
-}
 
 static std::vector<uint8_t> Unhex(const std::string& s) {
     std::vector<uint8_t> v;

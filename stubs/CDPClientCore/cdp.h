@@ -46,6 +46,8 @@ void PutU16(char16_t* dst, const std::string& s, size_t maxChars);  // NUL-termi
 char* Sz(const std::string& s);                                     // malloc'd SZ (FreeMemory)
 std::string Trim(const std::string& s);
 std::string Lower(const std::string& s);
+std::vector<uint8_t> Random(size_t n);                             // n random bytes
+std::string Hex(const std::vector<uint8_t>& v);                     // lower-case hex digits
 
 // ---- time -----------------------------------------------------------------------------------
 int64_t NowUnixMs();
@@ -186,6 +188,8 @@ bool SamePath(const std::string& a, const std::string& b);  // equal with '/' ==
 // ---- client machine (data folder) -----------------------------------------------------------
 std::string DataDir();                                  // $DRATAVO_DATA or $HOME/.dratavo (created)
 std::string ClientName();                               // $DRATAVO_CLIENT_NAME or the host name
+// The default appliance's registry entry (connection.cpp): id, description, host, port; none if unset
+std::vector<std::string> DefaultServer();
 // key=value settings file <data>/settings (registered servers, overlay, counters)
 std::string LocalGet(const std::string& key, const std::string& def = "");
 void LocalSet(const std::string& key, const std::string& value);   // empty value removes

@@ -12,6 +12,7 @@
 #include <sys/file.h>
 #include <fcntl.h>
 #include <unistd.h>
+#include <sys/random.h>
 
 namespace cdp {
 
@@ -73,6 +74,19 @@ std::string Lower(const std::string& s) {
     std::string o = s;
     for (char& ch : o) if (ch >= 'A' && ch <= 'Z') ch += 32;
     return o;
+}
+
+std::vector<uint8_t> Random(size_t n) {
+    std::vector<uint8_t> r(n);
+    if (getrandom(r.data(), n, 0) != (ssize_t)n) for (auto& x : r) x = (uint8_t)rand();
+    return r;
+}
+
+std::string Hex(const std::vector<uint8_t>& v) {
+    static const char* h = "0123456789abcdef";
+    std::string s;
+    for (uint8_t x : v) { s += h[x >> 4]; s += h[x & 15]; }
+    return s;
 }
 
 // ---- time -----------------------------------------------------------------------------------

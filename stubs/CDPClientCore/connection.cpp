@@ -12,7 +12,6 @@
 #include <dirent.h>
 #include <dlfcn.h>
 #include <arpa/inet.h>
-#include <sys/random.h>
 
 using namespace cdp;
 
@@ -24,11 +23,18 @@ static Block& Srv(Block& b, const std::string& id, const std::string& desc, cons
     return b.fstr(id, 96).fstr(desc, 128).fstr(host, 128).u16(port).u8(0);
 }
 
-static bool SrvEntry(const std::string& v, Block& b) {
+static std::vector<std::string> SrvFields(const std::string& v) {
     std::vector<std::string> f;
     std::stringstream ss(v);
     std::string x;
     while (std::getline(ss, x, '\x1f')) f.push_back(x);
+    return f;
+}
+
+std::vector<std::string> cdp::DefaultServer() { return SrvFields(LocalGet("server.R." + Lower(LocalGet("server.R.default")))); }
+
+static bool SrvEntry(const std::string& v, Block& b) {
+    std::vector<std::string> f = SrvFields(v);
     if (f.size() < 4) return false;
     Srv(b, f[0], f[1], f[2], (uint16_t)atoi(f[3].c_str()));
     return true;
@@ -96,15 +102,6 @@ CDP_API int32_t UnregisterCDPBackupServerW_(const char16_t* id) { return SrvUnre
 
 // ---- the appliance database -----------------------------------------------------------------
 
-static std::string RandomHex(size_t n) {
-    std::vector<uint8_t> r(n);
-    if (getrandom(r.data(), n, 0) != (ssize_t)n) for (auto& x : r) x = (uint8_t)rand();
-    static const char* h = "0123456789abcdef";
-    std::string s;
-    for (uint8_t x : r) { s += h[x >> 4]; s += h[x & 15]; }
-    return s;
-}
-
 // Applies schema*.sql (found next to this library) once per process and database, and the
 // appliance's first settings. Returns false with *ex set on failure.
 static bool Prepare(PGconn* pg, const std::string& dsn, void** ex) {
@@ -138,7 +135,7 @@ static bool Prepare(PGconn* pg, const std::string& dsn, void** ex) {
     }
     const char* pw = getenv("DRATAVO_ADMIN_PASSWORD");
     std::vector<std::pair<std::string, std::string>> defs = {
-        {"ApplianceId", RandomHex(16)}, {"Description", "Dratavo appliance"},
+        {"ApplianceId", Hex(Random(16))}, {"Description", "Dratavo appliance"},
         {"Password", pw && *pw ? pw : "admin"}, {"AllowAutoCreateOwner", "1"}, {"RemoteAccessEnabled", "1"},
         {"RemoteShareEnabled", "1"}};
     for (auto& kv : defs) {
@@ -206,11 +203,7 @@ CDP_API void* GetCDPConnectionW_(const char16_t* ip, uint16_t port, const char16
                                  const char16_t* password, const char16_t* id, void** ex) {
     std::string host = Trim(U8(ip)), user = Trim(U8(userName));
     if (host.empty()) {
-        std::string v = LocalGet("server.R." + Lower(LocalGet("server.R.default")));
-        std::vector<std::string> f;
-        std::stringstream ss(v);
-        std::string x;
-        while (std::getline(ss, x, '\x1f')) f.push_back(x);
+        std::vector<std::string> f = DefaultServer();
         host = f.size() >= 4 ? f[2] : "127.0.0.1";
         if (port == 0 && f.size() >= 4) port = (uint16_t)atoi(f[3].c_str());
     }
