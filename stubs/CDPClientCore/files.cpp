@@ -10,6 +10,7 @@
 #include <cstring>
 #include <cerrno>
 #include <map>
+#include <optional>
 #include <set>
 #include <algorithm>
 #include <fnmatch.h>
@@ -77,8 +78,11 @@ bool MarkedExactly(Conn* C, void** ex, const Comps& c) {
 // directoryId of folder c of the current owner: 0 = none, -1 = error (*ex set). Folders are made
 // under a lock of the owner's, so that concurrent stores find one folder.
 int64_t DirOf(Conn* C, void** ex, const Comps& c, bool create) {
-    Tx t(C);
-    if (create && !Q(C, ex, "select pg_advisory_xact_lock(727002, $1)", {C->ownerId})) return -1;
+    std::optional<Tx> t;   // a lookup alone takes neither
+    if (create) {
+        t.emplace(C);
+        if (!Q(C, ex, "select pg_advisory_xact_lock(727002, $1)", {C->ownerId})) return -1;
+    }
     int64_t id = 0;
     bool offsite = false;
     for (size_t i = 0; i < c.size(); ++i) {
@@ -94,7 +98,7 @@ int64_t DirOf(Conn* C, void** ex, const Comps& c, bool create) {
         if (!r) return -1;
         id = r.i64(0, 0);
     }
-    return t.commit(ex) ? id : -1;
+    return !t || t->commit(ex) ? id : -1;
 }
 
 // fileId of the file at full path c (or the given fileId) of the current owner: 0 none, -1 error.
