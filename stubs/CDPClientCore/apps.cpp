@@ -362,10 +362,12 @@ std::vector<std::string> CommonFolders(const std::string& appId)
     static const char* const dirs[][3] = {{"WindowsDesktop", "XDG_DESKTOP_DIR", "Desktop"},
         {"WindowsFavorites", nullptr, "Favorites"}, {"WindowsPersonal", "XDG_DOCUMENTS_DIR", "Documents"}};
     std::vector<std::string> v;
-    for (auto& d : dirs)
-        for (const User& u : strcasecmp(appId.c_str(), d[0]) == 0 ? Users(false) : std::vector<User>()) {
+    for (auto& d : dirs) {
+        if (strcasecmp(appId.c_str(), d[0]) != 0) continue;
+        for (const User& u : Users(false)) {
             std::string p = UserDir(u, d[1], d[2]);
             if (!p.empty()) v.push_back(p);
         }
+    }
     return v;
 }
