@@ -1069,7 +1069,7 @@ namespace Dratavo.CDPClientCore.Application.MSSQL
 				{
 					// These reads are also in increasing column order, as SequentialAccess
 					// requires.
-					int    backupType       = dbReader.GetByte(dbReader.GetOrdinal("BackupType"));
+					int    backupType       = dbReader.GetInt16(dbReader.GetOrdinal("BackupType"));
 					string dbServer         = dbReader.GetString(dbReader.GetOrdinal("ServerName"));
 					string dbName           = dbReader.GetString(dbReader.GetOrdinal("DatabaseName"));
 					DateTime dbCreationDate = dbReader.GetDateTime(dbReader.GetOrdinal("DatabaseCreationDate"));
