@@ -211,9 +211,10 @@ namespace Dratavo.CDPClientCore.Application
 		}
 		public DratavoErrorCode Restore(string _instanceId, AuthenticationInfo _authenticationInfo, string _objectId, bool _overrideIfExist, BackupObjectRestoreSetInfo _restoreset, string _backupArchivePath, string _restoreDataPath, RestoreBackupObjectProgress _restoreProgress, bool _deleteArchiveFiles)
 		{
-			// Restore always removes the archive files and reports failure, since system state is
+			// Restore removes the archive files when asked and reports failure, since system state is
 			// restored only internally.
-			_restoreset.DeleteBackupArchiveFiles(_backupArchivePath);
+			if (_deleteArchiveFiles)
+				_restoreset.DeleteBackupArchiveFiles(_backupArchivePath);
 			return DratavoErrorCode.ERR_UNKNOWN;
 		}
 		public DratavoErrorCode ExtractCDPArchive(BackupObjectRestoreSetInfo _restoreset, string _backupArchivePath, string _restoreDataPath, RestoreBackupObjectProgress _restoreProgress, bool _deleteArchiveFiles)
