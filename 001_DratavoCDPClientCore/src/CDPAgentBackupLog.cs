@@ -66,8 +66,8 @@ namespace Dratavo.CDPClientCore
         }
 
         /// <summary>
-        /// Field order is start, end, size, result, mode, path. Reading is not symmetric with
-        /// Write: Write emits start as raw FileTime and end as 0 when the upload is incomplete.
+        /// Field order is start, end, size, result, mode, path. Write emits end as 0 when the
+        /// upload is incomplete.
         /// </summary>
         internal static CDPAgentBackupLog Read(IDratavoReader _reader)
         {
@@ -101,7 +101,7 @@ namespace Dratavo.CDPClientCore
 
         internal void Write(IDratavoWriter _writer)
         {
-            _writer.writeInt64(StartTime.ToFileTimeUtc());
+            _writer.writeInt64((Int64)Timestamp.getUInt64(StartTime));
             _writer.writeInt64(IsUploadComplete ? (Int64)Timestamp.getUInt64(EndTime) : 0);
             _writer.writeUInt64(UploadDataSize);
             _writer.writeUInt32((UInt32)Result);
