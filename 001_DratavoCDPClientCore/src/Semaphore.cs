@@ -11,23 +11,23 @@ namespace Dratavo.CDPClientCore
         // win32 dll imports
 
         // Close a semaphore handle.
-        [DllImport("Kernel32.dll", EntryPoint = "CloseHandle", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("Kernel32.dll", EntryPoint = "CloseHandle", CallingConvention = CallingConvention.StdCall)]
         private static extern int CloseHandle(IntPtr _handle);
 
         // Creates or opens a named semaphore.
-        [DllImport("Kernel32.dll", EntryPoint = "CreateSemaphore", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("Kernel32.dll", EntryPoint = "CreateSemaphore", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
         private static extern IntPtr CreateSemaphore(IntPtr _semaphoreAttributes, int _initialCount, int _maximumCount, [In] string _name);
 
         // Opens an existing named semaphore.
-        [DllImport("Kernel32.dll", EntryPoint = "OpenSemaphore", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("Kernel32.dll", EntryPoint = "OpenSemaphore", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.StdCall)]
         private static extern IntPtr OpenSemaphore(UInt32 _dwDesiredAccess, Int32 _bInheritHandle, [In] string _name);
 
         // Increases the count of the semaphore object by a specified amount.
-        [DllImport("Kernel32.dll", EntryPoint = "ReleaseSemaphore", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("Kernel32.dll", EntryPoint = "ReleaseSemaphore", CallingConvention = CallingConvention.StdCall)]
         private static extern int ReleaseSemaphore(IntPtr _handle, int _releaseCount, out int _previousCount);
 
         // Blocks execution of this thread until an object is signaled (a semaphore count is greater than 0), or a time-out interval ellapses
-        [DllImport("Kernel32.dll", EntryPoint = "WaitForSingleObject", CallingConvention = CallingConvention.Cdecl)]
+        [DllImport("Kernel32.dll", EntryPoint = "WaitForSingleObject", CallingConvention = CallingConvention.StdCall)]
         private static extern int WaitForSingleObject(IntPtr _handle, UInt32 _milliseconds);
 
         // Semaphore object
