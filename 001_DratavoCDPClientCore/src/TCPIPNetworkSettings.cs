@@ -47,7 +47,7 @@ namespace Dratavo.CDPClientCore
 			string gateway      = reader.readString();
             string[] dns        = reader.readStringList();
 
-			return new TCPIPNetworkSettings(ip, gateway, subnetMask, dns);
+			return new TCPIPNetworkSettings(ip, subnetMask, gateway, dns);
 		}
 		/// <summary>
 		/// Reads from a stream

@@ -37,7 +37,7 @@ CDP_API uint8_t* GetApplianceNetworkSettings_(void* h, void** ex) {
         }
     }
     Block b;
-    b.str("127.0.0.1").str(gw).str("255.0.0.0");   // the reader takes field 2 as the gateway
+    b.str("127.0.0.1").str("255.0.0.0").str(gw);
     size_t at = b.count();
     uint32_t n = 0;
     std::ifstream rc("/etc/resolv.conf");
