@@ -818,6 +818,10 @@ namespace Dratavo.CDPClientCore
 		static void getOutOfSynchFiles(string _path, BackupFolderInfo[] _list, ArrayList _result)
 		{
 			int f = 0, l = 0;
+			DirectoryInfo d = new DirectoryInfo(_path);
+			if (!d.Exists || (d.Attributes & FileAttributes.ReparsePoint) != 0)
+				return;
+
 			string[] children = Directory.GetDirectories(_path);
 
 			// Directory.GetDirectories gives no order guarantee, so the names are sorted to match
