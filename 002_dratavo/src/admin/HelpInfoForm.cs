@@ -164,7 +164,7 @@ namespace dratavo.admin
 			// The body's selection starts at the old end, so it also covers the two line breaks.
 			// With header "Help" and body "abc", this gives Select(4, 5).
 			int curLength = mRichTextBox.Text.Length;
-			mRichTextBox.Text = mRichTextBox.Text + "\n\n" + body;
+			mRichTextBox.AppendText ("\n\n" + body);
 			mRichTextBox.Select (curLength, mRichTextBox.Text.Length - curLength);
 			mRichTextBox.SelectionFont = new Font ("Tahoma", 10);
 		}
