@@ -200,7 +200,7 @@ namespace dratavo.app.connection.manager
             {
                 if (string.Compare(Connection.GetClientName(), Connection.GetLocalClientName(), true) != 0)
                 {
-                    Connection.ImpersonateClient(Connection.GetClientName());
+                    conn.ImpersonateClient(Connection.GetClientName());
                 }
             }
             return conn;
