@@ -297,9 +297,11 @@ namespace dratavo.app.ui
         private static void removeFolder(String clientName, String path) {
             DratavoClientConnection conn = DratavoConnectionManager.GetConnection();
             // The delete runs as the given client, and the second argument requests a recursive
-            // delete. This connection is not closed and its impersonation is not restored here.
+            // delete. The impersonation stays, as removeObject and removeInstance then save the
+            // settings through the shared connection; a connection opened afresh is closed.
             conn.ImpersonateClient(clientName);
             conn.DeletedFolder(path, true, null);
+            DratavoConnectionManager.CloseConnection(conn);
         }
 
         private static void updateAppSettings(ApplicationBackupItem aAppBackupItem) {
