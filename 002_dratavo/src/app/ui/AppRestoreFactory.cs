@@ -58,7 +58,7 @@ namespace dratavo.app.ui
 					MessageBox.Show(AppErrorRegistry.getErrorMessage(applicationName, result));
 					return false;
 				}
-			} catch {MessageBox.Show("Error Code: 10342.  Please try again later");}
+			} catch {MessageBox.Show("Error Code: 10342.  Please try again later"); return false;}
 
 			return true;
 		}
