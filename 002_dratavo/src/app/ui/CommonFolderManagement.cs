@@ -29,6 +29,7 @@ namespace dratavo.app.ui
 		private System.Windows.Forms.Button mEditButton;
 		private System.ComponentModel.IContainer components;
 		private ArrayList mApplicationLookup;
+		private Hashtable mPendingEdits;
 
 		public CommonFolderManagement()
 		{
@@ -243,6 +244,7 @@ namespace dratavo.app.ui
 		/// </summary>
 		public void initialize(ApplicationBackupItem[] aRootFolderList) {
 			mApplicationLookup = new ArrayList();
+			mPendingEdits = new Hashtable();
 
 			createlookupList(aRootFolderList);
 			refreshList();
@@ -275,10 +277,10 @@ namespace dratavo.app.ui
 				ApplicationBackupItem lAppITem = (ApplicationBackupItem)mApplicationLookup[i];
 
 				ListViewItem lListItem = new ListViewItem();
-				lListItem.SubItems[0].Text = lAppITem.Description;
+				lListItem.SubItems[0].Text = pendingDescription(lAppITem);
 				lListItem.ImageIndex = 0;
-				// The Offsite column shows the localized text for IsOffsite.
-				lListItem.SubItems.Add(CDPLang.GetCDPLang().BoolToString(lAppITem.IsOffsite));
+				// The Offsite column shows the localized text for IsOffsite, or for its pending edit.
+				lListItem.SubItems.Add(CDPLang.GetCDPLang().BoolToString(pendingIsOffsite(lAppITem)));
 				lListItem.Tag = lAppITem;
 				mListView.Items.Add(lListItem);	
 			}
@@ -341,6 +343,7 @@ namespace dratavo.app.ui
 					ApplicationBackupItem lBackupItem = (ApplicationBackupItem)lFocusedItem.Tag;
 
 					mApplicationLookup.Remove(lBackupItem);
+					mPendingEdits.Remove(lBackupItem);
 				}
 
 			}
@@ -350,6 +353,13 @@ namespace dratavo.app.ui
 
 		private void mApplyChangesButton_Click(object sender, System.EventArgs e)
 		{
+			foreach (DictionaryEntry lEdit in mPendingEdits) {
+				ApplicationBackupItem lItem = (ApplicationBackupItem)lEdit.Key;
+				object[] lValues = (object[])lEdit.Value;
+				lItem.Description = (string)lValues[0];
+				lItem.IsOffsite = (bool)lValues[1];
+			}
+			mPendingEdits.Clear();
 			this.DialogResult = DialogResult.OK;
 			this.Close();
 		}
@@ -373,6 +383,16 @@ namespace dratavo.app.ui
 				return null;
 		}
 
+		private string pendingDescription(ApplicationBackupItem anItem) {
+			object[] lValues = (object[])mPendingEdits[anItem];
+			return lValues != null ? (string)lValues[0] : anItem.Description;
+		}
+
+		private bool pendingIsOffsite(ApplicationBackupItem anItem) {
+			object[] lValues = (object[])mPendingEdits[anItem];
+			return lValues != null ? (bool)lValues[1] : anItem.IsOffsite;
+		}
+
 
 		private void mEditButton_Click(object sender, System.EventArgs e)
 		{
@@ -386,15 +406,14 @@ namespace dratavo.app.ui
 					CDPLang lLang = CDPLang.GetCDPLang();
 					dialog.initialize(lLang.GetString("T1162", "Application"),
 						lLang.GetString("T1162", "Application"),
-						lFolder.Description, lFolder.IsOffsite);
+						pendingDescription(lFolder), pendingIsOffsite(lFolder));
 
 					dialog.disableEdit();
 
 					if ( dialog.ShowDialog(this) == DialogResult.OK) {
-						// These writes land on the same item object passed to initialize, so the
-						// caller sees them whichever button later closes the dialog.
-						lFolder.Description = dialog.getValue();
-						lFolder.IsOffsite = dialog.getIsOffsite();
+						// The edit is held here and written to the item only when the dialog
+						// closes with Apply Changes.
+						mPendingEdits[lFolder] = new object[] { dialog.getValue(), dialog.getIsOffsite() };
 					}
 				}
 			}
