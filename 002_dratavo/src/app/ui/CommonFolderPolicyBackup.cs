@@ -39,6 +39,7 @@ namespace dratavo.app.ui
 			//
 			InitializeComponent();
 			init();
+			testSelected();
 			// InitLang runs after InitializeComponent so the translated text replaces the
 			// designer's English defaults.
 			InitLang();
