@@ -143,8 +143,7 @@ namespace dratavo.app.ui
 	
 		/// <summary>
 		/// Walks the whole folder tree by recursion, opening a new connection at each level. Child
-		/// paths are built from the root name plus only the child's own Path, so below the first
-		/// level the parent folders are not part of the path.
+		/// paths are built from the parent folder's path plus the child's own Path.
 		/// </summary>
 		private static void getFolderInfo(
 			ClientDetailInfo aClientInfo,
@@ -153,11 +152,12 @@ namespace dratavo.app.ui
 		{			
 			DratavoClientConnection lConnection = DratavoConnectionManager.GetConnection();
 			BackupDir[] lDirs = lConnection.GetDirectories(aClientInfo.mClientName, aDirectory);
+			DratavoConnectionManager.CloseConnection(lConnection);
 			
 			foreach (BackupDir lDir in lDirs)
 			{
 				// Assumes lDir.Path is a name relative to its parent rather than a full path.
-				String lDirName = aDirInfo.mName + @"\" + lDir.Path;
+				String lDirName = aDirectory + @"\" + lDir.Path;
 
 				getFileInfo(aClientInfo, aDirInfo, lDirName);
 				getFolderInfo(aClientInfo, aDirInfo, lDirName);
@@ -198,6 +198,8 @@ namespace dratavo.app.ui
                     aDirInfo.mVersionSize += Convert.ToInt64(lRevisions[i].SizeOnBackup);
                 }
             }
+
+			DratavoConnectionManager.CloseConnection(lConnection);
 		}
     }
 
