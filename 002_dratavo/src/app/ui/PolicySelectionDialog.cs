@@ -21,6 +21,7 @@ namespace dratavo.app.ui
         private System.Windows.Forms.Button mCancelButton;
         private System.Windows.Forms.ComboBox mPolicyComboBox;
         private Hashtable mPolicyLookup;
+        private Policy mDefaultPolicy;
 
         /// <summary>
         /// Required designer variable.
@@ -154,6 +155,7 @@ namespace dratavo.app.ui
             // The lookup is keyed by policy name, so if the list also holds a policy with the
             // default's name, Hashtable.Add throws. Call this only once per dialog.
             mPolicyLookup.Add(aDefaultPolicy.Name, aDefaultPolicy);
+            mDefaultPolicy = aDefaultPolicy;
 
             if (aClientPolicy == null || aClientPolicy.Name == aDefaultPolicy.Name)
             {
@@ -182,8 +184,12 @@ namespace dratavo.app.ui
         public Policy getSelectedPolicy()
         {
             int lIndex = mPolicyComboBox.SelectedIndex;
-            // Row 0 shows a translated label rather than the default policy's name, so its lookup
-            // finds nothing unless the two strings happen to be equal.
+            // Row 0 shows a translated label rather than the default policy's name, so it is
+            // resolved directly instead of through the lookup.
+            if (lIndex == 0)
+            {
+                return mDefaultPolicy;
+            }
             String lPolicyName = (string)mPolicyComboBox.Items[lIndex];
             Policy lPolicy = (Policy)mPolicyLookup[lPolicyName];
             return lPolicy;
