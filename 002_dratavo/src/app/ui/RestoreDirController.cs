@@ -178,9 +178,10 @@ namespace dratavo.app.ui
             }
             catch (DratavoException e)
             {
-                // Only DratavoException is caught and logged. The error text stays empty, so the
-                // caller sees no error message for this failure.
+                // Only DratavoException is caught and logged. Its message is kept as the error
+                // text, so the caller sees this failure.
                 AppMonitor.getInstance().logException(e);
+                mErrorCode = e.Message;
             }
         }
 
