@@ -135,8 +135,9 @@ namespace dratavo.app.ui
             }
             catch (DratavoException e)
             {
-                // Only DratavoException is logged. mErrorCode keeps whatever value it had.
+                // Only DratavoException is logged. mErrorCode records its message.
                 AppMonitor.getInstance().logException(e);
+                mErrorCode = e.Message;
             }
         }
 
