@@ -51,6 +51,7 @@ namespace dratavo.app.ui
 		private long						mRestoreSize = 0;
 		private long						mFreeSpace = 0;
 		private int							mMaxFromPathLen = 0;
+		private long						mRestoreAllVerSize = 0;
 
 		private System.Collections.ArrayList	mFileList;
 
@@ -664,7 +665,7 @@ namespace dratavo.app.ui
 				System.Windows.Forms.Application.DoEvents();
 
 				// A negative result means the free space could not be found. The fields are
-				// cleared and Restore stays as it was, so an unchecked drive never counts as a
+				// cleared and Restore is disabled, so an unchecked drive never counts as a
 				// valid target.
 				freeSpace = this.GetDriveFreeSpace(path);
 
@@ -674,6 +675,8 @@ namespace dratavo.app.ui
 					mToPath = String.Empty;
 					mRestoreToLabel.Text = String.Empty;
 					mFreeSpaceLabel.Text = String.Empty;
+					mFreeSpace = 0;
+					mRestoreButton.Enabled = false;
 					return;
 				}
 
@@ -699,7 +702,7 @@ namespace dratavo.app.ui
 			if (this.mRestoreAllVersionsCheckBox.Checked == true)
 			{
 				//check restore size
-				restoreSpace = (mRestoreSize < mFreeSpace);
+				restoreSpace = (mRestoreAllVerSize < mFreeSpace);
 				
 				//calc new full path with longest path and longest file name
 				int newPathLength = mToPath.Length - mFromPath.Length + mMaxFromPathLen + RESTORE_ALL_VER_PATH_ADD_LEN;
@@ -828,6 +831,7 @@ namespace dratavo.app.ui
 			// Copied only after the whole tree is walked, so a traversal that throws leaves the
 			// previous maximum in place.
 			mMaxFromPathLen = maxPathLen;
+			mRestoreAllVerSize = (long)allVerSize;
 		}
 
 		private void TraverseChildren(dratavo.app.connection.DratavoClientConnection connection, string path, ref ulong size, ref int fileCount, ref int folderCount, ref int maxFromPathLen)
