@@ -656,17 +656,17 @@ namespace dratavo.app.ui
 		}
 
 		/// <summary>
-		/// A null schedule becomes a new one with every interval set to the value stored under
-		/// "Default". As a side effect, this selects the matching entry in all three combos.
+		/// A null schedule becomes a new one with every interval set to DEFAULT (0). As a side
+		/// effect, this selects the matching entry in all three combos.
 		/// </summary>
 		private ScheduleInterval getScheduleInterval(ScheduleInterval aScheduleInterval)
 		{
 			if (aScheduleInterval == null)
 			{
 				aScheduleInterval = new ScheduleInterval();
-				aScheduleInterval.FullBackupInterval = lookupTime("Default");
-				aScheduleInterval.DifferentialBackupInterval = lookupTime("Default");
-				aScheduleInterval.LogBackupInterval = lookupTime("Default");
+				aScheduleInterval.FullBackupInterval = DEFAULT;
+				aScheduleInterval.DifferentialBackupInterval = DEFAULT;
+				aScheduleInterval.LogBackupInterval = DEFAULT;
 			}
 
 			int index = 0;
@@ -832,7 +832,7 @@ namespace dratavo.app.ui
 			}
 			if (mLogCombo.Items.Count > 0)
 			{
-				mLogCombo.SelectedIndex = index < mLogCombo.Items.Count ? index : 5 ;
+				mLogCombo.SelectedIndex = index < mLogCombo.Items.Count ? index : 0 ;
 			}
 
 			return aScheduleInterval;
