@@ -23,7 +23,7 @@ namespace dratavo.app.ui
     private System.Windows.Forms.Button mCancelButton;
     private System.Windows.Forms.Panel panel3;
     private System.Windows.Forms.Button mConnectButton;
-    // Updated from mApplianceListView.FocusedItem when the connect button is clicked.
+    // Updated from the focused row, or else the selected row, when Connect is clicked.
     private int mServerAddressIndex = -1;
     private System.Windows.Forms.Panel panel2;
     private System.Windows.Forms.Panel panel7;
@@ -305,7 +305,8 @@ namespace dratavo.app.ui
     }
 
     /// <summary>
-    /// Returns -1 if the dialog was cancelled or no row had focus when Connect was clicked.
+    /// Returns -1 if the dialog was cancelled or no row was focused or selected when Connect was
+    /// clicked.
     /// Otherwise it is an index into the array last passed to setServerAddresses.
     /// </summary>
     public int getServerAddressIndex()
@@ -314,14 +315,18 @@ namespace dratavo.app.ui
     }
 
     /// <summary>
-    /// This uses FocusedItem rather than the selected item. If no row has focus, the index keeps
-    /// its previous value and the dialog still closes.
+    /// This uses FocusedItem first and the selected item when no row has focus. If no row has
+    /// focus or is selected, the index keeps its previous value and the dialog still closes.
     /// </summary>
     private void mConnectButton_Click(object sender, System.EventArgs e)
     {
       if( mApplianceListView.FocusedItem != null )
       {
         mServerAddressIndex = mApplianceListView.FocusedItem.Index;
+      }
+      else if( mApplianceListView.SelectedItems.Count > 0 )
+      {
+        mServerAddressIndex = mApplianceListView.SelectedItems[0].Index;
       }
       this.Close();
     }
