@@ -373,8 +373,8 @@ namespace dratavo.apps.enterprise.appbackup
 
 
 		/// <summary>
-		/// Each subfolder of the server backup root is treated as an application id, and the app
-		/// node lookup is not checked for null. For example, the instances of an application live
+		/// Each subfolder of the server backup root is treated as an application id, and folders
+		/// that match no app node are skipped. For example, the instances of an application live
 		/// under the root plus its id, and each instance folder holds one folder per object.
 		/// </summary>
 		private void GetServerAppsForClient(DratavoClientConnection connection, string clientName, ManualResetEvent cancelOperation)
@@ -390,7 +390,9 @@ namespace dratavo.apps.enterprise.appbackup
 
 			foreach (Dratavo.CDPClientCore.ApplicationBackupItem appBackupItem in appBackupItems)
 			{
-				AppNode appNode = this[appBackupItem.Id];
+				AppNode appNode = appBackupItem == null ? null : this[appBackupItem.Id];
+				if (appNode == null)
+					continue;
 				if (appNode.Description == string.Empty)
 				{
 					appNode.Description = appBackupItem.Description;
