@@ -475,9 +475,12 @@ namespace dratavo.apps.enterprise.appbackup
 
 		public void RestoreServerNode(object sender, EventArgs e)
 		{
-			// This throws if BackupInstance or BackupObject is null. The action is shown for any
-			// server object, so it relies on both being configured.
-			AppBackupCommand.restoreBackupObject(this.OwnerNode.Name, this.OwnerNode.AppBackupItem, this.InstanceNode.BackupInstance.ObName, this.BackupObject.ObName);
+			// An instance or object found only on the server (none configured, as with Active
+			// Directory's all-objects setting) is restored by its node name, which is its folder id,
+			// as SearchLogicServerApp.RestoreFile does.
+			ObjectName instanceName = this.InstanceNode.BackupInstance != null ? this.InstanceNode.BackupInstance.ObName : new ObjectName(this.InstanceNode.Name, this.InstanceNode.Name, this.InstanceNode.Name);
+			ObjectName objectName = this.BackupObject != null ? this.BackupObject.ObName : new ObjectName(this.Name, this.Name, this.Name);
+			AppBackupCommand.restoreBackupObject(this.OwnerNode.Name, this.OwnerNode.AppBackupItem, instanceName, objectName);
 		}
 
 		public void SetServerBackupInterval(object sender, EventArgs e)
