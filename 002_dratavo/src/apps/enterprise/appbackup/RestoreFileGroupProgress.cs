@@ -276,6 +276,10 @@ namespace dratavo.apps.enterprise.appbackup
 				catch(Exception ex)
 				{
 					AppMonitor.getInstance().logException(ex);
+					MessageBox.Show("The file could not be restored.\n\n" + destfile + "\n\n" + ex.Message,
+									"Data Protection Client",
+									MessageBoxButtons.OK,
+									MessageBoxIcon.Error);
 				}
 			}
 
@@ -287,11 +291,15 @@ namespace dratavo.apps.enterprise.appbackup
 			string strStatus = RestoreCommand.checkCompleteStatus(fileProgInfo);
 			if(strStatus.Length > 0)
 			{
+				MessageBox.Show(strStatus,
+								"Data Protection Client",
+								MessageBoxButtons.OK,
+								MessageBoxIcon.Error);
 				return true;
 			}
 			// Integer arithmetic, for example 50 sent of 200 gives 5000 / 200 = 25. A zero file
-			// size throws DivideByZeroException.
-			ulong percent = fileProgInfo.TotalSent * 100 / fileProgInfo.FileSize * 100 / 100;
+			// size counts as complete.
+			ulong percent = fileProgInfo.FileSize == 0 ? 100 : fileProgInfo.TotalSent * 100 / fileProgInfo.FileSize * 100 / 100;
 			if(percent > 100)
 			{
 				percent = 100;
