@@ -122,7 +122,7 @@ namespace dratavo.apps.enterprise.reporting
 		{
 			DataRow row = dataTable.NewRow();
 			// The default policy is stored under a localized display name rather than its own
-			// name. That display name is also what is passed to GetClientsForPolicy.
+			// name. GetClients asks the server for the default policy's real name when loading its clients.
 			if (policy.IsDefault)
 			{
 				row["Name"] = CDPLang.GetCDPLang().GetString("T1138", "Default Policy");
@@ -147,7 +147,8 @@ namespace dratavo.apps.enterprise.reporting
 			foreach (DataRow rowPolicy in dataSet.Tables["policy"].Rows)
 			{
 				// Get the policy member list
-				clients = connection.GetClientsForPolicy(rowPolicy["Name"].ToString());
+				string policyName = (bool)rowPolicy["IsDefault"] ? connection.GetDefaultPolicy().Name : rowPolicy["Name"].ToString();
+				clients = connection.GetClientsForPolicy(policyName);
 				foreach (string client in clients)
 				{
 					newClientRow = dataSet.Tables["client"].NewRow();
