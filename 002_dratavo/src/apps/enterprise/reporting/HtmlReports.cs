@@ -330,9 +330,9 @@ namespace dratavo.apps.enterprise.reporting
 		{
 			ReportDataSql sql = new ReportDataSql();
 			StringBuilder query = new StringBuilder();
-			// split_part takes the text between the first and second dot. "report.pdf" gives
-			// "pdf", and "a.tar.gz" gives "tar".
-			query.Append("select lower(split_part(f.name, '.', 2)) as extension, ");
+			// substring takes the text after the last dot. "report.pdf" gives
+			// "pdf", and "a.tar.gz" gives "gz".
+			query.Append("select lower(coalesce(substring(f.name from '[.]([^.]*)$'), '')) as extension, ");
 			query.Append("coalesce(sum(r.fileSize), 0) as fileSize, ");
 			// The correlated subquery adds up physicalSize over every revision of the file, not
 			// only the latest one.
