@@ -170,9 +170,9 @@ namespace dratavo.apps.enterprise.reporting
 				// Get all the clients for this policy
 				if ((bool)row["IsDefault"]) 
 				{
-					// Both branches query by the row name, which for the default row holds the
-					// localized label.
-					clients = connection.GetClientsForPolicy(row["name"].ToString());
+					// The default row holds the localized label, so query by the default
+					// policy's own name.
+					clients = connection.GetClientsForPolicy(connection.GetDefaultPolicy().Name);
 				}
 				else 
 				{
