@@ -288,11 +288,15 @@ namespace dratavo.apps.enterprise.search
 				_resultsViewer.PrepControls(new SearchLogicClientApp());
 						
 				LoadData();
+				// While a load is running, PostLoadData enables the controls when it finishes.
 				// cbApplication always holds at least one item here, either the placeholder or the
 				// full list, so index 0 is valid. The agent list may still be empty, which is why
 				// it is checked.
-				ResetControls();
-				EnableControls();
+				if (_done)
+				{
+					ResetControls();
+					EnableControls();
+				}
 			}
 
 			private void ResetControls()
@@ -410,7 +414,14 @@ namespace dratavo.apps.enterprise.search
 
 				// Runs on a thread-pool thread, so the data set is assigned off the UI thread;
 				// PostLoadData is the only path back to the controls.
-				_backupDataSet = cabd.GetData(new ManualResetEvent(false));
+				try
+				{
+					_backupDataSet = cabd.GetData(new ManualResetEvent(false));
+				}
+				catch (Exception e)
+				{
+					AppMonitor.getInstance().logException(e);
+				}
 
 				// signal that the task is complete
 				PostLoadData();
@@ -428,6 +439,11 @@ namespace dratavo.apps.enterprise.search
 				}
 				// signal that the task is complete
 				_done=true;
+
+				if (_backupDataSet == null)
+				{
+					return;
+				}
 
 				PopulateApplicationDDL();
 
