@@ -322,7 +322,8 @@ namespace dratavo.apps.enterprise.search
 			LoadData();
 			ResetControls();
 
-			EnableControls();
+			if (_done && _backupDataSet != null)
+				EnableControls();
 		}
 
 		private void DisableControls()
@@ -442,7 +443,16 @@ namespace dratavo.apps.enterprise.search
 		private void LoadDataAsync(object param)
 		{
 			AppBackupSummaryData sourceObj = (AppBackupSummaryData)param;
-			_backupDataSet = sourceObj.GetData(new ManualResetEvent(false));
+			try
+			{
+				_backupDataSet = sourceObj.GetData(new ManualResetEvent(false));
+			}
+			catch (Exception ex)
+			{
+				AppMonitor.getInstance().logException(ex);
+				_done = true;
+				return;
+			}
 
 			this.PostLoadData();
 		}
