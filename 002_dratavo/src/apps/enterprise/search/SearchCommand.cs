@@ -39,14 +39,15 @@ namespace dratavo.apps.enterprise.search
 			}
 		}
 		/// <summary>
-		/// Impersonates the given agent before listing its root directories. Unlike GetClients, the
-		/// connection is not closed here.
+		/// Impersonates the given agent before listing its root directories. Like GetClients, the
+		/// connection is closed before returning.
 		/// </summary>
 		public static BackupDir[] GetFolders(string clientName)
 		{
+			DratavoClientConnection conn = null;
 			try
 			{
-				DratavoClientConnection conn = DratavoConnectionManager.GetConnection();
+				conn = DratavoConnectionManager.GetConnection();
 				conn.ImpersonateClient(clientName);
 				BackupDir[] folders = conn.GetRootDirectories();
 
@@ -56,6 +57,11 @@ namespace dratavo.apps.enterprise.search
 			{
 				AppMonitor.getInstance().logException(e);
 				return null;
+			}
+			finally
+			{
+				if(conn != null)
+					DratavoConnectionManager.CloseConnection(conn);
 			}
 		}
 	}
