@@ -57,7 +57,7 @@ namespace dratavo.arch
                             lProcesses[i].MainModule.FileName == lCurrent.MainModule.FileName) 
                         {
                             // Get the window handle
-                            IntPtr lHandle = lCurrent.MainWindowHandle;
+                            IntPtr lHandle = lProcesses[i].MainWindowHandle;
                             if (lHandle != IntPtr.Zero)
                             {
 								MessageBox.Show("Alex: trying to put focus on existing client.");
