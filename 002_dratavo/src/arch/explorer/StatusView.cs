@@ -102,18 +102,20 @@ namespace dratavo.arch.explorer
 
 		/// <summary>
 		/// Any exception discards every row and returns null, so the list is all or nothing. The
-		/// connection stays open through all calls below and is closed after the array is built.
+		/// connection stays open through all calls below and is closed at the end, after a failure
+		/// too.
 		/// </summary>
 		public override ExplorerListViewItem[] getChildren( IconList aIconList )
 		{
 			ExplorerListViewItem[] aItemList = null;
+			DratavoClientConnection aConn = null;
 
 			try
 			{
                 CDPLang aLang = CDPLang.GetCDPLang();
 				ArrayList aStatusExplorerList = new ArrayList();
 
-				DratavoClientConnection aConn = DratavoConnectionManager.GetConnection();
+				aConn = DratavoConnectionManager.GetConnection();
 
 				// Group headers are bold name-only rows. This first header text is passed as is,
 				// while the policy header goes through a language key.
@@ -164,11 +166,17 @@ namespace dratavo.arch.explorer
 				}
 
 				aItemList = (ExplorerListViewItem[])aStatusExplorerList.ToArray( typeof(ExplorerListViewItem) );
-				DratavoConnectionManager.CloseConnection( aConn );
 			}
 			catch (Exception le)
 			{
 				AppMonitor.getInstance().logException( le );
+			}
+			finally
+			{
+				if ( aConn != null )
+				{
+					DratavoConnectionManager.CloseConnection( aConn );
+				}
 			}
 
 			return aItemList;
