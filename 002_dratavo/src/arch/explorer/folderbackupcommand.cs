@@ -66,6 +66,7 @@ namespace dratavo.arch.explorer
                 // running.
                 lClientConnection.GetFolderProperties( lClientConnection.GetClientName(),
                     aFolder, out lFolderCount, out lFileCount, out lSize, new GetFolderPropertiesProgress( lProgressIndicator.OnProgress ) ); 
+                DratavoConnectionManager.CloseConnection( lClientConnection );
 			}
 			catch ( Exception x )
 			{
@@ -502,6 +503,7 @@ namespace dratavo.arch.explorer
 						// the file.
 						lConnection.ImpersonateClient( aClientName );
 						UIManager.DisplayErrorMessage( null, lConnection.TrimFileRevisions( aFilePath ), aFilePath );
+                        DratavoConnectionManager.CloseConnection( lConnection );
 					}
 					catch( Exception x )
 					{
