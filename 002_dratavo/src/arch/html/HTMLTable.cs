@@ -64,7 +64,7 @@ namespace dratavo.arch.html
 				QUOTE +
 				"font-size: 9pt" +
 				QUOTE +
-				SPACE );
+				">" );
 		}
 		
 		/// <summary>
