@@ -274,7 +274,7 @@ API int32_t SetForegroundWindow(void* hWnd) { return with_window(hWnd, activate_
 
 typedef struct {
     void* hIcon;
-    void* iIcon;
+    int32_t iIcon;
     uint32_t dwAttributes;
     char szDisplayName[260];
     char szTypeName[80];

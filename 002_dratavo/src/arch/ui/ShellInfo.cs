@@ -15,7 +15,7 @@ namespace dratavo.arch.ui
 	internal struct SHFILEINFO
 	{
 		public IntPtr hIcon;
-		public IntPtr iIcon;
+		public int iIcon;
 		public uint dwAttributes;
 		[MarshalAs(UnmanagedType.ByValTStr,SizeConst=260)]
 		public string szDisplayName;
