@@ -377,7 +377,11 @@ namespace dratavo.client
 				// Pumps messages so the new agent name paints and Stop can be seen before the
 				// blocking update call.
 				System.Windows.Forms.Application.DoEvents();
+				if(mStop)
+					return;
 				aConnection.UpdateClientPolicy(aClientID, aPolicyID, true, aProgressCB);
+				if(mStop)
+					return;
 				// Forces the agent bar full even if the callback never reached 100.
 				this.pbClient.Value = 100;
 				this.pbOverall.Value += 1;
