@@ -113,8 +113,9 @@ namespace dratavo.test
 					}
 				}
 				//try
-				catch
+				catch(Exception ex)
 				{
+					AppMonitor.getInstance().logException(ex);
 				}
 				
 				lock(DataBuilder.mLock)
@@ -362,9 +363,9 @@ namespace dratavo.test
 			lock(DataBuilder.mLock)
 			{
 				// Each file holds the "<begin n>" line, mBlockSize lines of hundredBytes and
-				// "<end>", so the count adds 13 bytes for those markers on top of mBlockSize; e.g.
-				// mBlockSize 10 adds 23.
-				DataBuilder.mTotalBytesWritten = DataBuilder.mTotalBytesWritten + 13 + (long)DataBuilder.mCurrentDataSpec.mBlockSize;
+				// "<end>", so the count adds 13 bytes for those markers on top of hundredBytes.Length
+				// per line; e.g. mBlockSize 10 adds 1013.
+				DataBuilder.mTotalBytesWritten = DataBuilder.mTotalBytesWritten + 13 + (long)DataBuilder.mCurrentDataSpec.mBlockSize * DataBuilder.hundredBytes.Length;
 			}
 
 			
