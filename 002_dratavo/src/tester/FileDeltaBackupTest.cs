@@ -161,7 +161,8 @@ namespace dratavo.tester {
                                 }
                                 restoreStream.Close();
                             }
-                        } catch {
+                        } catch (Exception ex) {
+                            m(EventContext, TaskId.File, TaskOp.Get, "FileDeltaBackupTest", EventPhase.OnProgress, MessageClass.Error, ex.Message);
                         }
 
                         if (File.Exists(dstFile)) File.Delete(dstFile);
