@@ -320,7 +320,7 @@ namespace dratavo.tester
 		/// </summary>
 		private void LoadParametersFromTestCase ()
 		{
-			if (mParameterListView.Items.Count > 0)
+			if (mParameterListView.SelectedIndices.Count > 0)
 				mParameterListView.SelectedIndices[0].ToString ();
 			mParameterListView.Items.Clear ();
 			foreach (Parameter param in mTestCase.Parameters)
@@ -365,7 +365,7 @@ namespace dratavo.tester
 			// updated.
 			foreach (Parameter param in mTestCase.Parameters)
 			{
-				if (param.Name == mParameterListView.SelectedItems[0].Text)
+				if (param.Name == mParameterLabel.Text)
 				{
 					param.Value = mParameterTextBox.Text;
 					break;
