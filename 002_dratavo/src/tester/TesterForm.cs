@@ -528,6 +528,7 @@ namespace dratavo.tester {
 				// Queued status rows are cleared when the folder changes, and the test cases
 				// listed are then loaded from the new folder.
 				mStatusListView.Items.Clear();
+				mTests.Clear();
 				LoadTestCases();
 			}
 		}
@@ -691,20 +692,28 @@ namespace dratavo.tester {
 				return;
 			}
 			TestCase[] testCaseList = TestCase.Deserialize( GetXmlFilePath() );
-			// The new array is one element shorter, which relies on exactly one stored case
-			// matching the selected pair.
+			// The new array is one element shorter, as one stored case matching the selected
+			// pair is removed.
 			TestCase[] tempTestCases = new TestCase[testCaseList.Length - 1];
 			int i = 0;
+			bool removed = false;
 			foreach( TestCase tc in testCaseList ) {
-				// Every case whose class name or description differs from the selected row is
+				// Only the first case matching the selected row is dropped; every other case is
 				// kept.
-				if( tc.ClassName != mTestCaseListView.SelectedItems[0].SubItems[0].Text ||
+				if( removed || tc.ClassName != mTestCaseListView.SelectedItems[0].SubItems[0].Text ||
 					tc.Description != mTestCaseListView.SelectedItems[0].SubItems[1].Text ) {
+					if( i == tempTestCases.Length ) {
+						break;
+					}
 					tempTestCases[i] = tc;
 					i++;
+				} else {
+					removed = true;
 				}
 			}
-			TestCase.Serialize( GetXmlFilePath() , tempTestCases );
+			if( removed ) {
+				TestCase.Serialize( GetXmlFilePath() , tempTestCases );
+			}
 			LoadTestCases();
 		}
 
