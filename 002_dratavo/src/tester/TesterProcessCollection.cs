@@ -184,9 +184,13 @@ namespace dratavo.tester {
         }
 
         public void Clear() {
-            // Threads are aborted first so that none of them enqueues into the list or queue after
-            // it has been cleared.
+            // Threads are aborted and waited for first so that none of them enqueues into the list
+            // or queue after it has been cleared.
             AbortAllTests();
+            foreach(TesterInfo info in TestListSynchronized) {
+                if (info.TestThread.IsAlive)
+                    info.TestThread.Join();
+            }
 
             if (TestListSynchronized != null)
                 TestListSynchronized.Clear();
