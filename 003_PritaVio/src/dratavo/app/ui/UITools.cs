@@ -64,7 +64,7 @@ namespace dratavo.app.ui
 
     private static void trimLabelChars(int aProposedLength, string aText, Label aLabel)
     {
-      while (aLabel.PreferredWidth > aLabel.Width)
+      while (aLabel.PreferredWidth > aLabel.Width && aProposedLength > 0)
       {
         aProposedLength--;
         aLabel.Text = aText.Substring(0, aProposedLength);
@@ -83,11 +83,12 @@ namespace dratavo.app.ui
 
     private static void addLabelChars(int aProposedLength, string aText, Label aLabel)
     {
-      while (aLabel.PreferredWidth > aLabel.Width)
+      while (aLabel.PreferredWidth <= aLabel.Width)
       {
         aProposedLength++;
         aLabel.Text = aText.Substring(0, aProposedLength);
       }
+      aProposedLength--;
       if (aProposedLength > 2)
       {
         aLabel.Text = aText.Substring(0, aProposedLength - 2) + "..";
