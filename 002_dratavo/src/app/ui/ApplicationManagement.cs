@@ -28,9 +28,10 @@ namespace dratavo.app.ui
 
         /// <summary>
         /// Holds the ApplicationBackupItem objects being edited; list rows point back to them
-        /// through Tag, so edits change these same objects.
+        /// through Tag. An offsite flag set with Edit is held in mPendingOffsite until Apply.
         /// </summary>
         private ArrayList mApplicationLookup;
+        private Hashtable mPendingOffsite;
 
         public ApplicationManagement()
         {
@@ -246,6 +247,7 @@ namespace dratavo.app.ui
         {
 
             mApplicationLookup = new ArrayList();
+            mPendingOffsite = new Hashtable();
             createlookupList( aRootFolderList );
             refreshList();
         }
@@ -285,7 +287,7 @@ namespace dratavo.app.ui
 
                 // Every row uses the first image in imageList1.
                 lvi.ImageIndex = 0;
-                lvi.SubItems.Add(CDPLang.GetCDPLang().BoolToString(fl.IsOffsite));
+                lvi.SubItems.Add(CDPLang.GetCDPLang().BoolToString(pendingIsOffsite(fl)));
                 lvi.Tag = fl;
 
                 mListView.Items.Add(lvi);
@@ -353,6 +355,7 @@ namespace dratavo.app.ui
                     // The item is removed by reference, so the Tag must be the same object that is
                     // stored in the lookup.
                     mApplicationLookup.Remove(app);
+                    mPendingOffsite.Remove(app);
                 }
             }
 
@@ -360,11 +363,14 @@ namespace dratavo.app.ui
         }
 
         /// <summary>
-        /// Apply only sets the dialog result; the edits already live in mApplicationLookup, and the
-        /// caller takes them through getApplications().
+        /// Apply writes the pending offsite flags to their items and sets the dialog result; the
+        /// caller takes the list through getApplications().
         /// </summary>
         private void mApplyChangesButton_Click(object sender, System.EventArgs e)
         {
+            foreach ( DictionaryEntry edit in mPendingOffsite )
+                ((ApplicationBackupItem) edit.Key).IsOffsite = (bool) edit.Value;
+            mPendingOffsite.Clear();
             DialogResult = DialogResult.OK;
             Close();
         }
@@ -393,9 +399,14 @@ namespace dratavo.app.ui
             return null;
         }
 
+        private bool pendingIsOffsite( ApplicationBackupItem anItem )
+        {
+            return mPendingOffsite.ContainsKey(anItem) ? (bool) mPendingOffsite[anItem] : anItem.IsOffsite;
+        }
+
         /// <summary>
-        /// Edits the focused item in place and writes back the description and the offsite flag
-        /// only when the entry dialog returns OK.
+        /// Holds the offsite flag chosen for the focused item when the entry dialog returns OK;
+        /// it reaches the item only through Apply Changes.
         /// </summary>
         private void mEditButton_Click(object sender, System.EventArgs e)
         {
@@ -411,7 +422,7 @@ namespace dratavo.app.ui
                         lang.GetString("T1162","Application"),
                         lang.GetString("T1162","Application"),
                         fl.Description,
-                        fl.IsOffsite);
+                        pendingIsOffsite(fl));
                     // The name field is locked in the entry dialog, so only the offsite flag can
                     // change here; this avoids breaking the one-entry-per-description rule kept by
                     // the add step.
@@ -419,8 +430,7 @@ namespace dratavo.app.ui
                     DialogResult result = toe.ShowDialog(this);
                     if( result == DialogResult.OK )
                     {
-                        fl.Description = toe.getValue();
-                        fl.IsOffsite = toe.getIsOffsite();
+                        mPendingOffsite[fl] = toe.getIsOffsite();
                     }
                 }
             }
