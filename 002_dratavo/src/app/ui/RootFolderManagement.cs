@@ -253,7 +253,12 @@ namespace dratavo.app.ui
 			{
 				for(int i = 0; i < aFolderList.Length; i++)
 				{
-					mRootFolderLookup.Add(aFolderList[i]);
+					// Copies are edited, so Cancel leaves the caller's items as they were.
+					BackupItem		item = aFolderList[i];
+					BackupItem		copy = new BackupItem(item.OwnerPath, item.FolderPathName, item.FileNamePattern, item.DataType, item.BackupType, item.IsExclusion, item.IsActive, item.PolicyId, item.Application);
+					copy.IsEditable = item.IsEditable;
+					copy.IsOffsite = item.IsOffsite;
+					mRootFolderLookup.Add(copy);
 				}
 			}
 		}
