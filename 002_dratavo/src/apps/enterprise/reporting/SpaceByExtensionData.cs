@@ -22,9 +22,9 @@ namespace dratavo.apps.enterprise.reporting
 			ReportDataSql proxy = new ReportDataSql();
 
 			StringBuilder query = new StringBuilder();
-			// Takes the second dot-separated part in lowercase, so "a.tar.gz" groups as "tar" and
+			// Takes the text after the last dot in lowercase, so "a.tar.gz" groups as "gz" and
 			// a name with no dot gives an empty extension.
-			query.Append("select lower(split_part(f.name, '.', 2)) as extension, ");
+			query.Append("select lower(coalesce(substring(f.name from '[.]([^.]*)$'), '')) as extension, ");
 			query.Append("coalesce(sum(r.fileSize), 0) as fileSize, ");
 			// Sums physical size over all revisions of each file, while fileSize comes only from
 			// the latest revision whose attributes start with 'WinNT:FA='.
