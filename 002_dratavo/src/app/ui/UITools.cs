@@ -67,7 +67,7 @@ namespace dratavo.app.ui
 		/// </summary>
 		private static void trimLabelChars(int aProposedLength, string aText, Label aLabel)
 		{			
-			while(aLabel.PreferredWidth > aLabel.Width)
+			while(aLabel.PreferredWidth > aLabel.Width && aProposedLength > 0)
 			{
 				aProposedLength--;
 				aLabel.Text = aText.Substring(0,aProposedLength);
@@ -84,15 +84,17 @@ namespace dratavo.app.ui
 		}
 		
 		/// <summary>
-		/// Grows the text while it still overflows, then ends it with "..".
+		/// Grows the text while it still fits, keeps the longest length that fits, then ends it
+		/// with "..".
 		/// </summary>
 		private static void addLabelChars(int aProposedLength, string aText, Label aLabel)
 		{			
-			while(aLabel.PreferredWidth > aLabel.Width)
+			while(aLabel.PreferredWidth <= aLabel.Width)
 			{
 				aProposedLength++;
 				aLabel.Text = aText.Substring(0,aProposedLength);
 			}
+			aProposedLength--;
 			
 			if(aProposedLength > 2)
 			{
