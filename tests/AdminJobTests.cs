@@ -478,12 +478,24 @@ namespace Dratavo.Tests
                 policy.RemoteAccessEnabled, policy.OffsiteStorageEnabled, policy.BackupExclusionFilter, policy.Roots.Single().FolderPathName });
             Assert.Equal(new[] { false, true }, policy.Applications.Select(a => a.BackupApplication.IsFileSystemDataBackup).OrderBy(b => b));
 
+            // An offsite flag edited in the folder, common folder and application windows and
+            // then cancelled leaves the policy's items as they were.
+            Func<Form, DialogResult> editCancelled = f => { Pick("mListView", "mEditButton")(f); return DialogResult.Cancel; };
+            Func<Form, DialogResult> offsiteToggled = f => { CheckBox c = AdminConsole.Find<CheckBox>(f, "mOffsiteCheckBox"); c.Checked = !c.Checked; return DialogResult.OK; };
             mConsole.Run(() =>
             {
                 Assert.Contains(name, List<PoliciesControl>(name));
                 Press<PolicyControl>(mConsole.Form, 1, "mNavBar");
-            }, Save(f => AdminConsole.Find<NumericUpDown>(f, "mRevisionLimit").Value = 9), AdminConsole.Done);
-            Assert.Equal(9, mConsole.Connection.GetPolicy(name).RevisionLimit);
+            }, Save(f =>
+            {
+                AdminConsole.Find<NumericUpDown>(f, "mRevisionLimit").Value = 9;
+                foreach (string b in new[] { "mManageFoldersButton", "mManageCommonFoldersButton", "mManageApplicationsButton" })
+                    AdminConsole.Find<Button>(f, b).PerformClick();
+            }), editCancelled, offsiteToggled, editCancelled, offsiteToggled, editCancelled, offsiteToggled, AdminConsole.Done);
+            Policy edited = mConsole.Connection.GetPolicy(name);
+            Assert.Equal(9, edited.RevisionLimit);
+            Assert.Equal(new[] { policy.Roots.Single().IsOffsite }.Concat(policy.Applications.OrderBy(a => a.Description).Select(a => a.IsOffsite)),
+                new[] { edited.Roots.Single().IsOffsite }.Concat(edited.Applications.OrderBy(a => a.Description).Select(a => a.IsOffsite)));
 
             Policy master = mConsole.Connection.GetDefaultPolicy();
             try
