@@ -92,6 +92,15 @@ namespace Dratavo.Tests
                 }
             }
 
+            // Clicks the login screen's Select Appliance button and Connect in the list it opens.
+            public void SelectAppliance()
+            {
+                AdminConsole.Run(mForm, delegate
+                {
+                    ((Button)mForm.Controls.Find("mServerSelectButton", true)[0]).PerformClick();
+                }, f => { AdminConsole.Find<Button>(f, "mConnectButton").PerformClick(); return DialogResult.OK; });
+            }
+
             // Closes the window as its close box does; true once its UI thread has ended.
             public bool Close()
             {
@@ -138,6 +147,11 @@ namespace Dratavo.Tests
                 p.Connect("192.0.2.1", "", "");
                 Assert.Equal("Your network appears to be down. Please verify network connectivity.",
                     p.WaitText("mReasonLabel", "Your network appears to be down. Please verify network connectivity."));
+
+                // Connect at once in the appliance list: its first row is selected, not focused
+                p.SelectAppliance();
+                Assert.Equal("The CDP Appliance must be registered to operate. Please launch the Enterprise Manager to initiate the registration process.",
+                    p.WaitText("mReasonLabel", "The CDP Appliance must be registered to operate. Please launch the Enterprise Manager to initiate the registration process."));
             });
         }
 
@@ -162,6 +176,7 @@ namespace Dratavo.Tests
 
                 p.Connect("127.0.0.1", "admin", "admin");
                 Assert.Equal("Step 1 of 2: Appliance network settings", p.WaitText("mStepLabel", "Step 1 of 2: Appliance network settings"));
+                Assert.Equal("255.0.0.0", p.WaitText("mSubnetMaskLabel", "255.0.0.0"));
             });
         }
 
