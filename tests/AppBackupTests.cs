@@ -231,7 +231,10 @@ namespace Dratavo.Tests
         [Fact]
         public void ServerApplicationSettingsChangedThenObjectAndInstanceRemoved()
         {
-            ServerApp(ApplicationBackupItem.MSSQL, "MSSQLSERVER", "sales");
+            // a log interval offered only in tester mode is kept as the default, not as 3 hours
+            ApplicationBackupItem configured = ServerApp(ApplicationBackupItem.MSSQL, "MSSQLSERVER", "sales");
+            ((ServerBackup)configured.ApplicationData).Instances[0].Objects[0].Schedule.LogBackupInterval = 5;
+            mConn.AddClientApplication(configured);
             AppNodeCollection nodes = Load();
             OwnerNode owner = nodes[ApplicationBackupItem.MSSQL].Owners[mClient];
             InstanceNode instance = owner.Instances["MSSQLSERVER"];
@@ -267,6 +270,7 @@ namespace Dratavo.Tests
             Assert.Equal(AuthenticationType.UserNamePassword, saved.Authentication.Type);
             Assert.Equal("sa", saved.Authentication.UserName);
             Assert.NotEqual(0u, saved.Objects[0].Schedule.FullBackupInterval);
+            Assert.Equal(0u, saved.Objects[0].Schedule.LogBackupInterval);
             Assert.True(app.IsOffsite);
 
             mConsole.Run(() => Object(nodes, ApplicationBackupItem.MSSQL).RemoveNode(null, EventArgs.Empty), AdminConsole.Answer(DialogResult.Yes));
@@ -310,6 +314,12 @@ namespace Dratavo.Tests
             // restore ends there (logged), nothing is restored
             List<string> texts = mConsole.Run(() => sales.RestoreServerNode(null, EventArgs.Empty), Backup(false), AdminConsole.Folder(target), AdminConsole.Started);
             Assert.Null(texts[2]);
+
+            // an object on the appliance that the settings do not name is restored by its name
+            Archive(ApplicationBackupItem.MSSQL + @"\MSSQLSERVER\crm", "full.bak", "crm", "BackupType=D;LLSN=1;RestoreSize=3");
+            ObjectNode crm = Load()[ApplicationBackupItem.MSSQL].Owners[mClient].Instances["MSSQLSERVER"].ObjectNodes.Cast<ObjectNode>().First(o => o.Name == "crm");
+            mConsole.Run(() => crm.RestoreServerNode(null, EventArgs.Empty), Backup(true), AdminConsole.Folder(target), AdminConsole.Started);
+            Assert.Equal("crm", File.ReadAllText(Path.Combine(target, "MSSQL_MSSQLSERVER_crm_full.bak")));
         }
 
         [Fact]
