@@ -7,8 +7,8 @@ using Xunit;
 
 namespace Dratavo.Tests
 {
-    // 001's DratavoConnection against the stand-in appliance (DRATAVO_DB, a real PostgreSQL
-    // database) logged in as the admin; names are unique per test so runs can share the database.
+    // Dratavo.CDPClientCore's DratavoConnection against the stand-in appliance (DRATAVO_DB, a real
+    // PostgreSQL database) logged in as the admin; names are unique per test so runs can share the database.
     public class ApplianceConnectionTests : IDisposable
     {
         private readonly DratavoConnection mAdmin;
@@ -47,7 +47,7 @@ namespace Dratavo.Tests
         {
             string client = Unique("rep");
             mAdmin.AddClient(client);
-            // ClientSummaryData's client query (002 reporting)
+            // ClientSummaryData's client query (dratavo reporting)
             string sql =
                 "select o.ownerId, o.name as clientName, p.name as policyName " +
                 "from owner o " +

@@ -1,6 +1,6 @@
 // Stand-in for the Microsoft.Win32.Security library (managed wrappers of the Windows token and
-// ACL APIs), which can't be had here. Only the members that 001's ClientUtility.isFolderRestricted
-// calls exist. The answers come from this machine: the token is the process's user and groups,
+// ACL APIs), which can't be had here. Only the members that Dratavo.CDPClientCore's
+// ClientUtility.isFolderRestricted calls exist. The answers come from this machine: the token is the process's user and groups,
 // and a path's DACL is made from its owner, group and mode bits.
 using System;
 using System.Collections.Generic;
