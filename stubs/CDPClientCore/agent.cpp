@@ -1,5 +1,5 @@
-// Stand-in for the native CDPClientCore.dll: the local agent's state on the client machine
-// (native-api.md 4.14, 4.15): event log pool, root-change counter, pending uploads, agent status,
+// Stand-in for the native CDPClientCore.dll: the local agent's state on the client machine:
+// event log pool, root-change counter, pending uploads, agent status,
 // upload history, shell-overlay settings. Kept in the data folder (DRATAVO_DATA).
 #include "cdp.h"
 #include <cstdlib>

@@ -1,4 +1,4 @@
-// Stand-in for the native CDPClientCore.dll: appliance administration (native-api.md 4.3):
+// Stand-in for the native CDPClientCore.dll: appliance administration:
 // network, connectivity test, mail, registration (a licence check that stays in force: the
 // appliance is never registered), configuration, admin password, parent ports, job status,
 // encryption keys. Values live in the appliance's appliance_setting table.

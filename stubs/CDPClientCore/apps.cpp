@@ -1,5 +1,5 @@
 // Stand-in for the native CDPClientCore.dll: the local-machine application functions
-// (native-api.md 4.11 user profiles, 4.12 server applications and CDP archives). No connection.
+// (user profiles, server applications and CDP archives). No connection.
 //
 // User profiles come from this machine's real users: the calling user (home = $HOME) and every
 // account in the password database that is root or a login user (uid >= 1000, not nobody) with
@@ -110,7 +110,7 @@ std::string UserDir(const User& u, const char* key, const char* fallback)
     return IsDir(dir) ? dir : "";
 }
 
-// R-PROF3 list: str UserName; str UserSid; str Path
+// UserProfle list (Desktop, Favorites, Personal): str UserName; str UserSid; str Path
 uint8_t* FolderProfiles(bool currentOnly, const char* key, const char* fallback)
 {
     std::vector<User> users = Users(currentOnly);
@@ -166,7 +166,7 @@ std::vector<std::pair<std::string, std::string>> Identities(const User& u)
     return v;
 }
 
-// R-OLPROF (outlookExpress false) / R-OEPROF (true) lists
+// Outlook (outlookExpress false) / OutlookExpress (true) UserProfle lists
 uint8_t* MailProfiles(bool currentOnly, bool outlookExpress)
 {
     std::vector<User> users = Users(currentOnly);
@@ -202,7 +202,7 @@ uint8_t* MailProfiles(bool currentOnly, bool outlookExpress)
 
 } // namespace
 
-// ---- 4.11 user profiles ----------------------------------------------------------------------
+// ---- user profiles ----------------------------------------------------------------------------
 CDP_API uint8_t* GetCurrentUserMSOutlookUserProfle_(void** ex) { return MailProfiles(true, false); }
 CDP_API uint8_t* GetMSOutlookUserProfles_(void** ex) { return MailProfiles(false, false); }
 CDP_API uint8_t* GetCurrentUserMSOutlookExpressUserProfle_(void** ex) { return MailProfiles(true, true); }
@@ -214,7 +214,7 @@ CDP_API uint8_t* GetWindowsFavoritesUserProfles_(void** ex) { return FolderProfi
 CDP_API uint8_t* GetCurrentUserWindowsPersonalUserProfle_(void** ex) { return FolderProfiles(true, "XDG_DOCUMENTS_DIR", "Documents"); }
 CDP_API uint8_t* GetWindowsPersonalUserProfles_(void** ex) { return FolderProfiles(false, "XDG_DOCUMENTS_DIR", "Documents"); }
 
-// ---- 4.12 SQL Server: no instance on this machine ---------------------------------------------
+// ---- SQL Server: no instance on this machine --------------------------------------------------
 CDP_API int32_t TryDbAuthenticationW_(const char16_t* vendor, const char16_t* instanceId, uint8_t trusted,
     const char16_t* user, const char16_t* password, void** ex)
 {
@@ -324,7 +324,7 @@ CDP_API int32_t ExtractCDPStreamW_(const char16_t* archiveFile, const char16_t* 
 }
 
 // ---- the agent: backup entries of the mail applications ---------------------------------------
-// For each application of apps (i32 n; n x R-APP) that is Outlook or Outlook Express, adds the
+// For each application of apps (i32 n; n x ApplicationBackupItem) that is Outlook or Outlook Express, adds the
 // backup entries of this machine's profiles to the current client, as the agent does when the
 // client's applications change: Outlook one entry per file; Outlook Express the address book
 // file and each identity's store folder with the pattern *.dbx. Only for the agent's own client.

@@ -1,7 +1,7 @@
 // Stand-in for the native CDPClientCore.dll (the client library of the backup appliance) and
 // the appliance behind it: common helpers shared by every *.cpp of libCDPClientCore.so.
-// Byte layouts: ../shared/survey/native-api.md sections 2 and 3 (str = u16 length + UTF-8,
-// ts = 9 bytes UTC, returned blocks carry a u32 total length that includes itself).
+// Byte layouts: str = u16 length + UTF-8,
+// ts = 9 bytes UTC, returned blocks carry a u32 total length that includes itself.
 #pragma once
 #include <cstdint>
 #include <cstddef>
@@ -14,7 +14,7 @@
 
 #define CDP_API extern "C" __attribute__((visibility("default")))
 
-// DratavoErrorCode values (001 DratavoErrorCode.cs, implicit numbering)
+// DratavoErrorCode values (Dratavo.CDPClientCore DratavoErrorCode.cs, implicit numbering)
 enum : uint32_t {
     ERR_NOERROR = 0, ERR_UNKNOWN = 1, ERR_EXC_IO = 5, ERR_EXC_NETWORK = 6, ERR_EXC_CONNECTION = 7,
     ERR_EXC_FILENOTFOUND = 11, ERR_EXC_DATABASE = 18, ERR_EXC_RECORDNOTFOUND = 19,
@@ -35,7 +35,7 @@ enum : uint32_t {
 
 namespace cdp {
 
-// Exception classes recognised by 002 (DratavoClientConnection.OnException)
+// Exception classes recognised by dratavo (DratavoClientConnection.OnException)
 extern const char* const CLS_ERROR;       // std::logic_error.dratavo_error
 extern const char* const CLS_CONNECTION;  // ...network_error.connection_error
 
@@ -95,7 +95,7 @@ struct Reader {
 };
 
 // ---- errors ---------------------------------------------------------------------------------
-// Writes R-EXC: BLOCK{ str Message; str Class; u32 ErrorCode; str FunctionTrace } into *ex.
+// Writes a DratavoException: BLOCK{ str Message; str Class; u32 ErrorCode; str FunctionTrace } into *ex.
 void SetEx(void** ex, uint32_t code, const std::string& msg, const char* cls = nullptr,
            const char* trace = nullptr);
 
@@ -106,7 +106,7 @@ struct Conn {
     PGconn* pg = nullptr;
     std::recursive_mutex mu;
     std::atomic<int> state{STATE_OPEN};
-    std::string id, description, host;  // the appliance as connected (R-SRV)
+    std::string id, description, host;  // the appliance as connected (ServerAddress)
     uint16_t port = 0;
     std::string user;                   // "admin" or "" (agent)
     bool isAdmin = false;
@@ -198,7 +198,7 @@ uint64_t BumpRootChangeCount();                         // root-change counter +
 // Appends one entry to the agent log pool (WriteLogW_ layout): objectType = LogObject
 // (1 BackupRoot, 2 Folder, 3 File, ...), op = LogOp (1 Create, 2 Change, 3 Delete, ...).
 void AppendLog(const std::string& server, uint8_t objectType, uint8_t op, const std::string& path);
-// Appends one upload to the agent's backup log (R-BLOG; result = DratavoErrorCode, mode 1 File / 2 FileDelta)
+// Appends one upload to the agent's backup log (CDPAgentBackupLog; result = DratavoErrorCode, mode 1 File / 2 FileDelta)
 void AppendBackupLog(int64_t startUnixMs, int64_t endUnixMs, uint64_t size, uint32_t result,
                      uint8_t mode, const std::string& path);
 

@@ -1,5 +1,5 @@
 // Stand-in for the native CDPClientCore.dll: the server registry kept on the client machine,
-// discovery, and the connection to the appliance (native-api.md 4.1, 4.2). The appliance is the
+// discovery, and the connection to the appliance. The appliance is the
 // PostgreSQL database named by DRATAVO_DB; it answers only on this machine's loopback address.
 #include "cdp.h"
 #include <cstdlib>
@@ -295,7 +295,7 @@ CDP_API int32_t ImpersonateClientW_(void* h, const char16_t* clientName, void** 
     }
     Res r = Q(C, ex, "select ownerId, name from owner where lower(name) = lower($1)", {name});
     if (!r) return 0;
-    // a client that is gone (002 switches back to the client it had, which DeleteClient may have
+    // a client that is gone (dratavo switches back to the client it had, which DeleteClient may have
     // deleted since): back to the connection's own identity
     if (!r.rows()) return ImpersonateClientW_(h, nullptr, ex);
     C->ownerId = r.i64(0, 0);

@@ -1,5 +1,5 @@
 // Stand-in for the native CDPClientCore.dll, part 2: files, folders, revisions, backup entries
-// and offsite marks of the appliance (native-api.md 4.7-4.10), kept in the appliance database
+// and offsite marks of the appliance, kept in the appliance database
 // (directory, file, revision with its content, backup_entry, offsite_mark). It also plays the
 // agent beside the client: adding a folder entry, and listing a backed-up folder, stores the
 // local files that are new or changed since their newest stored revision.
@@ -452,7 +452,7 @@ void Relocate(Conn* C, void** ex, const Comps& c, const Comps& to) {
     if (Reflag(C, ex)) Log(C, OBJ_FOLDER, OP_RENAME, Join(c));
 }
 
-// R-PATHNAMES: files, folders (children first), offsite marks, no shares.
+// PathNames: files, folders (children first), offsite marks, no shares.
 uint8_t* PathNamesBlock(const std::vector<std::string>& files, const std::vector<std::string>& folders,
                         const std::vector<std::string>& marks) {
     Block b;
@@ -465,7 +465,7 @@ uint8_t* PathNamesBlock(const std::vector<std::string>& files, const std::vector
 
 } // namespace
 
-// ==== 4.7 files ==============================================================================
+// ==== files ==================================================================================
 
 CDP_API int32_t ArchiveFileEx2TestW_(void* h, const char16_t* filePath, const char16_t* fileName,
                                      const char16_t* uploadAsPath, const char16_t* uploadAsName, uint64_t reserved,
@@ -633,7 +633,7 @@ CDP_API int32_t PurgeAllDeletedFiles_(void* h, DeleteFilesProgressFn cb, void* t
     return Purge(C, ex, Comps(), true, cb, thisPtr);
 }
 
-// ==== 4.8 folders ============================================================================
+// ==== folders ================================================================================
 
 CDP_API void UpdateFolderCreationDateTimeW_(void* h, const char16_t* folderPath, const char16_t* folderName,
                                             CDPTimestamp t, void** ex) {
@@ -785,7 +785,7 @@ CDP_API void MoveFolderW_(void* h, const char16_t* folderPath, const char16_t* f
     Relocate(C, ex, At(folderPath, folderName), At(newPath, newName));
 }
 
-// ==== 4.9 backup entries =====================================================================
+// ==== backup entries =========================================================================
 
 CDP_API uint8_t* ReadBackupEntryW_(void* h, const char16_t* path, const char16_t* fileNamePattern, uint8_t readType, void** ex) {
     CDP_CONN(h, ex, nullptr);
@@ -927,7 +927,7 @@ CDP_API uint8_t* GetAllPathsA_(void* h, void** ex) {
     return PathNamesBlock(files, folders, raw);
 }
 
-// ==== 4.10 offsite ===========================================================================
+// ==== offsite ================================================================================
 
 CDP_API uint8_t* GetOffsiteFolders_(void* h, void** ex) {
     CDP_CONN(h, ex, nullptr);

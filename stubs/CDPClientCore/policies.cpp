@@ -1,5 +1,5 @@
 // Stand-in for the native CDPClientCore.dll: clients (owners), their applications, policies and
-// disk space on the appliance (native-api.md 4.4, 4.5, 4.6), kept in the appliance database.
+// disk space on the appliance, kept in the appliance database.
 #include "cdp.h"
 #include <cstdlib>
 #include <map>
@@ -107,7 +107,7 @@ CDP_API void ResetClientCookieW_(void* h, const char16_t* clientName, void** ex)
     if (r && atoi(PQcmdTuples(r.r)) == 0) SetEx(ex, ERR_OWNERNOTFOUND, "Client " + name + " not found.");
 }
 
-// R-APP rows from client_application or policy_application (query: appId, version, grp,
+// ApplicationBackupItem rows from client_application or policy_application (query: appId, version, grp,
 // description, isOffsite, data)
 static void Apps(Block& b, const Res& r) {
     b.u32(r.rows());
@@ -117,7 +117,7 @@ static void Apps(Block& b, const Res& r) {
     }
 }
 
-// Stores R-APP records (i32 n; n x R-APP) into table (client_application / policy_application).
+// Stores ApplicationBackupItem records (i32 n; n x ApplicationBackupItem) into table (client_application / policy_application).
 static bool StoreApps(Conn* C, void** ex, const char* sql, int64_t id, const uint8_t* apps, int32_t size) {
     Reader rd(apps, size > 0 ? size : 0);
     int32_t n = size > 0 ? rd.i32() : 0;
@@ -174,7 +174,7 @@ CDP_API void SetClientApplicationBackup_(void* h, const uint8_t* apps, int32_t a
 
 // ---- policies -------------------------------------------------------------------------------
 
-// BLOCK{list<R-POLICY>} of the policies the condition selects ($1 = arg)
+// BLOCK{list<Policy>} of the policies the condition selects ($1 = arg)
 static uint8_t* Policies(Conn* C, void** ex, const char* where, Param arg) {
     std::string sql = std::string("select policyId, name, description, remoteAccessEnabled, remoteShareEnabled, "
         "offsiteStorageEnabled, isDefault, localManagementEnabled, localQuota, offsiteQuota, revisionLimit, priority, "
@@ -230,7 +230,7 @@ CDP_API uint8_t* GetClientPolicy_(void* h, void** ex) {
     return *ex ? nullptr : Policies(C, ex, "policyId = $1", id);
 }
 
-// Creates the policy (id 0: 002 adds so), or updates the one id names (002 edits the policy it read).
+// Creates the policy (id 0: dratavo adds so), or updates the one id names (dratavo edits the policy it read).
 // An add under a name in use is refused and leaves that policy as it is.
 CDP_API void AddPolicyW_(void* h, uint64_t id, const char16_t* name, const char16_t* description,
     int32_t remoteAccessEnabled, int32_t remoteShareEnabled, int32_t offsiteStorageEnabled, int32_t isDefault,
@@ -313,7 +313,7 @@ CDP_API void UpdateClientPolicyW_(void* h, const char16_t* clientName, const cha
     if (Q(C, ex, "update owner set policyId = $2 where ownerId = $1", {oid, pid}) && Materialise(C, ex, oid)) t.commit(ex);
 }
 
-// R-CBP: the current client's effective backup: the policy's exclusion filter and its backup
+// ClientBackupPolicy: the current client's effective backup: the policy's exclusion filter and its backup
 // entries grouped by origin (policy / client), data type (folder / application) and offsite flag.
 // The client's own folders are left out: the client reads them with ReadBackupEntry, and each
 // entry here marks the same folder there as not editable (not removable).
@@ -355,7 +355,7 @@ CDP_API uint8_t* GetCurrentUserBackupPolicy_(void* h, void** ex) {
     return BackupPolicy(C, ex);
 }
 
-// ---- disk space (R-SPACE: u64 Capacity; u64 Used; u8 Scope; fstr[127] Name) -----------------
+// ---- disk space (StorageFreeSpace: u64 Capacity; u64 Used; u8 Scope; fstr[127] Name) --------------
 
 CDP_API uint8_t* GetBackupServerDiskspace_(void* h, void** ex) {
     CDP_CONN(h, ex, nullptr);

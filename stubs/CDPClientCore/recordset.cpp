@@ -1,6 +1,6 @@
-// Stand-in for the native CDPClientCore.dll: GetRecordSetW_ (native-api.md 4.13). Runs the SQL
-// it is given, read-only, on the appliance database and hands the header (R-SQLHDR) and each
-// row (R-SQLROW) to the callback; the managed side frees every block it accepts.
+// Stand-in for the native CDPClientCore.dll: GetRecordSetW_. Runs the SQL
+// it is given, read-only, on the appliance database and hands the SQLTable header and each
+// row to the callback; the managed side frees every block it accepts.
 #include "cdp.h"
 #include <cstdlib>
 #include <cstdio>

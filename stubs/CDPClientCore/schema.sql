@@ -1,5 +1,5 @@
 -- Stand-in for the backup appliance's database (used by the CDPClientCore stand-in): the tables
--- the SQL in 002 names, plus the ones the library functions need. Idempotent.
+-- the SQL in dratavo names, plus the ones the library functions need. Idempotent.
 CREATE TABLE IF NOT EXISTS policy (
   policyId bigserial PRIMARY KEY, name text NOT NULL UNIQUE, description text NOT NULL DEFAULT '',
   isDefault boolean NOT NULL DEFAULT false,

@@ -1,7 +1,7 @@
-/* Stand-in for the Windows system libraries that 001 and 002 import (Kernel32, Mpr, User32,
- * shell32), mapped for Mono by the assemblies' .dll.config files. Each call answers from this
+/* Stand-in for the Windows system libraries that Dratavo.CDPClientCore and dratavo import
+ * (Kernel32, Mpr, User32, shell32), mapped for Mono by the assemblies' .dll.config files. Each call answers from this
  * machine: statvfs and the mount table for disks, POSIX named semaphores, the X server for
- * windows, libgdiplus for shell icons. See native-api.md section 6 for the contracts. */
+ * windows, libgdiplus for shell icons. */
 #define _GNU_SOURCE
 #include <stdint.h>
 #include <stdlib.h>
