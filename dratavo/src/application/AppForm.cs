@@ -134,9 +134,9 @@ namespace dratavo.application {
 		public void setUINotifyDelegate(byte aMessage, object aHint) {
 			switch(aMessage) 
 			{
-				// Message 23 is handled here rather than forwarded. Its hint must be a string, and
+				// NETWORKMESSAGE is handled here rather than forwarded. Its hint must be a string, and
 				// a null hint leaves the screen untouched.
-				case 23:
+				case dratavo.app.ui.AppMonitor.NETWORKMESSAGE:
                     // This relies on mNetworkControl, which is only assigned once the
                     // NETWORK_CONTROL screen has been shown.
                     if (aHint != null)

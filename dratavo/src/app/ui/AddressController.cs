@@ -64,18 +64,19 @@ namespace dratavo.app.ui {
     }
 
     /// <summary>
-    /// Messages 70, 71 and 72 each reload the lists; other messages go only to the base.
+    /// ADDRESS_ADDED, ADDRESS_EDITED and ADDRESS_REMOVED each reload the lists; other messages go
+    /// only to the base.
     /// </summary>
     public override void update(byte aMessage, object aHint) {
       base.update(aMessage, aHint);
       switch (aMessage) {
-        case 70 :
+        case AppMonitor.ADDRESS_ADDED :
           refresh();
           break;
-        case 71 :
+        case AppMonitor.ADDRESS_EDITED :
           refresh();
           break;
-        case 72 :
+        case AppMonitor.ADDRESS_REMOVED :
           refresh();
           break;
       }
@@ -87,8 +88,8 @@ namespace dratavo.app.ui {
 
     public void contactClicked(Contact aCurrentContact) {
       mCurrentContact = aCurrentContact;
-      // Broadcasts the chosen contact to the other views as message 8.
-      AppMonitor.getInstance().notifyViews(8, mCurrentContact);
+      // Broadcasts the chosen contact to the other views as CONTACT_SELECTED.
+      AppMonitor.getInstance().notifyViews(AppMonitor.CONTACT_SELECTED, mCurrentContact);
       setDialogAcceptState(true);
     }
 

@@ -262,9 +262,9 @@ namespace dratavo.app.ui
                 }
                 appServerBackup.Instances = (BackupInstance[]) instanceList.ToArray(typeof (BackupInstance));
                 updateAppSettings(aAppBackupItem);
-                // Removing an instance sends notification 110 after the usual settings refresh,
-                // which sends 13.
-                AppMonitor.getInstance().notifyViews(110, aAppBackupItem);
+                // Removing an instance sends SERVER_INSTANCE_REMOVED after the usual settings
+                // refresh, which sends APPLICATIONS_CHANGED.
+                AppMonitor.getInstance().notifyViews(AppMonitor.SERVER_INSTANCE_REMOVED, aAppBackupItem);
             }
             return remove;
         }
@@ -314,7 +314,7 @@ namespace dratavo.app.ui
             } catch (Exception e) {
                 AppMonitor.getInstance().logException(e);
             }
-            AppMonitor.getInstance().notifyViews(13, aAppBackupItem);
+            AppMonitor.getInstance().notifyViews(AppMonitor.APPLICATIONS_CHANGED, aAppBackupItem);
         }
 
         //
@@ -382,7 +382,7 @@ namespace dratavo.app.ui
                     AppMonitor.getInstance().logException(e);
                 }
                 // Call to refresh agent settings.
-                AppMonitor.getInstance().notifyViews(13, aAppBackupItem);
+                AppMonitor.getInstance().notifyViews(AppMonitor.APPLICATIONS_CHANGED, aAppBackupItem);
             }
         }
 
@@ -413,7 +413,7 @@ namespace dratavo.app.ui
                     AppMonitor.getInstance().logException(e);
                 }
                 // Call to refresh agent settings.
-                AppMonitor.getInstance().notifyViews(13, aAppBackupItem);
+                AppMonitor.getInstance().notifyViews(AppMonitor.APPLICATIONS_CHANGED, aAppBackupItem);
             }
         }
 
@@ -432,7 +432,7 @@ namespace dratavo.app.ui
                     // The connection is closed only when the dialog is accepted, and it is never
                     // closed after an exception.
                     DratavoConnectionManager.CloseConnection(conn);
-                    AppMonitor.getInstance().notifyViews(51, null);
+                    AppMonitor.getInstance().notifyViews(AppMonitor.ROOT_DIR_CHANGE, null);
                 }
             } catch (Exception e) {
                 AppMonitor.getInstance().logException(e);
@@ -472,7 +472,7 @@ namespace dratavo.app.ui
             bool remove = UIManager.getConfirmDialog(bundle.GetString("T1197", "Remove Application"), bundle.GetString("T1496", "Do you wish to remove this application?"), aApp.Description);
             if (remove) {
                 removeFolderUI.show();
-                AppMonitor.getInstance().notifyViews(13, aApp);
+                AppMonitor.getInstance().notifyViews(AppMonitor.APPLICATIONS_CHANGED, aApp);
             }
             return remove;
         }

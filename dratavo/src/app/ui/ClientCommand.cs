@@ -52,9 +52,9 @@ namespace dratavo.app.ui
                         addClient();
                     }
                     DratavoConnectionManager.CloseConnection(lConnection);
-                    // notifyViews(19, "") is sent after add, rename, remove and policy changes so
-                    // the views reload their agent list.
-                    AppMonitor.getInstance().notifyViews(19, "");
+                    // DRATAVO_CLIENT_CHANGE is sent after add, rename, remove and policy changes so the
+                    // views reload their agent list.
+                    AppMonitor.getInstance().notifyViews(AppMonitor.DRATAVO_CLIENT_CHANGE, "");
                 }
                 catch (Exception ex)
                 {
@@ -87,7 +87,7 @@ namespace dratavo.app.ui
                 if (confirm == true)
                 {
                     lDialog.show();
-                    AppMonitor.getInstance().notifyViews(19, "");
+                    AppMonitor.getInstance().notifyViews(AppMonitor.DRATAVO_CLIENT_CHANGE, "");
                 }
             }
         }
@@ -122,7 +122,7 @@ namespace dratavo.app.ui
                                 editClientName(aClientName);
                             }
                             DratavoConnectionManager.CloseConnection(lConnection);
-                            AppMonitor.getInstance().notifyViews(19, "");
+                            AppMonitor.getInstance().notifyViews(AppMonitor.DRATAVO_CLIENT_CHANGE, "");
                         }
                     }
                     catch (Exception ex)
@@ -216,7 +216,7 @@ namespace dratavo.app.ui
                                 processUpdateClientPolicy(aClientName, "");
                             }
                         }
-                        AppMonitor.getInstance().notifyViews(19, "");
+                        AppMonitor.getInstance().notifyViews(AppMonitor.DRATAVO_CLIENT_CHANGE, "");
                     }
 
                     DratavoConnectionManager.CloseConnection(lConnection);

@@ -55,9 +55,9 @@ namespace dratavo.app.ui
 			base.update(aMessage, aHint);
 			switch (aMessage)
 			{
-				// Only message 7 reloads the lists; other messages go no further than the base
+				// Only SHARES_CHANGED reloads the lists; other messages go no further than the base
 				// handler.
-				case 7:
+				case AppMonitor.SHARES_CHANGED:
 				{
 					refresh();	
 					break;

@@ -102,10 +102,9 @@ namespace dratavo.app.ui
 		/// <param name="aHint">Any additional context needed for this update.</param>
 		public virtual void update(byte aMessage, Object aHint)
 		{
-			byte case0 = aMessage;
-			// Message 50 stops this controller and its subtree, then closes its view if that view
+			// APP_STOPPED stops this controller and its subtree, then closes its view if that view
 			// is a Form.
-			if(case0 == 50){
+			if(aMessage == AppMonitor.APP_STOPPED){
 				this.stop();
 				this.shutdown();
 			}

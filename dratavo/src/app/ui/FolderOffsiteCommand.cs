@@ -41,7 +41,7 @@ namespace dratavo.app.ui
 				// The connection is closed and views are notified whether or not the dialog was
 				// accepted, but both steps are skipped when a DratavoException is thrown.
 				DratavoConnectionManager.CloseConnection(aConnection);
-				AppMonitor.getInstance().notifyViews(9, "");
+				AppMonitor.getInstance().notifyViews(AppMonitor.OFFSITE_CHANGED, "");
 			}
 			catch (DratavoException e)
 			{

@@ -88,34 +88,35 @@ namespace dratavo.app.ui
 		public override void update(byte aMessage, Object aHint)
 		{
 			base.update(aMessage, aHint);
-			// Messages 7 and 8 rebuild the view from the hint; 70, 72 and 50 only clear it.
+			// SHARES_CHANGED and CONTACT_SELECTED rebuild the view from the hint; ADDRESS_ADDED,
+			// ADDRESS_REMOVED and APP_STOPPED only clear it.
 			switch (aMessage)
 			{
-				case 8:
+				case AppMonitor.CONTACT_SELECTED:
 				{
 					refresh(aHint);
 					break;
 				}
 
-				case 7:
+				case AppMonitor.SHARES_CHANGED:
 				{
 					refresh(aHint);
 					break;
 				}
 
-				case 70:
+				case AppMonitor.ADDRESS_ADDED:
 				{
 					reset();
 					break;
 				}
 
-				case 72:
+				case AppMonitor.ADDRESS_REMOVED:
 				{
 					reset();
 					break;
 				}
 
-				case 50:
+				case AppMonitor.APP_STOPPED:
 				{
 					reset();	
 					break;
@@ -330,7 +331,7 @@ namespace dratavo.app.ui
 			dialog.show();
 
 			// Close doesn't clean up properly, so views are told to refresh
-			AppMonitor.getInstance().notifyViews(20, null);
+			AppMonitor.getInstance().notifyViews(AppMonitor.MY_SHARES_CHANGED, null);
 		}
 		
 		//======================================================================

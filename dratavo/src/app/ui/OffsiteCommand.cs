@@ -32,7 +32,7 @@ namespace dratavo.app.ui
 					// This flag is what tells the two apart.
 					wItem.IsOffsite = true;
 					conn.AddClientApplication(wItem);
-					AppMonitor.getInstance().notifyViews(14, wItem);
+					AppMonitor.getInstance().notifyViews(AppMonitor.APPS_OFFSITE_CHANGED, wItem);
 				}
 				// Reached on both the OK and Cancel paths, but skipped if a DratavoException is
 				// thrown above.
@@ -59,7 +59,7 @@ namespace dratavo.app.ui
 					
 						conn.AddClientApplication( anApplicationBackupItem );
 						// Views get null here instead of the changed item.
-						AppMonitor.getInstance().notifyViews( 14, null );
+						AppMonitor.getInstance().notifyViews( AppMonitor.APPS_OFFSITE_CHANGED, null );
 					}
 					DratavoConnectionManager.CloseConnection( conn );
 				} catch ( DratavoException e ) {

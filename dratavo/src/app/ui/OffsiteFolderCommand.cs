@@ -27,7 +27,7 @@ namespace dratavo.app.ui
 					DratavoConnectionManager.CloseConnection( conn );
 					// Views are notified only after the service accepted the folder and the
 					// connection was closed. A DratavoException skips both steps.
-					AppMonitor.getInstance().notifyViews( 9, wDir );
+					AppMonitor.getInstance().notifyViews( AppMonitor.OFFSITE_CHANGED, wDir );
 					 
 				} catch ( DratavoException e ) {
 					AppMonitor.getInstance().logException( e );

@@ -55,7 +55,7 @@ namespace dratavo.app.ui
 					
 					dratavoClientConnection.AddPolicy(policy, true, null);
 					DratavoConnectionManager.CloseConnection(dratavoClientConnection);
-					AppMonitor.getInstance().notifyViews(18 ,null);
+					AppMonitor.getInstance().notifyViews(AppMonitor.POLICY_CHANGED ,null);
 				}
 				catch(Exception e)
 				{
@@ -129,7 +129,7 @@ namespace dratavo.app.ui
 					removeFolderDialog.addMain(removeFolderController);
 					removeFolderDialog.show();
 					DratavoConnectionManager.CloseConnection(dratavoClientConnection);
-					AppMonitor.getInstance().notifyViews(18 ,null);
+					AppMonitor.getInstance().notifyViews(AppMonitor.POLICY_CHANGED ,null);
 				}
 				catch(Exception e)
 				{
@@ -167,7 +167,7 @@ namespace dratavo.app.ui
 						removeFolderDialog.addMain(removeFolderController);
 						removeFolderDialog.show();
 						DratavoConnectionManager.CloseConnection(dratavoClientConnection);
-						AppMonitor.getInstance().notifyViews(21 ,"");
+						AppMonitor.getInstance().notifyViews(AppMonitor.POLICY_REMOVED ,"");
 					}
 					catch(Exception e)
 					{
@@ -196,7 +196,7 @@ namespace dratavo.app.ui
 
 						ClientCommand.processUpdateClientPolicy(aClientName, dratavoClientConnection.GetDefaultPolicy().Name);
 						DratavoConnectionManager.CloseConnection(dratavoClientConnection);
-						AppMonitor.getInstance().notifyViews(111,"");
+						AppMonitor.getInstance().notifyViews(AppMonitor.REMOVE_CLIENT_FROM_POLICY,"");
 					}
 					catch(Exception e)
 					{

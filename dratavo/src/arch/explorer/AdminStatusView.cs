@@ -64,8 +64,8 @@ namespace dratavo.arch.explorer
 		{
 			switch(aMessage)
 			{
-				// Only message 16 makes this view refresh.
-				case 16:
+				// Only ACCOUNTSETTING_CHANGED makes this view refresh.
+				case AppMonitor.ACCOUNTSETTING_CHANGED:
 					return true;
 			}
 			return false;

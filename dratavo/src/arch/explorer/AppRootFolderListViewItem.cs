@@ -152,8 +152,8 @@ namespace dratavo.arch.explorer
 		//
 		public override bool exists(byte aMessage, Object aHint)
 		{
-			// Message 58 tells this view it no longer exists.
-			if(58 == aMessage)
+			// ROOT_DIR_REMOVED tells this view it no longer exists.
+			if(AppMonitor.ROOT_DIR_REMOVED == aMessage)
 				return false; 
 			return true;
 		}

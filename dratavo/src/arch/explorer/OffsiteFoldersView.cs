@@ -52,14 +52,14 @@ namespace dratavo.arch.explorer
 		}
 
 		/// <summary>
-		/// Only message 9 makes this view return true. Every other message returns false.
+		/// Only OFFSITE_CHANGED makes this view return true. Every other message returns false.
 		/// </summary>
 		public override Boolean update( Byte aMessage, Object aHint )
 		{
 			switch (aMessage)
 			{
 
-				case 9:
+				case AppMonitor.OFFSITE_CHANGED:
 					return true;
 			}
 			return false;

@@ -71,10 +71,10 @@ namespace dratavo.arch.explorer
 		{
 			switch(aMessage)
 			{
-				// Messages 18 and 21 make this view refresh; 21 also makes exists report that the
-				// view is gone.
-				case 18:
-				case 21:
+				// POLICY_CHANGED and POLICY_REMOVED make this view refresh; POLICY_REMOVED also makes
+				// exists report that the view is gone.
+				case AppMonitor.POLICY_CHANGED:
+				case AppMonitor.POLICY_REMOVED:
 					return true;
 			}
 			return false;
@@ -82,7 +82,7 @@ namespace dratavo.arch.explorer
 
 		public override bool exists(byte aMessage, Object aHint)
 		{
-			if(21 == aMessage)
+			if(AppMonitor.POLICY_REMOVED == aMessage)
 				return false;
 
 			return true;

@@ -119,7 +119,7 @@ namespace dratavo.arch.explorer
         {
             switch (aMessage)
             {
-                case 13: return true;
+                case AppMonitor.APPLICATIONS_CHANGED: return true;
                 default: return false;
             }
         }
@@ -358,19 +358,19 @@ namespace dratavo.arch.explorer
         //
         public override bool update(byte aMessage, Object aHint)
         {
-            // Messages 13 and 110 both call for a refresh; 110 also means the instance is gone,
-            // see exists.
+            // APPLICATIONS_CHANGED and SERVER_INSTANCE_REMOVED both call for a refresh;
+            // SERVER_INSTANCE_REMOVED also means the instance is gone, see exists.
             switch (aMessage)
             {
-                case 13: return true;
-                case 110: return true;
+                case AppMonitor.APPLICATIONS_CHANGED: return true;
+                case AppMonitor.SERVER_INSTANCE_REMOVED: return true;
                 default: return false;
             }
         }
         //
         public override bool exists(byte aMessage, Object aHint)
         {
-            if (110 == aMessage)
+            if (AppMonitor.SERVER_INSTANCE_REMOVED == aMessage)
                 return false;
             return true;
         }

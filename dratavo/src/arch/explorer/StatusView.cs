@@ -68,14 +68,14 @@ namespace dratavo.arch.explorer
 		}
 
 		/// <summary>
-		/// Only message 16 returns true. Every other message returns false.
+		/// Only ACCOUNTSETTING_CHANGED returns true. Every other message returns false.
 		/// </summary>
 		public override Boolean update( Byte aMessage, Object aHint )
 		{
 			switch (aMessage)
 			{
 
-				case 16:
+				case AppMonitor.ACCOUNTSETTING_CHANGED:
 					return true;
 			}
 			return false;

@@ -261,7 +261,7 @@ namespace dratavo.arch.explorer
                             lDialog.show();
 
                             // Send a notification
-                            AppMonitor.getInstance().sendNotify( 58, "" );
+                            AppMonitor.getInstance().sendNotify( AppMonitor.ROOT_DIR_REMOVED, "" );
                         }
                     }
 					catch( Exception x )
