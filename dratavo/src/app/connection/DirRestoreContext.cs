@@ -241,7 +241,7 @@ namespace dratavo.app.connection
 			//the restore or skip this folder.
 			//This needs to be handled separately from restoring a long document name as if the folder
 			//name is too long, the file download will fail.
-			if(path.Length > 247)
+			if(path.Length > FileRestoreContext.MAX_PATH_LENGTH_WITHOUT_FILE)
 			{
 				// Yes skips this folder and keeps going, while No stops the whole restore. 247
 				// characters leaves room below the system path limit for the file names inside.

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using dratavo.app.connection;
 using dratavo.app.connection.manager;
 using dratavo.arch;
 using dratavo.arch.explorer;
@@ -82,7 +83,7 @@ namespace dratavo.app.ui
 				destFile = aDestPath + DratavoConnection.GetFileName(aSourceFile);
 			// A full path of 260 characters or more is refused. The user is told and nothing is
 			// restored.
-			if (destFile.Length > 259)
+			if (destFile.Length > FileRestoreContext.MAX_PATH_LENGTH)
 			{
 				MessageBox.Show("The restore path for this file would exceed the maximum path length allowed by the system. " +
 								"The file cannot be restored to this location. Please select a restore location " +

@@ -836,7 +836,7 @@ namespace dratavo.apps.enterprise.appbackup
 				ToolBarButton toolBarButton = new ToolBarButton(CDPLang.GetCDPLang().GetString("T1032", "Add Application"));
 				toolBarButton.Tag = new System.EventHandler(AddApplication);
 				toolBarButton.ToolTipText = string.Empty;
-				toolBarButton.ImageIndex = 0;
+				toolBarButton.ImageIndex = (int)AppBackupImageIndex.Add;
 				toolBar.Buttons.Add(toolBarButton);
 			}
 		}

@@ -78,7 +78,7 @@ namespace dratavo.apps.enterprise.appbackup
 
 		public int ImageIndex
 		{
-			get{return 27; }
+			get{return (int)AppBackupImageIndex.BackupNode; }
 		}
 
 		#endregion Accessors

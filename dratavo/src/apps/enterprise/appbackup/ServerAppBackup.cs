@@ -378,7 +378,7 @@ namespace dratavo.apps.enterprise.appbackup
         {
             get
             {
-                return 2;
+                return (int)AppBackupImageIndex.AppNode;
             }
         }
 
@@ -386,7 +386,7 @@ namespace dratavo.apps.enterprise.appbackup
         {
             get
             {
-                return 2;
+                return (int)AppBackupImageIndex.AppNode;
             }
         }
 

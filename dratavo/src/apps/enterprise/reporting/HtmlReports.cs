@@ -554,9 +554,9 @@ namespace dratavo.apps.enterprise.reporting
 				ulong fileSize = (ulong)dr[(int)SpaceByExtCol.FileSize];
 				ulong filePhysSizeRev = (ulong)dr[(int)SpaceByExtCol.PhysSizeRev];
 				// Truncate extension field if it is too long for display.
-				if (extension.Length >= 30)
+				if (extension.Length >= ReportFunc.MAX_EXTENSION_LENGTH)
 				{
-					extension = extension.Substring(0, 30) + "[...]";
+					extension = extension.Substring(0, ReportFunc.MAX_EXTENSION_LENGTH) + "[...]";
 					fGetLabelForTruncate = true;
 				}
 				row.AddCell(extension);

@@ -85,9 +85,9 @@ namespace dratavo.apps.enterprise.reporting
 				ulong physSizeRev = (ulong)row[(int)Column.PhysSizeRev]; // col 2 = physSizeRev
 
 				// Shorten the extension if it's more than x characters
-				if (extension.Length >= 30)
+				if (extension.Length >= ReportFunc.MAX_EXTENSION_LENGTH)
 				{
-					extension = extension.Substring(0,30) + "[...]";
+					extension = extension.Substring(0,ReportFunc.MAX_EXTENSION_LENGTH) + "[...]";
 					isExtensionTruncated = true;
 				}
 
