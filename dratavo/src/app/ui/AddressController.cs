@@ -139,24 +139,24 @@ namespace dratavo.app.ui {
     }
 
     protected void dratavoClientClick() {
-      Contact lMessage = null;
+      Contact lContact = null;
       if (mDratavoClientListView.FocusedItem != null) {
         ContactItem lContactItem = (ContactItem)mDratavoClientListView.FocusedItem;
-        lMessage = (Contact)lContactItem.Tag;
-        contactClicked(lMessage);
+        lContact = (Contact)lContactItem.Tag;
+        contactClicked(lContact);
       } else {
         mCurrentContact = null;
       }
     }
 
     protected void addressClick() {
-      Contact lMessage = null;
+      Contact lContact = null;
       // Both checks are needed, because the focused item can stay set after the selection is
       // cleared.
       if (mAddressListView.SelectedItems.Count > 0 && mAddressListView.FocusedItem != null) {
         ContactItem lContactItem = (ContactItem)mAddressListView.FocusedItem;
-        lMessage = (Contact)lContactItem.Tag;
-        contactClicked(lMessage);
+        lContact = (Contact)lContactItem.Tag;
+        contactClicked(lContact);
 
         // Edit and Remove are shown only while a contact is chosen, so their handlers rarely see a
         // null contact, but they still check.
@@ -184,13 +184,13 @@ namespace dratavo.app.ui {
       aListView.Items.Clear();
 
       for (int i = 0; i < aList.Length; i++) {
-        Contact lMessage = aList[i];
+        Contact lContact = aList[i];
         ContactItem lContactItem = new ContactItem();
         // Address contacts get image 0 and all other contacts image 1.
-        if (lMessage.IsAddress) {
-          lContactItem.init(lMessage, 0);
+        if (lContact.IsAddress) {
+          lContactItem.init(lContact, ts_CDP.ContactType.Address);
         } else { 
-          lContactItem.init(lMessage, 1);
+          lContactItem.init(lContact, ts_CDP.ContactType.Client);
         }
         aListView.Items.Add(lContactItem);
       }
