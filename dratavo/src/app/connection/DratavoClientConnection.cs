@@ -2473,7 +2473,7 @@ namespace dratavo.app.connection
 								try
 								{
 									FileInfo fi = new FileInfo (path);
-									size = (long)fi.Length;
+									size = fi.Length;
 									fileModifiedDatetime = fi.LastWriteTime;
 								}
 								catch (Exception _e)
@@ -2515,7 +2515,7 @@ namespace dratavo.app.connection
 								try
 								{
 									FileInfo fi = new FileInfo (path);
-									fileSize = (long)fi.Length;
+									fileSize = fi.Length;
 									fileModifiedDatetime = fi.LastWriteTime;
 								}
 								catch (Exception _e)
@@ -2553,7 +2553,7 @@ namespace dratavo.app.connection
 							try
 							{
 								FileInfo fi = new FileInfo (path);
-								fileSize = (long)fi.Length;
+								fileSize = fi.Length;
 								fileModifiedDatetime = fi.LastWriteTime;
 							}
 							catch (Exception _e)
