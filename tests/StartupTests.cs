@@ -23,10 +23,12 @@ namespace Dratavo.Tests
             private Form mForm;
             private Thread mThread;
 
-            // Builds and runs the window on a UI thread of its own.
+            // Builds and runs the window on a UI thread of its own, with a data folder of its own
+            // (the appliance an earlier program chose is not connected to at start).
             public void Start(bool anAdmin)
             {
                 Environment.SetEnvironmentVariable("DRATAVO_DB", "dbname=dratavo_test");
+                Environment.SetEnvironmentVariable("DRATAVO_DATA", Path.Combine(Path.GetTempPath(), "dratavo-start-" + Path.GetRandomFileName()));
                 mThread = AdminConsole.Start(delegate ()
                 {
                     dratavo.application.AppForm form = anAdmin ? (dratavo.application.AppForm)new dratavo.admin.AdminForm() : new ClientForm();
