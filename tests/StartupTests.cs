@@ -55,10 +55,15 @@ namespace Dratavo.Tests
             {
                 DratavoClientConnection conn = DratavoClientConnection.GetConnection("127.0.0.1", 0, "admin", "admin", "");
                 conn.SetParentTCPConnectionPorts(new ushort[] { 2000 });
-                DratavoConnectionManager.Server = "127.0.0.1";
-                DratavoConnectionManager.UserName = "admin";
-                DratavoConnectionManager.Password = "admin";
-                typeof(DratavoConnectionManager).GetField("Connection", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, conn);
+                // under the manager's lock, as its timer sets them, so that the timer does not
+                // connect on its own in between
+                lock (typeof(DratavoConnectionManager).GetField("Lock", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null))
+                {
+                    DratavoConnectionManager.Server = "127.0.0.1";
+                    DratavoConnectionManager.UserName = "admin";
+                    DratavoConnectionManager.Password = "admin";
+                    typeof(DratavoConnectionManager).GetField("Connection", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, conn);
+                }
                 mForm.Invoke((MethodInvoker)delegate
                 {
                     AppMonitor.getInstance().connectedEvent(DratavoConnectionManager.CONNECTED, conn);
