@@ -173,10 +173,7 @@ namespace dratavo.arch.explorer
 			}
 			finally
 			{
-				if ( aConn != null )
-				{
-					DratavoConnectionManager.CloseConnection( aConn );
-				}
+				DratavoConnectionManager.CloseConnection( aConn );
 			}
 
 			return aItemList;

@@ -60,8 +60,7 @@ namespace dratavo.apps.enterprise.search
 			}
 			finally
 			{
-				if(conn != null)
-					DratavoConnectionManager.CloseConnection(conn);
+				DratavoConnectionManager.CloseConnection(conn);
 			}
 		}
 	}
