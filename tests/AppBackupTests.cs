@@ -205,6 +205,8 @@ namespace Dratavo.Tests
                 return DialogResult.OK;
             }, AdminConsole.Folder(target), AdminConsole.Answer(DialogResult.None));
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "Inbox.dbx")));
+            // the object's pattern takes whole names only
+            Assert.False(ObjectNode.NameMatchesPatterns("x.dbx.bak", new[] { "*.dbx" }));
         }
 
         [Fact]
@@ -334,7 +336,7 @@ namespace Dratavo.Tests
             Assert.Equal("full", File.ReadAllText(Path.Combine(target, "Backup0001", "MSEXCHANGE_MAIL_First Storage Group_full.bak")));
             Assert.Equal("diff", File.ReadAllText(Path.Combine(target, "Backup0002", "MSEXCHANGE_MAIL_First Storage Group_diff_1.bak")));
             texts = mConsole.Run(() => group.RestoreServerNode(null, EventArgs.Empty), Backup(false), AdminConsole.Folder(target), AdminConsole.Started);
-            Assert.Equal("Please create a storage group to properly restore exchange data.", texts[2]);
+            Assert.Equal("The application is not available for a restore. Restore failed.", texts[2]);
         }
 
         [Fact]
@@ -345,7 +347,8 @@ namespace Dratavo.Tests
             string target = Path.Combine(mDir, "temp");
             Directory.CreateDirectory(target);
             List<string> texts = mConsole.Run(() => directory.RestoreServerNode(null, EventArgs.Empty), Backup(false), AdminConsole.Folder(target), AdminConsole.Started);
-            Assert.Equal("The application service you are trying to restore to is not currently running.", texts[2]);
+            Assert.Equal("The application is not available for a restore. Restore failed.", texts[2]);
+            Assert.Empty(Directory.GetFileSystemEntries(target));
         }
         // The search window's criteria view for application backups (all agents, as in the admin
         // console) loads the agents' applications, then searches for anApp of this client; returns

@@ -444,6 +444,12 @@ namespace Dratavo.Tests
             Open(Src);
             Command("sub", "Restore Deleted Folder", AdminConsole.Started);
             Assert.Equal("bee", File.ReadAllText(Path.Combine(Src, "sub", "b.txt")));
+
+            // a file whose place is taken by a folder fails, and its message shows
+            Directory.Delete(Path.Combine(Src, "sub"), true);
+            Directory.CreateDirectory(Path.Combine(Src, "sub", "b.txt"));
+            List<string> texts = Command("sub", "Restore Deleted Folder", AdminConsole.Started);
+            Assert.Equal("Either drive is read-only or you don't have permission to write data. Restore failed", texts[0]);
         }
         // A folder saved to another location with all versions of its files.
         [Fact]

@@ -212,15 +212,17 @@ namespace dratavo.app.connection
 
                         // Only a bad response or a broken connection is retried. Up to 3 retries,
                         // for 4 attempts in all, and only while the connection still reports
-                        // itself established. A retry runs only if CancelRestore is false again,
-                        // but it was set true above.
+                        // itself established. A planned retry clears CancelRestore, set above.
                         if (le.ErrorCode == DratavoErrorCode.ERR_STREAMCORRUPT ||
                             le.ErrorCode == DratavoErrorCode.ERR_EXC_CONNECTION)
                         {
                             if (count++ < 3)
                             {
                                 if (Connection.GetConnectionState() == DratavoConnectionState.Open)
+                                {
                                     retry = true;
+                                    CancelRestore = false;
+                                }
                             }
                         }
                     }

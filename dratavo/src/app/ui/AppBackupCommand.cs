@@ -127,13 +127,15 @@ namespace dratavo.app.ui
 							// resolved here with empty credentials, and the disk-space check and
 							// the restore both need it.
 							String backupRootPath = iBackup.GetDefaultRestorePath(aInstanceName, aAuthInfo, aObjectName);
-							// The result of this call is not checked. Any refusal takes effect
-							// only if the call throws, which ends up in the catch below.
-							iBackup.IsRestoreAllowed(aInstanceName, aAuthInfo, aObjectName);
-							// The space check runs before any data is written. If it throws,
-							// restoreItem is never reached.
-							aBackupRestoreInfo.VerifyDiskSpaceRequirement(destPath, backupRootPath);
-							AppRestoreFactory.restoreItem(aAppBackupItem, aAuthInfo, aBackupRestoreInfo, destPath, backupRootPath, false);
+							// A refusal of the application, or too little disk space, only shows a
+							// message; nothing is downloaded or restored.
+							if (!iBackup.IsRestoreAllowed(aInstanceName, aAuthInfo, aObjectName)) {
+								System.Windows.Forms.MessageBox.Show("The application is not available for a restore. Restore failed.");
+							} else if (!aBackupRestoreInfo.VerifyDiskSpaceRequirement(destPath, backupRootPath)) {
+								System.Windows.Forms.MessageBox.Show("Not enough disk space to restore. Restore failed.");
+							} else {
+								AppRestoreFactory.restoreItem(aAppBackupItem, aAuthInfo, aBackupRestoreInfo, destPath, backupRootPath, false);
+							}
                         }
                     }
                 }

@@ -236,6 +236,7 @@ namespace dratavo.app.ui
 		/// </summary>
 		private void buildTrimRestorePath(Label aDirPathLabel, string aDirPath)
 		{
+			aDirPathLabel.Text = aDirPath;
 			if (aDirPathLabel.PreferredWidth > aDirPathLabel.Width)
 			{
 				string finalPath = "";

@@ -272,10 +272,10 @@ namespace dratavo.app.ui
             // Any one of three conditions ends the restore and closes the dialog: the directory
             // reports complete, stop() has set the cancel flag, or either status check returned
             // text. The error text is stored first so getErrorMessage() can read it after the
-            // dialog closes.
-            if (aDirProgInfo.IsComplete || mCompleteState || errorStatus.Length > 0)
+            // dialog closes; an event without error text keeps a message already recorded.
+            if ((aDirProgInfo != null && aDirProgInfo.IsComplete) || mCompleteState || errorStatus.Length > 0)
             {
-                mErrorCode = errorStatus;
+                if (errorStatus.Length > 0) mErrorCode = errorStatus;
                 // Stop the restore 
                 closeDialog();
                 // Returning true tells the restore context to stop sending progress.

@@ -167,10 +167,11 @@ namespace dratavo.app.ui
         {
             string errorMsg = RestoreCommand.checkCompleteStatus(aFileProgInfo);
 
-            // A complete file closes the dialog and returns false. The error from
-            // checkCompleteStatus is not recorded in this case.
+            // A complete file records the error from checkCompleteStatus, closes the dialog and
+            // returns false.
             if (aFileProgInfo.IsComplete)
             { 
+                mErrorCode = errorMsg;
                 closeDialog(); 
                 return false; 
             }
@@ -211,10 +212,9 @@ namespace dratavo.app.ui
 
         private void buildTrimRestorePath(Label aDirPathLabel, string aDirPath)
         {
-
-            // The width is measured against the label's current text, because aDirPath is not
-            // assigned before this check. When it is too wide, the text becomes the root plus
-            // "..\" plus the last folder.
+            aDirPathLabel.Text = aDirPath;
+            // The path is set first so PreferredWidth can be measured. When it is too wide, the
+            // text becomes the root plus "..\" plus the last folder.
             if (aDirPathLabel.PreferredWidth > aDirPathLabel.Width)
             {
                 string trimmedPath = "";

@@ -623,12 +623,12 @@ namespace dratavo.apps.enterprise.appbackup
 		static bool NameMatchesPattern(string name, string pattern)
 		{
 			// The dot is escaped first so that the dots added for * and ? stay wildcards. The
-			// regex has no anchors, so "*.pst" also matches "a.pst.bak". Other regex
+			// regex is anchored at both ends, so "*.pst" does not match "a.pst.bak". Other regex
 			// metacharacters in a pattern pass through unescaped.
 			pattern = pattern.Replace(".", "\\.");
 			pattern = pattern.Replace("*", ".*");
 			pattern = pattern.Replace("?", ".");
-			Regex regex = new Regex(pattern);
+			Regex regex = new Regex("^" + pattern + "$");
 			Match match = regex.Match(name);
 			return match.Success;
 		}

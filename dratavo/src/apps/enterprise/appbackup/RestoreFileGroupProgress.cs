@@ -259,6 +259,7 @@ namespace dratavo.apps.enterprise.appbackup
 				try
 				{
 					DratavoClientConnection conn = DratavoConnectionManager.GetConnection();
+					conn.ImpersonateClient(mClientName);
 					FileRestoreContext context = conn.GetFileRestoreContext(mClientName,
 																			file.Path,
 																			file.RevisionId,
