@@ -278,7 +278,7 @@ namespace Dratavo.Tests
             policy.Name = Unique("policy");
             mConsole.Connection.AddPolicy(policy, true, null);
             mConsole.Run(() => ClientCommand.addClient(), AdminConsole.Enter(name));
-            List<string> texts = mConsole.Run(() => ClientCommand.addClient(), AdminConsole.Enter(name), AdminConsole.Answer(DialogResult.OK), AdminConsole.Answer(DialogResult.Cancel));
+            List<string> texts = mConsole.Run(() => ClientCommand.addClient(), AdminConsole.Enter(name.ToUpper()), AdminConsole.Answer(DialogResult.OK), AdminConsole.Answer(DialogResult.Cancel));
             Assert.Contains("already exists", texts[1]);
             mConsole.Run(() => ClientCommand.updateClientPolicy(name), f =>
             {
@@ -298,6 +298,13 @@ namespace Dratavo.Tests
             mConsole.Run(() => Press<ClientControl>(mConsole.Form, 2), AdminConsole.Answer(DialogResult.OK), AdminConsole.Answer(DialogResult.OK));
             mConsole.Run(() => Press<ClientControl>(mConsole.Form, 3), AdminConsole.Answer(DialogResult.Yes), AdminConsole.Done);
             mConsole.Run(() => Assert.DoesNotContain(renamed, List<ClientsControl>(null)));
+        }
+
+        [Fact]
+        public void AddFolderRefusesARelativePath()
+        {
+            List<string> texts = mConsole.Run(() => dratavo.arch.explorer.FolderBackupCommand.addNewDirectoryString(), AdminConsole.Enter("data/sub"), AdminConsole.Answer(DialogResult.OK), AdminConsole.Answer(DialogResult.Cancel));
+            Assert.Equal("Please enter a valid folder path.", texts[1]);
         }
 
         // The applications view loads while the other views' tool bars stand by (their layout
@@ -458,9 +465,8 @@ namespace Dratavo.Tests
             {
                 Item("View", "Policies").PerformClick();
                 Press<PoliciesControl>(mConsole.Form, 0, "mNavBar");
-            }, Save(f => { }), AdminConsole.Answer(DialogResult.OK), Save(f =>
+            }, Save(f =>
             {
-                AdminConsole.Find<TextBox>(f, "mPolicyNameTextBox").Text = name;
                 AdminConsole.Find<NumericUpDown>(f, "mLocalQuota").Value = 7;
                 AdminConsole.Find<NumericUpDown>(f, "mOffsiteQuota").Value = 3;
                 AdminConsole.Find<NumericUpDown>(f, "mRevisionLimit").Value = 4;
@@ -471,8 +477,10 @@ namespace Dratavo.Tests
             }), Click("mAddButton"), AdminConsole.Enter(folder),
                 Click("mAddButton"), Pick("mCommonFolderListView", "mAddAppButton"),
                 Click("mAddButton"), AdminConsole.Enter("tmp"),
-                Click("mAddButton"), Pick("mAppListView", "mAddAppButton"));
-            Assert.Equal("Policy must have a name.", texts[1]);
+                Click("mAddButton"), Pick("mAppListView", "mAddAppButton"),
+                AdminConsole.Answer(DialogResult.OK), Save(f => AdminConsole.Find<TextBox>(f, "mPolicyNameTextBox").Text = name));
+            // saved without a name: the form reopens with what was entered
+            Assert.Equal("Policy must have a name.", texts[9]);
             Policy policy = mConsole.Connection.GetPolicy(name);
             Assert.Equal(new object[] { 7UL, 3UL, 4, true, true, "tmp", folder }, new object[] { policy.LocalQuota, policy.OffsiteQuota, policy.RevisionLimit,
                 policy.RemoteAccessEnabled, policy.OffsiteStorageEnabled, policy.BackupExclusionFilter, policy.Roots.Single().FolderPathName });

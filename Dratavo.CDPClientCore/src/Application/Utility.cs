@@ -69,7 +69,6 @@ namespace Dratavo.CDPClientCore.Application
 			RegistryKey rk = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Dratavo Logic\\CDPClient\\CDPAgent", true);
 			try
 			{
-				rk.SetValue("TempFolder", _tempFolder);
 				// DRIVE_REMOTE (4) marks a mapped network drive, which is rewritten below to its
 				// UNC share path.
 				if ( _tempFolder.Length > 0 && LibraryWrap.GetDriveTypeW(DratavoConnection.GetPathRoot(_tempFolder)) == 4/*DRIVE_REMOTE*/)
@@ -81,10 +80,11 @@ namespace Dratavo.CDPClientCore.Application
 					// connection lookup takes.
 					tmp = tmp.Substring(0, tmp.Length-1);
 					// Example: "Z:\tmp" mapped to "\\srv\share" becomes "\\srv\share\tmp"; the
-					// rewritten path is used only for the login check and is not stored.
+					// rewritten path is the one stored.
 					if (LibraryWrap.WNetGetConnectionW(tmp, sb, ref len) == 0)
 						_tempFolder = sb.ToString() + _tempFolder.Substring(_tempFolder.IndexOf(System.IO.Path.VolumeSeparatorChar)+1);
 				}
+				rk.SetValue("TempFolder", _tempFolder);
 				// Share credentials are kept only for UNC paths; for local paths any user name
 				// given is dropped.
 				if (_tempFolder.Length == 0 || !_tempFolder.StartsWith("\\\\"))

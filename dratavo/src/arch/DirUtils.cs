@@ -18,7 +18,7 @@ namespace dratavo.arch
 		/// /dir/file; no segment may hold \ / : ? * " &lt; &gt; or |, and a trailing separator is
 		/// allowed.
 		/// </summary>
-		public static Regex mLegalPathSyntax = new Regex(@"((^[A-Z]:\\([^\\/:?*""<>|]+\\)*([^\\/:?*""<>|]+)?$)|(/([^\\/:?*""<>|]+/)*([^\\/:?*""<>|]+)?$))",
+		public static Regex mLegalPathSyntax = new Regex(@"((^[A-Z]:\\([^\\/:?*""<>|]+\\)*([^\\/:?*""<>|]+)?$)|(^/([^\\/:?*""<>|]+/)*([^\\/:?*""<>|]+)?$))",
 										 RegexOptions.IgnoreCase);
 
 		public DirUtils()

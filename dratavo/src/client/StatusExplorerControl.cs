@@ -1309,10 +1309,10 @@ namespace dratavo.client
                 lTimeSpan = DateTime.UtcNow - aFileUpload.StartTime;
             }
 
-            // Only hours, minutes and seconds are printed and days are dropped. For example, a
-            // span of 1 day 2 hours shows as 02:00:00.
+            // The whole hours are printed, days included. For example, a span of 1 day 2 hours
+            // shows as 26:00:00.
             string lDurationString = String.Format("{0:00}:{1:00}:{2:00}", 
-                lTimeSpan.Hours, lTimeSpan.Minutes, lTimeSpan.Seconds);
+                (long)lTimeSpan.TotalHours, lTimeSpan.Minutes, lTimeSpan.Seconds);
 
             lLvItem.SubItems.Add(lDurationString);
             lLvItem.SubItems.Add(DirUtils.getFileSizeInKBString(aFileUpload.UploadDataSize));

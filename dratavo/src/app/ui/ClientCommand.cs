@@ -166,8 +166,7 @@ namespace dratavo.app.ui
 		}
 
         /// <summary>
-        /// The comparison is exact and case-sensitive, so "Agent" and "agent" count as different
-        /// names.
+        /// The comparison ignores case, so "Agent" and "agent" count as the same name.
         /// </summary>
         private static bool clientExists(DratavoClientConnection aConnection, String aClientName)
         {
@@ -175,7 +174,7 @@ namespace dratavo.app.ui
 
             foreach (String lName in lClients)
             {
-                if (lName.Equals(aClientName))
+                if (String.Compare(lName, aClientName, true) == 0)
                     return true;
             }
 

@@ -166,15 +166,18 @@ namespace dratavo.app.ui
 		//--------------------------------------------------
 		public void initialize(string aTitleLabel, string aDescriptionLabel, string aValue, bool isOffsite)
 		{		
-			// Unlike TextEntry, this does not turn the accept button off for an empty start value.
-			// With an empty start value Save stays enabled until the text is edited.
 			this.mOffsiteCheckBox.Checked = isOffsite;
 			this.mTitleLabel.Text = aDescriptionLabel;
 			this.Text = aTitleLabel;
 			// Setting Text raises TextChanged, so a non-empty start value leaves Save enabled. The
 			// box itself is limited to 1000 characters by the designer setting.
 			this.mEditBox.Text = aValue;
-			
+
+			// As in TextEntry, an empty start value cannot be saved until something is typed.
+			if (this.mEditBox.Text.Length == 0)
+			{
+				this.mAcceptButton.Enabled = false;
+			}
 		}
 
 		//*******************************************************************************/

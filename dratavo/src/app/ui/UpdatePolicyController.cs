@@ -118,16 +118,15 @@ namespace dratavo.app.ui
 		}
 
 		/// <summary>
-		/// Set UI for adding a policy, loading a new default policy
+		/// Set UI for adding a policy, loading the policy passed in
 		/// </summary>
 		/// <param name="aPolicy"></param>
 		public void setForAdd(Policy aPolicy)
 		{
 			mPolicyNameTextBox.Text = aPolicy.Name;
 			initializeAdd();
-			// The passed policy supplies only the name; the settings shown come from a fresh
-			// Policy(true), and that instance becomes mPolicy.
-			loadPolicy(new Policy(true));
+			// The passed policy supplies the name and the settings shown, and becomes mPolicy.
+			loadPolicy(aPolicy);
 		}
 
 		/// <summary>

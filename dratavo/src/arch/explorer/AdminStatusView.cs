@@ -104,7 +104,7 @@ namespace dratavo.arch.explorer
 				buildAdminStatusItem("Administrator Email", info.EmailId, 2, ret);
 				buildAdminStatusItem("Serial Number", info.LicenseKey, 3, ret);
 				buildAdminStatusItem("Current Version", DratavoClientConnection.GetClientVersion(), 4, ret);
-				buildAdminStatusItem("Connection Security", info.AllowAutoCreateOwner ? "Enabled" : "Disabled", 5, ret);
+				buildAdminStatusItem("Connection Security", info.ConnectionSecurityEnabled ? "Enabled" : "Disabled", 5, ret);
 				StorageFreeSpace aDisk = conn.GetServerDiskspace();
 				StorageFreeSpace aOffsiteDisk = conn.GetOffsiteDiskspace();
 				string localDiskUsed = DirUtils.getFileSizeInKBString(aDisk.Used);

@@ -32,8 +32,8 @@ namespace dratavo.arch.explorer
 
             CDPLang lang = CDPLang.GetCDPLang();
             SubItems[0].Text = aPolicy.Name;
-            SubItems.Add(Convert.ToString(aPolicy.LocalQuota) + lang.GB );
-            SubItems.Add(Convert.ToString(aPolicy.OffsiteQuota) + lang.GB );
+            SubItems.Add(Convert.ToString(aPolicy.LocalQuota) + " " + lang.GB );
+            SubItems.Add(Convert.ToString(aPolicy.OffsiteQuota) + " " + lang.GB );
         }
 
         /// <summary>

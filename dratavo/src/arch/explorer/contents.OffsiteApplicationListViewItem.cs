@@ -57,8 +57,9 @@ namespace dratavo.arch.explorer
 		/// <returns></returns>
 		public override ExplorerView getExplorerView(ExplorerView aParent)
 		{					
-			// Returns a new OffsiteApplicationView; no item data is passed to it.
+			// Returns a new OffsiteApplicationView for this item's application.
 			OffsiteApplicationView retVal = new OffsiteApplicationView(aParent);
+			retVal.init(mAppBackupItem);
 			return retVal;
 		}						
 	}
