@@ -407,11 +407,19 @@ namespace Dratavo.Tests
         public void ServerApplicationSearchFindsTheDatabaseAndRestoresItToDisk()
         {
             ServerApp(ApplicationBackupItem.MSSQL, "MSSQLSERVER", "sales");
+            // accounts: a full backup and two differentials
+            for (int i = 1; i <= 3; i++)
+                Archive(ApplicationBackupItem.MSSQL + @"\MSSQLSERVER\accounts", i + ".bak", "a", i == 1 ? "BackupType=D;LLSN=1" : "BackupType=I;RelativeTo=1;LLSN=" + i);
             ResultsViewer results = SearchApps(r => new CriteriaViewerServerApp(r), ApplicationBackupItem.MSSQL);
-            Assert.Equal(new[] { mClient + "|MSSQL|MSSQLSERVER|sales|0.00 MB|2" }, Found(results));
+            string accounts = mClient + "|MSSQL|MSSQLSERVER|accounts|0.00 MB|3", sales = mClient + "|MSSQL|MSSQLSERVER|sales|0.00 MB|2";
+            Assert.Equal(new[] { accounts, sales }, Found(results));
+            // sorted by Revisions
+            mConsole.Run(() => typeof(ListView).GetMethod("OnColumnClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(AdminConsole.Find<ListView>(results, "lvResults"), new object[] { new ColumnClickEventArgs(5) }));
+            Assert.Equal(new[] { sales, accounts }, Found(results));
             string target = Path.Combine(mDir, "disk");
             Directory.CreateDirectory(target);
-            mConsole.Run(() => Logic(results).RestoreFile(results, 0), Backup(true), AdminConsole.Folder(target), AdminConsole.Started);
+            mConsole.Run(() => Logic(results).RestoreFile(results, 1), Backup(true), AdminConsole.Folder(target), AdminConsole.Started);
             Assert.Equal("full", File.ReadAllText(Path.Combine(target, "MSSQL_MSSQLSERVER_sales_full.bak")));
         }
     }

@@ -10,6 +10,7 @@ using dratavo.app.connection;
 using dratavo.app.ui;
 using dratavo.apps.enterprise.reporting;
 using dratavo.apps.enterprise.search;
+using Dratavo.CDPClientCore;
 using Xunit;
 
 namespace Dratavo.Tests
@@ -37,10 +38,7 @@ namespace Dratavo.Tests
             File.WriteAllText(Path.Combine(dir, "beta." + ext), new string('b', 5000));
             File.WriteAllText(Path.Combine(sub, "gamma.txt"), new string('g', 1000));
             File.SetLastWriteTime(Path.Combine(sub, "gamma.txt"), new DateTime(2020, 1, 1));
-            // The agent of this machine, named for the test, stores what it backs up.
-            Environment.SetEnvironmentVariable("DRATAVO_CLIENT_NAME", agent);
-            DratavoClientConnection conn = DratavoClientConnection.GetConnection("127.0.0.1", 0, "");
-            Environment.SetEnvironmentVariable("DRATAVO_CLIENT_NAME", null);
+            DratavoClientConnection conn = Agent(agent);
             Assert.True(conn.AddFolderBackup(dir));
             Assert.True(conn.AddOffsite(sub));
             File.WriteAllText(Path.Combine(dir, "alpha.txt"), new string('A', 4000));
@@ -48,6 +46,15 @@ namespace Dratavo.Tests
             conn.GetFolder(agent, dir);
             conn.CloseConnection();
             return dir;
+        }
+
+        // The agent of this machine, named anAgent for the test, which stores what it backs up.
+        private static DratavoClientConnection Agent(string anAgent)
+        {
+            Environment.SetEnvironmentVariable("DRATAVO_CLIENT_NAME", anAgent);
+            DratavoClientConnection conn = DratavoClientConnection.GetConnection("127.0.0.1", 0, "");
+            Environment.SetEnvironmentVariable("DRATAVO_CLIENT_NAME", null);
+            return conn;
         }
 
         private static SearchLogicFile Search(FileSearchCriteria c)
@@ -183,7 +190,20 @@ namespace Dratavo.Tests
         public void ReportsBuiltOnTheBackups()
         {
             string agent, ext;
-            Backup(out agent, out ext);
+            string dir = Backup(out agent, out ext);
+            // big.txt (20000 bytes) changed in its last block: its second version takes 3616 bytes on disk
+            string big = Path.Combine(dir, "big.txt");
+            DratavoClientConnection conn = Agent(agent);
+            File.WriteAllText(big, new string('c', 20000));
+            conn.GetFolder(agent, dir);
+            File.WriteAllText(big, new string('c', 19999) + "C");
+            File.SetLastWriteTime(big, DateTime.Now.AddMinutes(2));
+            conn.GetFolder(agent, dir);
+            conn.CloseConnection();
+            // a policy with no agents
+            Policy empty = new Policy(true);
+            empty.Name = "policy " + agent;
+            mConsole.Connection.AddPolicy(empty, true, null);
             Dictionary<string, string> html = new Dictionary<string, string>();
             foreach (HtmlReportBase report in ReportFunc.GetReportList())
             {
@@ -195,11 +215,12 @@ namespace Dratavo.Tests
                     System.Text.RegularExpressions.Regex.Replace(text.ToString(), "<style.*?</style>|<[^>]*>|&nbsp;", " ",
                     System.Text.RegularExpressions.RegexOptions.Singleline), "\\s+", " ");
             }
-            // newest versions 10000 bytes, all versions 13000; beta 5000; gamma (1000) waits for offsite
-            Assert.Contains(agent + " 9.77 KB 12.70 KB 0.00 KB Default Policy", html["CDP-ExecutiveSummary"]);
-            Assert.Contains(agent + " 9.77 KB 12.70 KB 0.00 KB Default Policy", html["CDP-AgentSummary"]);
+            // newest versions 30000 bytes, all versions 36616 on disk; beta 5000; gamma (1000) waits for offsite
+            Assert.Contains(agent + " 29.30 KB 35.76 KB 0.00 KB Default Policy", html["CDP-ExecutiveSummary"]);
+            Assert.Contains(agent + " 29.30 KB 35.76 KB 0.00 KB Default Policy", html["CDP-AgentSummary"]);
             Assert.Contains(" " + ext + " 4.88 KB 4.88 KB 1 ", html["CDP-DiskSpaceByFileType"]);
-            Assert.Matches(agent + " 0.01 MB [0-9.]+% 4 ", html["CDP-DiskSpaceByAgent"]);
+            Assert.Matches(agent + " 0.03 MB [0-9.]+% 6 ", html["CDP-DiskSpaceByAgent"]);
+            Assert.Contains(empty.Name + " 0 ", html["CDP-PolicySummary"]);
             Assert.Contains(agent + " 0.00 KB 0.98 KB 0.98 KB", html["CDP-OffsiteService"]);
             Assert.Matches("Default Policy [^<]*" + agent, html["CDP-AgentsByPolicy"]);
         }

@@ -54,7 +54,7 @@ namespace Dratavo.Tests
 
             test.Main();
 
-            Assert.DoesNotContain(events, e => e.EndsWith("Error") || e.EndsWith("Exception") || e.EndsWith("Warning"));
+            Assert.DoesNotContain(events, e => e.EndsWith("Error") || e.EndsWith("Exception"));
             Assert.Equal(2, events.FindAll(e => e == "File None FileCompare OnEnd Info").Count);
             Assert.Equal(3, events.FindAll(e => e == "Folder Delete  OnEnd Info").Count);
             Assert.Equal("Test None FolderArchiveTest OnEnd Info", events[events.Count - 1]);
@@ -92,6 +92,35 @@ namespace Dratavo.Tests
             Assert.Contains(log, l => l.EndsWith("\t2\t2\tTest\tNone\tFolderArchiveTest\tOnEnd\t"));
             // The connection test holds its connections for a minute: Stop ends it before that.
             Assert.True(connections.TestThread.Join(5000));
+        }
+
+        // A test that throws (its login refused) counts one exception; a file archive test whose
+        // file changes once archived, so that its restored copy differs, counts one error.
+        [Fact]
+        public void FailuresAreCountedAsExceptionsAndErrors()
+        {
+            TesterProcessCollection tests = new TesterProcessCollection(null);
+            tests.DataFolder = Path.Combine(Path.GetTempPath(), "tester-data-" + Path.GetRandomFileName());
+            Directory.CreateDirectory(tests.LogFolder);
+            string file = Path.Combine(NewFolder(), "a.txt");
+            TesterProcessBase refused = Make("FileArchiveTest", "FileName", file), changed = Make("FileArchiveTest", "FileName", file);
+            TesterInfo[] infos = new TesterInfo[2];
+            Func<Form, DialogResult> once = f => { AdminConsole.Find<Button>(f, "mOKButton").PerformClick(); return DialogResult.OK; };
+            mConsole.Run(delegate { infos[0] = tests.AddTest(refused); infos[1] = tests.AddTest(changed); }, once, once);
+            refused.SetConnectionInfo(DratavoConnectionManager.Server, DratavoConnectionManager.ServerPort,
+                DratavoConnectionManager.UserName, "not " + DratavoConnectionManager.Password, DratavoConnectionManager.ServerId);
+            changed.SetConnectionInfo(DratavoConnectionManager.Server, DratavoConnectionManager.ServerPort,
+                DratavoConnectionManager.UserName, DratavoConnectionManager.Password, DratavoConnectionManager.ServerId);
+            changed.TaskEvent += delegate (object c, TaskId t, TaskOp o, string s, EventPhase p, MessageClass m, string msg) {
+                if (t == TaskId.File && o == TaskOp.Create && p == EventPhase.OnEnd)
+                    File.AppendAllText(file, "+");
+            };
+
+            refused.Main();
+            changed.Main();
+            tests.ProcessStatusUpdates();
+
+            Assert.Equal(new[] { 0, 1, 1, 0 }, new[] { infos[0].ErrorCount, infos[0].ExceptionCount, infos[1].ErrorCount, infos[1].ExceptionCount });
         }
     }
 }

@@ -204,10 +204,10 @@ namespace dratavo.tester {
             int iter = 0;
 
             do {
-                TesterFunc.ArchiveFile(_filePath, _cdpFilePath, 0, ulong.MaxValue, _connection, _event, _context);
                 // 10000000 ticks are one second; on the first pass iter is 0, so the time is
                 // unchanged.
                 fileInfo.LastWriteTimeUtc = originalTime.Add(new TimeSpan(-iter * 10000000L));
+                TesterFunc.ArchiveFile(_filePath, _cdpFilePath, 0, ulong.MaxValue, _connection, _event, _context);
                 iter++;
             } while(--_revisionCount > 0);
 

@@ -117,8 +117,8 @@ namespace dratavo.tester
 					// The count includes every client whose name starts with the prefix, so a
 					// client that could not be deleted makes the total disagree with OwnerIdCount.
 					int clientCount = 0; 
-					// A client with the wrong policy raises an Info OnEnd event and does not lower
-					// the count; the final result is decided only by the count.
+					// A client with the wrong policy raises an Error OnEnd event and does not lower
+					// the count, which decides the final result.
 					for(int i = 0; i < clients.Length; i++) 
 						if (clients[i].Name.ToLower().StartsWith(ownerIdPrefix))
 						{
@@ -127,7 +127,7 @@ namespace dratavo.tester
 
 							// validate client policy
 							if (string.Compare(clients[i].PolicyName, policy.Name, true) != 0) 
-								onTaskEvent(this.EventContext, TaskId.Test, TaskOp.None, this.Description, EventPhase.OnEnd, MessageClass.Info, "Failed to update policy for " + clients[i].Name); 
+								onTaskEvent(this.EventContext, TaskId.Test, TaskOp.None, this.Description, EventPhase.OnEnd, MessageClass.Error, "Failed to update policy for " + clients[i].Name); 
 						}
 
 					// verify result

@@ -720,9 +720,8 @@ namespace dratavo.tester {
 		private void mUpdateTimer_Tick(object sender, System.EventArgs e) {
 			Queue statusUpdates = mTests.ProcessStatusUpdates();
 			if( statusUpdates.Count == 0 ) {
-				// The counter is never reset here, so the first all-done check runs on the fourth
-				// tick with no updates (about 4 seconds at the 1000 ms interval). After that,
-				// every tick without updates checks.
+				// The counter is reset when updates arrive, so the all-done check runs on the
+				// fourth tick in a row with no updates (about 4 seconds at the 1000 ms interval).
 				if( mCheckAllDone < mCheckAllDoneMax ) {
 					mCheckAllDone++;
 				} else {
@@ -738,6 +737,7 @@ namespace dratavo.tester {
 					}
 				}
 			} else {
+				mCheckAllDone = 0;
 				mStatusListView.BeginUpdate();
 				while( statusUpdates.Count > 0 ) {
 					StatusUpdate currentUpdate = (StatusUpdate)statusUpdates.Dequeue();

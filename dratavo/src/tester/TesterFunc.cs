@@ -119,7 +119,7 @@ namespace dratavo.tester {
 
 		/// <summary>
 		/// Compares two local files byte by byte. It returns an empty string when they match,
-		/// otherwise a short reason. A non-empty result raises the OnEnd event as a Warning instead
+		/// otherwise a short reason. A non-empty result raises the OnEnd event as an Error instead
 		/// of Info.
 		/// </summary>
 		public static string CompareFiles(string _srcFile, string _destFile, OnTaskEvent _event, object _context) {
@@ -183,7 +183,7 @@ namespace dratavo.tester {
 			}
 
 			if (_event != null) {
-				_event(_context, TaskId.File, TaskOp.None, "FileCompare", EventPhase.OnEnd, (msg.Length > 0) ? MessageClass.Warning : MessageClass.Info, msg);
+				_event(_context, TaskId.File, TaskOp.None, "FileCompare", EventPhase.OnEnd, (msg.Length > 0) ? MessageClass.Error : MessageClass.Info, msg);
 			}
 
 			return msg;

@@ -29,8 +29,7 @@ namespace dratavo.tester
         None,
         Info,
         Error,
-        Exception,
-        Warning
+        Exception
     }
 
     public enum TaskId

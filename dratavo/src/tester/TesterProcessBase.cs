@@ -129,7 +129,7 @@ namespace dratavo.tester {
 				Run();
 			}
 			catch (Exception e) {
-				onTaskEvent(EventContext, TaskId.Exception, TaskOp.None, "", EventPhase.None, MessageClass.Error, e.Message + " | " + e.Source + " | " + e.StackTrace);
+				onTaskEvent(EventContext, TaskId.Exception, TaskOp.None, "", EventPhase.None, MessageClass.Exception, e.Message + " | " + e.Source + " | " + e.StackTrace);
 				onTaskEvent(EventContext, TaskId.Test, TaskOp.None, "", EventPhase.OnEnd, MessageClass.None, string.Empty);
 			}
 		}

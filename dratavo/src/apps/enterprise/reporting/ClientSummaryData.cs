@@ -191,10 +191,10 @@ namespace dratavo.apps.enterprise.reporting
         {
             ReportDataSql SQLHelper = new ReportDataSql();
 
-            // Sums every "WinNT:FA=" revision, not only the newest. With revisions of 100 and 120
-            // bytes, this adds 220.
+            // Sums the physical size of every "WinNT:FA=" revision, not only the newest. With
+            // revisions stored as 100 and 20 bytes, this adds 120.
             String sql =
-                "select f.ownerId, sum(r.fileSize) as filePhysSizeRev " +
+                "select f.ownerId, sum(r.physicalSize) as filePhysSizeRev " +
                 "from file f " +
                 "join revision r on r.fileId = f.fileId and r.attributes like 'WinNT:FA=%' " +
                 "group by f.ownerId ";

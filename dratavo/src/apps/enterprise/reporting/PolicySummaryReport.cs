@@ -81,9 +81,8 @@ namespace dratavo.apps.enterprise.reporting
 				ReportTableRow row = new ReportTableRow();
 
 				row.AddCell(dRow["Name"].ToString());
-				// The "#" format prints an empty string for 0, so a policy with no agents shows a
-				// blank cell.
-				row.AddCell( ((int)dRow["Clients"]).ToString("#"), HorizontalAlign.Center);
+				// The "n0" format prints 0 for a policy with no agents.
+				row.AddCell( ((int)dRow["Clients"]).ToString("n0"), HorizontalAlign.Center);
 				// The cell always gets added so the columns stay aligned, and a bullet is placed
 				// only when the flag is set.
 				row.AddCell(string.Empty, HorizontalAlign.Left);

@@ -78,21 +78,14 @@ namespace dratavo.apps.enterprise.search
         }
 
         /// <summary>
-        /// An empty name means the search covers every agent, so the display text is "All Agents"
-        /// rather than a blank.
+        /// An empty name means the search covers every agent; ResultsViewer chooses the label
+        /// shown for it.
         /// </summary>
         public virtual string ClientName
         {
             get
             {
-                if (_clientName == String.Empty)
-                {
-                    return "All Agents";
-                }
-                else
-                {
-                    return _clientName;
-                }
+                return _clientName;
             }
 
             set { _clientName = value; }

@@ -63,11 +63,8 @@ namespace dratavo.apps.enterprise.search
 				case 3:
 					sortType = ListViewSortType.Text;
 					break;
-				// Column 5 holds a revision count but is sorted as a date, so changing the column
-				// order or type must keep this mapping in step.
+				// Column 4 holds a size and column 5 a revision count: both sort by numeric value.
 				case 5:
-					sortType = ListViewSortType.Date;
-					break;
 				case 4:
 					sortType = ListViewSortType.SizeOneUnit;
 					break;
