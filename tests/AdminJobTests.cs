@@ -467,6 +467,8 @@ namespace Dratavo.Tests
                 Press<PoliciesControl>(mConsole.Form, 0, "mNavBar");
             }, Save(f =>
             {
+                // the form's fields show (its panel grows with them)
+                Assert.NotEqual(0, AdminConsole.Find<TextBox>(f, "mPolicyNameTextBox").Parent.Height);
                 AdminConsole.Find<NumericUpDown>(f, "mLocalQuota").Value = 7;
                 AdminConsole.Find<NumericUpDown>(f, "mOffsiteQuota").Value = 3;
                 AdminConsole.Find<NumericUpDown>(f, "mRevisionLimit").Value = 4;

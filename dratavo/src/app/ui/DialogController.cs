@@ -61,8 +61,9 @@ namespace dratavo.app.ui
 						
 			getView().getUI().Width = width;
 			// Height grows by the main control's height, so calling this twice stacks both
-			// heights.
+			// heights. The main panel, docked at the top, grows with it.
 			getView().getUI().Height = aMainControl.Height + getView().getUI().Height;
+			mMainPanel.Height += aMainControl.Height;
 			
 			aMainControl.Dock = DockStyle.Fill;
 						
