@@ -532,13 +532,6 @@ CDP_API void RestoreFileW_(void* h, const char16_t* filePath, const char16_t* fi
                            RestoreFileProgressFn cb, void* thisPtr, void** ex) {
     CDP_CONN(h, ex, );
     Comps src = At(filePath, fileName), dst = At(targetPath, targetName);
-    // a revision named by its id alone (restore of a folder with all versions) finds its file
-    if (src.empty() && !fileId && revisionId) {
-        Res o = Q(C, ex, "select r.fileId from revision r join file f on f.fileId = r.fileId "
-                         "where r.revisionId = $1 and f.ownerId = $2", {revisionId, C->ownerId});
-        if (!o) return;
-        fileId = o.rows() ? o.i64(0, 0) : 0;
-    }
     int64_t f = NeedFile(C, ex, src, fileId);
     if (f <= 0) return;
     Res r = revisionId ? Q(C, ex, "select content, modified from revision where fileId = $1 and revisionId = $2", {f, revisionId})

@@ -157,10 +157,11 @@ namespace dratavo.app.connection
 		/// restore specified revision, based on client id
 		/// </summary>
 		/// <param name="_clientId">client of file to be restored</param>
+		/// <param name="_file">file the revision belongs to</param>
 		/// <param name="_revision">revision to restore</param>
 		/// <param name="_targetPath">path to place the restored file</param>
 		/// <param name="_fileName">name of the restored file</param>
-		private bool restoreFile(string _clientId, FileRevisionInfo _revision, string _targetPath, string _fileName )
+		private bool restoreFile(string _clientId, FileAllVer _file, FileRevisionInfo _revision, string _targetPath, string _fileName )
 		{           
             // A read-only file at the target is made writable first, so the download can overwrite
             // it.
@@ -168,9 +169,8 @@ namespace dratavo.app.connection
             if( fileInfo.Exists && ( fileInfo.Attributes & System.IO.FileAttributes.ReadOnly ) != 0 )
 				fileInfo.Attributes = fileInfo.Attributes & (~System.IO.FileAttributes.ReadOnly);
 
-            // The file path and id set on the shared context are kept, and only the client,
-            // revision and target change.
-            mFileRestoreContext.Reset( _clientId, mFileRestoreContext.FilePath, mFileRestoreContext.FileId, _revision.RevisionId, fileInfo.FullName );
+            // The shared context is pointed at this file's path and id, its revision and target.
+            mFileRestoreContext.Reset( _clientId, DratavoConnection.GetPath(_file.Path, _file.Name), _file.FileId, _revision.RevisionId, fileInfo.FullName );
             LastFileSize = 0;
 
             if( mFileRestoreContext.restore() ) { return true; }
@@ -235,7 +235,7 @@ namespace dratavo.app.connection
 					}
 					
 					//restore file passing in list of revisions, clientid, and target path
-					if(restoreFile(mDirProgInfo.ClientId, file.Revisions[i], path + file.RelPath, _fileName))
+					if(restoreFile(mDirProgInfo.ClientId, file, file.Revisions[i], path + file.RelPath, _fileName))
 					{
 						// The user cancelled, so the remaining files and revisions are not
 						// restored.
