@@ -338,6 +338,13 @@ namespace Dratavo.Tests
             Assert.Equal(new List<int> { 2 }, versions);
             Assert.Equal("one", File.ReadAllText(Path.Combine(target, "a.txt")));
 
+            // a cancel on the start notice leaves the file at the target as it was
+            File.WriteAllText(Path.Combine(target, "a.txt"), "mine");
+            FileRestoreContext context = sConn.GetFileRestoreContext(sConn.GetClientName(), a, 0, target);
+            context.onProgress += info => info.FileSize == ulong.MaxValue;
+            Assert.True(context.restore());
+            Assert.Equal("mine", File.ReadAllText(Path.Combine(target, "a.txt")));
+
             File.Delete(a);
             Command("a", "Restore Deleted File", AdminConsole.Started);
             Assert.Equal("one-two", File.ReadAllText(a));

@@ -173,8 +173,8 @@ namespace dratavo.app.connection
                 try
                 {
                     // Files from another client are never restored here; the loop ends with no
-                    // error.
-                    if (Connection.IsLocalClient(ProgressInfo.ClientId))
+                    // error. A cancel from the start notice restores nothing.
+                    if (!CancelRestore && Connection.IsLocalClient(ProgressInfo.ClientId))
                     {
                         Connection.RestoreFile(ProgressInfo.FilePath, FileID, RevisionID, ProgressInfo.FileDest, RestoreProgress);
                     }
