@@ -275,7 +275,18 @@ namespace Dratavo.Tests
             Assert.Equal(0u, saved.Objects[0].Schedule.LogBackupInterval);
             Assert.True(app.IsOffsite);
 
+            // a named account without a name is refused, and Cancel then keeps the settings as they were
+            List<string> texts = mConsole.Run(() => instance.ConfigServerAuth(null, EventArgs.Empty), f =>
+            {
+                AdminConsole.Find<TextBox>(f, "mUserNameTextBox").Text = " ";
+                AdminConsole.Find<Button>(f, "mApplyButton").PerformClick();
+                return DialogResult.Cancel;
+            }, AdminConsole.Answer(DialogResult.OK));
+            Assert.Equal("If 'Use Trusted Connection' is not selected, User Name is required.", texts[1]);
+            mConn.ImpersonateClient(mClient);
+
             mConsole.Run(() => Object(nodes, ApplicationBackupItem.MSSQL).RemoveNode(null, EventArgs.Empty), AdminConsole.Answer(DialogResult.Yes));
+            Assert.Equal("sa", ((ServerBackup)mConn.GetClientApplications().First(a => a.Id == ApplicationBackupItem.MSSQL).ApplicationData).Instances[0].Authentication.UserName);
             Assert.Empty(((ServerBackup)mConn.GetClientApplications().First(a => a.Id == ApplicationBackupItem.MSSQL).ApplicationData).Instances[0].Objects);
             Assert.Empty(mConn.GetServerBackupObjects(ApplicationBackupItem.MSSQL, "MSSQLSERVER"));
             instance = Load()[ApplicationBackupItem.MSSQL].Owners[mClient].Instances["MSSQLSERVER"];

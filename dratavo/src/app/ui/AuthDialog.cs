@@ -428,31 +428,32 @@ namespace dratavo.app.ui
 
 		private void mApplyButton_Click(object sender, System.EventArgs e)
 		{
-			// The name and password are trimmed and stored even for a trusted connection, so
-			// earlier credentials are kept for a later switch. " admin " is stored as "admin".
-			mAuthInfo.UserName = mUserNameTextBox.Text.Trim();
-			mAuthInfo.Password = mPasswordTextBox.Text.Trim();
-
-			if (mTrustedConnectionCheckBox.Checked)
-			{
-				mAuthInfo.Type = Dratavo.CDPClientCore.Application.AuthenticationType.Trusted;
-			}
-			else
-			{
-				mAuthInfo.Type = Dratavo.CDPClientCore.Application.AuthenticationType.UserNamePassword;
-			}
-
 			// A name that is empty or only spaces is rejected only for a named account. A blank
 			// password is accepted.
-			if (mAuthInfo.Type == Dratavo.CDPClientCore.Application.AuthenticationType.UserNamePassword && mAuthInfo.UserName == string.Empty)
+			if (!mTrustedConnectionCheckBox.Checked && mUserNameTextBox.Text.Trim() == string.Empty)
 			{
 				dratavo.arch.lang.CDPLang cdpLang = dratavo.arch.lang.CDPLang.GetCDPLang();
 				string msg = cdpLang.GetString( "T1570", "If 'Use Trusted Connection' is not selected, User Name is required." );
-				// The dialog stays open with DialogResult unset, so the user can correct the name.
+				// The dialog stays open with DialogResult unset and mAuthInfo unchanged, so the
+				// user can correct the name or cancel.
 				MessageBox.Show(this, msg,  System.Windows.Forms.Application.CompanyName,  MessageBoxButtons.OK, MessageBoxIcon.Warning );
 			}
 			else
 			{
+				// The name and password are trimmed and stored even for a trusted connection, so
+				// earlier credentials are kept for a later switch. " admin " is stored as "admin".
+				mAuthInfo.UserName = mUserNameTextBox.Text.Trim();
+				mAuthInfo.Password = mPasswordTextBox.Text.Trim();
+
+				if (mTrustedConnectionCheckBox.Checked)
+				{
+					mAuthInfo.Type = Dratavo.CDPClientCore.Application.AuthenticationType.Trusted;
+				}
+				else
+				{
+					mAuthInfo.Type = Dratavo.CDPClientCore.Application.AuthenticationType.UserNamePassword;
+				}
+
 				DialogResult = DialogResult.OK;
 				Close();
 			}
