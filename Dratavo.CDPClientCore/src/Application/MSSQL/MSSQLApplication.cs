@@ -804,6 +804,12 @@ namespace Dratavo.CDPClientCore.Application.MSSQL
 						// Remove dynamic event handler memeber here
 						//
 						_connection.InfoMessage -= _onInfoMessageHandler;
+
+						// A cancel asked for during this archive stops before the next one.
+						if (((RestoreProgress) _onInfoMessageHandler.Target).IsRestoreCancelled)
+						{
+							return DratavoErrorCode.ERR_CALLBACK_RESTORE_BACKUPOBJECT_PROGRESS;
+						}
 					}
 				}
 				finally
