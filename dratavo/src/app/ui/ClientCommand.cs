@@ -107,8 +107,7 @@ namespace dratavo.app.ui
                     try
                     {
                         DratavoClientConnection lConnection = DratavoConnectionManager.GetConnection();
-                        // An unchanged name skips the server call, and also the close and refresh
-                        // below, so the connection opened above stays open.
+                        // An unchanged name skips the server call and the refresh.
                         if (!aClientName.Equals(lTextEntry.getValue()))
                         {
                             if (!clientExists(lConnection, lTextEntry.getValue()))
@@ -121,9 +120,9 @@ namespace dratavo.app.ui
                                 // A taken name asks again, starting from the original name.
                                 editClientName(aClientName);
                             }
-                            DratavoConnectionManager.CloseConnection(lConnection);
                             AppMonitor.getInstance().notifyViews(AppMonitor.DRATAVO_CLIENT_CHANGE, "");
                         }
+                        DratavoConnectionManager.CloseConnection(lConnection);
                     }
                     catch (Exception ex)
                     {
