@@ -122,5 +122,27 @@ namespace Dratavo.Tests
 
             Assert.Equal(new[] { 0, 1, 1, 0 }, new[] { infos[0].ErrorCount, infos[0].ExceptionCount, infos[1].ErrorCount, infos[1].ExceptionCount });
         }
+
+        // A file BLD test on an empty file, whose two revisions keep one backup size, ends after its
+        // minute of polling with an error and deletes the file from the appliance.
+        [Fact]
+        public void FileBldTestOnAnEmptyFileEndsWithAnError()
+        {
+            string file = Path.Combine(NewFolder(), "empty.txt");
+            File.WriteAllText(file, "");
+            TesterProcessBase test = Make("FileBLDTest", "FileName", file);
+            test.SetConnectionInfo(DratavoConnectionManager.Server, DratavoConnectionManager.ServerPort,
+                DratavoConnectionManager.UserName, DratavoConnectionManager.Password, DratavoConnectionManager.ServerId);
+            List<string> events = new List<string>();
+            test.TaskEvent += delegate (object c, TaskId t, TaskOp o, string s, EventPhase p, MessageClass m, string msg) {
+                events.Add(t + " " + o + " " + s + " " + p + " " + m);
+            };
+
+            Thread run = new Thread(test.Main);
+            run.Start();
+            Assert.True(run.Join(90000));
+            Assert.Contains("File Get BLDTest OnEnd Error", events);
+            Assert.Equal("Test None FileBLDTest OnEnd Info", events[events.Count - 1]);
+        }
     }
 }

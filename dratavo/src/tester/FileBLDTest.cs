@@ -85,8 +85,9 @@ namespace dratavo.tester {
                 TesterFunc.ArchiveFile(FileName, conn, m, EventContext);
 
                 // Polls every three seconds until the server reports the two revisions with
-                // different backup sizes; it does not stop on its own if the sizes stay equal.
-                while (true) {
+                // different backup sizes; sizes still equal after a minute are reported as an
+                // error.
+                for (int poll = 1; ; poll++) {
                     Thread.Sleep(3 * 1000);
 
                     FileRevisionInfo[] revisions = TesterFunc.GetFileRevisionHistory(FileName, conn, m, EventContext);
@@ -98,6 +99,10 @@ namespace dratavo.tester {
                         break;
                     }
                     if (revisions[0].SizeOnBackup != revisions[1].SizeOnBackup) {
+                        break;
+                    }
+                    if (poll == 20) {
+                        m(EventContext, TaskId.File, TaskOp.Get, "BLDTest", EventPhase.OnEnd, MessageClass.Error, "Both revisions keep the same backup size for " + FileName);
                         break;
                     }
                 }
